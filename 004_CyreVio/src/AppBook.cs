@@ -4,26 +4,6 @@ using System.Xml;
 
 namespace CyreVio
 {
-	//
-	//This declaration is required to avoid issues calling the COM object
-	//from a COM Application.
-	//
-
-	[Guid("3E7BC9EB-C6EA-4d71-A4E4-F8322A949251")]
-	public interface AppBookInterface
-	{
-		#region AppBookString
-
-		[DispId(0x60100000)]
-		string AppBookString
-		{
-			get;
-			set;
-		}
-
-		#endregion
-	}
-
 	/// <summary>
 	/// The same header as BasicMessage, plus the appointment text carried as the inner text of the
 	/// element.

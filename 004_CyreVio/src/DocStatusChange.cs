@@ -4,59 +4,6 @@ using System.Xml;
 
 namespace CyreVio
 {
-	//
-	//This declaration is required to avoid issues calling the COM object
-	//from a COM Application.
-	//
-
-	[Guid("C58D34BB-2038-4dba-8E91-D18F98D5E2BA")]
-	public interface DocStatusChangeInterface
-	{
-		#region OCFType
-
-		[DispId(0x60030000)]
-		string OCFType
-		{
-			get;
-			set;
-		}
-
-		#endregion
-
-		#region OCFID
-		
-		[DispId(0x60030001)]
-		string OCFID
-		{
-			get;
-			set;
-		}
-		
-		#endregion
-
-		#region OldStatus
-
-		[DispId(0x60030002)]
-		int OldStatus
-		{
-			get;
-	        set;
-		}
-
-		#endregion
-
-		#region NewStatus
-
-		[DispId(0x60030003)]
-		int NewStatus
-		{
-			get;
-			set;
-		}
-		
-		#endregion
-	}
-
 	/// <summary>
 	/// The header round-trips through XML. OCFType, OCFID, OldStatus and NewStatus are not written
 	/// or read by these methods.
