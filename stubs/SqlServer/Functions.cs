@@ -1,0 +1,235 @@
+// Stand-in for Microsoft SQL Server: the T-SQL functions and date handling that SQLite lacks,
+// registered on every connection. Dates are stored as text "yyyy-MM-dd HH:mm:ss.fff".
+using System.Globalization;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+
+namespace SqlServerStandIn
+{
+	public static class Dates
+	{
+		public const string Canonical = "yyyy-MM-dd HH:mm:ss.fff";
+		private static readonly Regex CanonicalRx = new Regex(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}$");
+		private static readonly Regex TimeOnly = new Regex(@"^\s*\d{1,2}:\d\d");
+		private static readonly string[] Formats =
+		{
+			Canonical, "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm", "yyyy-MM-dd", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-ddTHH:mm:ss.fff",
+			"yyyyMMdd", "M/d/yyyy", "M/d/yyyy H:mm:ss", "M/d/yyyy h:mm:ss tt", "M/d/yyyy H:mm", "M/d/yyyy h:mm tt", "M-d-yyyy",
+			"MMM d yyyy h:mmtt", "MMM d yyyy", "h:mm tt", "h:mmtt", "H:mm:ss", "H:mm", "h:mm:ss tt", "H:mm:ss.fff",
+		};
+
+		public static string Format(DateTime d) { return d.ToString(Canonical, CultureInfo.InvariantCulture); }
+		public static bool IsCanonical(string s) { return s != null && CanonicalRx.IsMatch(s); }
+
+		public static bool TryParse(object v, out DateTime d)
+		{
+			d = default(DateTime);
+			if (v is DateTime dt) { d = dt; return true; }
+			if (v is long l) { d = new DateTime(1900, 1, 1).AddDays(l); return true; }
+			if (v is double f) { d = new DateTime(1900, 1, 1).AddDays(f); return true; }
+			string s = v as string;
+			if (s == null) return false;
+			s = Regex.Replace(s.Trim(), @"\s+", " ");
+			if (!DateTime.TryParseExact(s, Formats, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out d))
+				return false;
+			if (TimeOnly.IsMatch(s))
+				d = new DateTime(1900, 1, 1) + d.TimeOfDay;
+			return true;
+		}
+
+		/// <summary>The TSQLDATE collation: dates compared as dates, anything else as text without case.</summary>
+		public static int Compare(string a, string b)
+		{
+			if (IsCanonical(a) && IsCanonical(b))
+				return string.CompareOrdinal(a, b);
+			if (TryParse(a, out DateTime x) && TryParse(b, out DateTime y))
+				return x.CompareTo(y);
+			return string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>A date written as CONVERT(varchar, date, style) writes it.</summary>
+		public static string Style(DateTime d, int style)
+		{
+			var ci = CultureInfo.InvariantCulture;
+			switch (style)
+			{
+				case 1: return d.ToString("MM/dd/yy", ci);
+				case 101: return d.ToString("MM/dd/yyyy", ci);
+				case 3: return d.ToString("dd/MM/yy", ci);
+				case 103: return d.ToString("dd/MM/yyyy", ci);
+				case 10: return d.ToString("MM-dd-yy", ci);
+				case 110: return d.ToString("MM-dd-yyyy", ci);
+				case 8: case 108: return d.ToString("HH:mm:ss", ci);
+				case 112: return d.ToString("yyyyMMdd", ci);
+				case 120: return d.ToString("yyyy-MM-dd HH:mm:ss", ci);
+				case 121: return Format(d);
+				default:
+					// 0 and 100: "mon dd yyyy hh:miAM", day and hour padded with a space
+					return d.ToString("MMM", ci) + " " + d.Day.ToString().PadLeft(2) + " " + d.Year + " "
+						+ d.ToString("%h", ci).PadLeft(2) + d.ToString(":mmtt", ci);
+			}
+		}
+	}
+
+	public static class Functions
+	{
+		private static object Null = DBNull.Value;
+
+		private static bool IsNull(object v) { return v == null || v is DBNull; }
+
+		private static string Str(object v)
+		{
+			if (v is double d) return d.ToString("R", CultureInfo.InvariantCulture);
+			return Convert.ToString(v, CultureInfo.InvariantCulture);
+		}
+
+		public static void Register(SqliteConnection c)
+		{
+			c.CreateCollation("TSQLDATE", Dates.Compare);
+			c.CreateFunction("tsql_getdate", () => Dates.Format(DateTime.Now));
+			c.CreateFunction("tsql_len", (object[] a) => IsNull(a[0]) ? Null : (object)(long)Str(a[0]).TrimEnd(' ').Length);
+			c.CreateFunction("tsql_left", (object[] a) =>
+			{
+				if (IsNull(a[0]) || IsNull(a[1])) return Null;
+				string s = Str(a[0]);
+				return s.Substring(0, (int)Math.Min(s.Length, Math.Max(0, Convert.ToInt64(a[1]))));
+			});
+			c.CreateFunction("tsql_right", (object[] a) =>
+			{
+				if (IsNull(a[0]) || IsNull(a[1])) return Null;
+				string s = Str(a[0]);
+				int n = (int)Math.Min(s.Length, Math.Max(0, Convert.ToInt64(a[1])));
+				return s.Substring(s.Length - n);
+			});
+			c.CreateFunction("tsql_stuff", (object[] a) =>
+			{
+				if (IsNull(a[0])) return Null;
+				string s = Str(a[0]);
+				int start = Convert.ToInt32(a[1]), len = Convert.ToInt32(a[2]);
+				if (start < 1 || start > s.Length + 1 || len < 0) return Null;
+				len = Math.Min(len, s.Length - start + 1);
+				return s.Substring(0, start - 1) + Str(a[3]) + s.Substring(start - 1 + len);
+			});
+			c.CreateFunction("tsql_charindex", (object[] a) =>
+			{
+				if (IsNull(a[0]) || IsNull(a[1])) return Null;
+				int start = a.Length > 2 ? Math.Max(1, Convert.ToInt32(a[2])) : 1;
+				string s = Str(a[1]);
+				if (start > s.Length) return (object)0L;
+				return (object)(long)(s.IndexOf(Str(a[0]), start - 1, StringComparison.OrdinalIgnoreCase) + 1);
+			});
+			c.CreateFunction("tsql_year", (object[] a) => Dates.TryParse(a[0], out DateTime d) ? (object)(long)d.Year : Null);
+			c.CreateFunction("tsql_month", (object[] a) => Dates.TryParse(a[0], out DateTime d) ? (object)(long)d.Month : Null);
+			c.CreateFunction("tsql_day", (object[] a) => Dates.TryParse(a[0], out DateTime d) ? (object)(long)d.Day : Null);
+			c.CreateFunction("tsql_convert", (object[] a) => ConvertTo((string)a[0], a[1], a.Length > 2 && !IsNull(a[2]) ? Convert.ToInt32(a[2]) : 0));
+			c.CreateFunction("tsql_datediff", (object[] a) =>
+			{
+				if (!Dates.TryParse(a[1], out DateTime x) || !Dates.TryParse(a[2], out DateTime y)) return Null;
+				return (object)DateDiff(((string)a[0]).ToLowerInvariant(), x, y);
+			});
+			c.CreateFunction("tsql_dateadd", (object[] a) =>
+			{
+				if (IsNull(a[1]) || !Dates.TryParse(a[2], out DateTime d)) return Null;
+				return Dates.Format(DateAdd(((string)a[0]).ToLowerInvariant(), Convert.ToInt32(a[1]), d));
+			});
+			c.CreateFunction("tsql_datepart", (object[] a) =>
+			{
+				if (!Dates.TryParse(a[1], out DateTime d)) return Null;
+				switch (((string)a[0]).ToLowerInvariant())
+				{
+					case "year": case "yy": case "yyyy": return (object)(long)d.Year;
+					case "month": case "mm": case "m": return (object)(long)d.Month;
+					case "day": case "dd": case "d": return (object)(long)d.Day;
+					case "hour": case "hh": return (object)(long)d.Hour;
+					case "minute": case "mi": case "n": return (object)(long)d.Minute;
+					case "second": case "ss": case "s": return (object)(long)d.Second;
+					case "weekday": case "dw": return (object)(long)((int)d.DayOfWeek + 1);
+					case "dayofyear": case "dy": case "y": return (object)(long)d.DayOfYear;
+					default: return Null;
+				}
+			});
+		}
+
+		public static long DateDiff(string part, DateTime x, DateTime y)
+		{
+			switch (part)
+			{
+				case "year": case "yy": case "yyyy": return y.Year - x.Year;
+				case "month": case "mm": case "m": return (y.Year - x.Year) * 12 + y.Month - x.Month;
+				case "week": case "wk": case "ww": return (long)Math.Floor((y.Date.AddDays(-(int)y.DayOfWeek) - x.Date.AddDays(-(int)x.DayOfWeek)).TotalDays / 7);
+				case "hour": case "hh": return (long)(Trunc(y, TimeSpan.TicksPerHour) - Trunc(x, TimeSpan.TicksPerHour)) / TimeSpan.TicksPerHour;
+				case "minute": case "mi": case "n": return (Trunc(y, TimeSpan.TicksPerMinute) - Trunc(x, TimeSpan.TicksPerMinute)) / TimeSpan.TicksPerMinute;
+				case "second": case "ss": case "s": return (Trunc(y, TimeSpan.TicksPerSecond) - Trunc(x, TimeSpan.TicksPerSecond)) / TimeSpan.TicksPerSecond;
+				case "millisecond": case "ms": return (long)(y - x).TotalMilliseconds;
+				default: return (long)(y.Date - x.Date).TotalDays;
+			}
+		}
+
+		private static long Trunc(DateTime d, long unit) { return d.Ticks - d.Ticks % unit; }
+
+		public static DateTime DateAdd(string part, int n, DateTime d)
+		{
+			switch (part)
+			{
+				case "year": case "yy": case "yyyy": return d.AddYears(n);
+				case "month": case "mm": case "m": return d.AddMonths(n);
+				case "week": case "wk": case "ww": return d.AddDays(7 * n);
+				case "hour": case "hh": return d.AddHours(n);
+				case "minute": case "mi": case "n": return d.AddMinutes(n);
+				case "second": case "ss": case "s": return d.AddSeconds(n);
+				case "millisecond": case "ms": return d.AddMilliseconds(n);
+				default: return d.AddDays(n);
+			}
+		}
+
+		/// <summary>CONVERT(type, value, style).</summary>
+		public static object ConvertTo(string type, object v, int style)
+		{
+			if (IsNull(v)) return Null;
+			string t = type.ToLowerInvariant().Replace(" ", "");
+			int paren = t.IndexOf('(');
+			int len = 30;
+			if (paren >= 0)
+			{
+				int.TryParse(t.Substring(paren + 1).TrimEnd(')').Split(',')[0], out len);
+				if (t.Contains("(max)")) len = int.MaxValue;
+				t = t.Substring(0, paren);
+			}
+			var ci = CultureInfo.InvariantCulture;
+			if (TSql.StringTypes.Contains(t))
+			{
+				string s;
+				if (v is string str && Dates.IsCanonical(str) && Dates.TryParse(str, out DateTime d))
+					s = Dates.Style(d, style);
+				else
+					s = Str(v);
+				return len > 0 && s.Length > len ? s.Substring(0, len) : s;
+			}
+			if (TSql.DateTypes.Contains(t))
+			{
+				DateTime d;
+				if (v is string s && (style == 103 || style == 3))
+				{
+					if (!DateTime.TryParseExact(s.Trim(), new[] { "d/M/yyyy", "d/M/yy" }, ci, DateTimeStyles.None, out d))
+						throw new FormatException("Conversion failed when converting date and/or time from character string.");
+				}
+				else if (!Dates.TryParse(v, out d))
+					throw new FormatException("Conversion failed when converting date and/or time from character string.");
+				return Dates.Format(t == "date" ? d.Date : d);
+			}
+			switch (t)
+			{
+				case "int": case "smallint": case "tinyint": case "bigint":
+					if (v is string si) return long.Parse(si.Trim(), ci);
+					return Convert.ToInt64(Math.Truncate(Convert.ToDouble(v, ci)));
+				case "float": case "real": case "money": case "smallmoney": case "decimal": case "numeric":
+					return Convert.ToDouble(v is string sf ? sf.Trim() : v, ci);
+				case "bit":
+					if (v is string sb) return sb.Equals("true", StringComparison.OrdinalIgnoreCase) || (sb != "0" && !sb.Equals("false", StringComparison.OrdinalIgnoreCase)) ? 1L : 0L;
+					return Convert.ToDouble(v, ci) != 0 ? 1L : 0L;
+				default:
+					return v;
+			}
+		}
+	}
+}
