@@ -146,7 +146,7 @@ namespace SqlServerStandIn
 			string old = session.Database;
 			session.Connection.Dispose();
 			session.Database = server.DatabaseName(db);
-			session.Connection = server.Open(session.Database);
+			session.Connection = server.Open(session.Database, session);
 			w?.EnvChange(1, session.Database, old);
 		}
 
@@ -199,9 +199,29 @@ namespace SqlServerStandIn
 			bare = bare.Substring(bare.LastIndexOf('.') + 1);
 			switch (bare.ToLowerInvariant())
 			{
+				case "sp_who2":
+					Who2();
+					return;
 				default:
 					throw new ProcedureException(2812, "Could not find stored procedure '" + name + "'.");
 			}
+		}
+
+		/// <summary>sp_who2: one row per open connection, with the columns SQL Server gives.</summary>
+		private void Who2()
+		{
+			string[] names = { "SPID", "Status", "Login", "HostName", "BlkBy", "DBName", "Command", "CPUTime", "DiskIO", "LastBatch", "ProgramName", "SPID", "REQUESTID" };
+			var cols = names.Select(n => new Column { Name = n, Type = ColType.NVarChar }).ToList();
+			var rows = new List<object[]>();
+			foreach (Session s in server.Sessions.OrderBy(x => x.Spid))
+			{
+				bool self = s == session;
+				string spid = s.Spid.ToString().PadLeft(5);
+				rows.Add(new object[] { spid, self ? "RUNNABLE" : "sleeping", s.LoginName, s.HostName, "  .", s.Database,
+					self ? "SELECT INTO" : "AWAITING COMMAND", "0", "0", s.LoginTime.ToString("MM/dd HH:mm:ss", CultureInfo.InvariantCulture),
+					s.ProgramName, spid, "0" });
+			}
+			Send(cols, rows);
 		}
 
 		private object Scalar(string sql, Dictionary<string, object> args)

@@ -40,12 +40,17 @@ namespace SqlServerStandIn
 		}
 
 		/// <summary>Opens (creating when missing) a database with the T-SQL functions registered.</summary>
-		public SqliteConnection Open(string name)
+		public SqliteConnection Open(string name, Session session = null)
 		{
 			string file = FindDatabase(name) ?? Path.Combine(DataDir, name + ".db");
 			var c = new SqliteConnection("Data Source=" + file + ";Default Timeout=30");
 			c.Open();
 			Functions.Register(c);
+			if (session != null)
+			{
+				c.CreateFunction("tsql_host_name", () => session.HostName);
+				c.CreateFunction("tsql_db_name", () => session.Database);
+			}
 			return c;
 		}
 

@@ -90,7 +90,7 @@ namespace SqlServerStandIn
 				return false;
 			}
 			Database = server.DatabaseName(db);
-			Connection = server.Open(Database);
+			Connection = server.Open(Database, this);
 			server.Add(this);
 			w.EnvChange(1, Database, "master");
 			w.Message(false, 5701, 0, "Changed database context to '" + Database + "'.", Server.Name);
