@@ -134,6 +134,13 @@ namespace SqlServerStandIn
 				case "EXEC": case "EXECUTE":
 					Exec(stmt, words, args);
 					return;
+				case "BACKUP": case "RESTORE":
+					if (second == "DATABASE")
+					{
+						BackupRestore(first == "BACKUP", words, args);
+						return;
+					}
+					break;
 			}
 			int cmd = first == "INSERT" ? 0xC3 : first == "DELETE" ? 0xC4 : first == "UPDATE" ? 0xC5 : first == "SELECT" ? 0xC1 : 0;
 			Query(TSql.Rewrite(stmt), args, cmd);
@@ -263,8 +270,108 @@ namespace SqlServerStandIn
 			}
 		}
 
+		private static readonly Regex CatalogRx = new Regex(@"\b(sys_databases|sys_master_files|sysdatabases|sysprocesses)\b", RegexOptions.IgnoreCase);
+
+		/// <summary>
+		/// The catalog views that the suite reads (sys.databases, sys.master_files,
+		/// master..sysdatabases, master..sysprocesses), made as temporary tables of this connection.
+		/// </summary>
+		private void Catalog()
+		{
+			var sql = new System.Text.StringBuilder(
+				"DROP TABLE IF EXISTS temp.sys_databases; DROP TABLE IF EXISTS temp.sys_master_files; " +
+				"DROP TABLE IF EXISTS temp.sysdatabases; DROP TABLE IF EXISTS temp.sysprocesses; " +
+				"CREATE TEMP TABLE sys_databases (database_id int, name nvarchar COLLATE NOCASE, state int); " +
+				"CREATE TEMP TABLE sys_master_files (database_id int, file_id int, type int, data_space_id int, name nvarchar COLLATE NOCASE, physical_name nvarchar); " +
+				"CREATE TEMP TABLE sysdatabases (dbid int, name nvarchar COLLATE NOCASE, filename nvarchar); " +
+				"CREATE TEMP TABLE sysprocesses (spid int, dbid int, hostname nvarchar, program_name nvarchar, loginame nvarchar, status nvarchar);");
+			using (SqliteCommand cmd = session.Connection.CreateCommand())
+			{
+				cmd.CommandText = sql.ToString();
+				cmd.ExecuteNonQuery();
+				foreach (string db in server.DatabaseNames())
+				{
+					cmd.Parameters.Clear();
+					cmd.Parameters.AddWithValue("@id", server.DatabaseId(db));
+					cmd.Parameters.AddWithValue("@name", db);
+					cmd.Parameters.AddWithValue("@file", server.FileOf(db));
+					cmd.Parameters.AddWithValue("@log", db + "_log");
+					cmd.CommandText = "INSERT INTO sys_databases VALUES (@id, @name, 0); " +
+						"INSERT INTO sys_master_files VALUES (@id, 1, 0, 1, @name, @file); " +
+						"INSERT INTO sys_master_files VALUES (@id, 2, 1, 0, @log, @file); " +
+						"INSERT INTO sysdatabases VALUES (@id, @name, @file);";
+					cmd.ExecuteNonQuery();
+				}
+				foreach (Session s in server.Sessions)
+				{
+					cmd.Parameters.Clear();
+					cmd.Parameters.AddWithValue("@spid", s.Spid);
+					cmd.Parameters.AddWithValue("@dbid", server.DatabaseId(s.Database) ?? DBNull.Value);
+					cmd.Parameters.AddWithValue("@host", s.HostName);
+					cmd.Parameters.AddWithValue("@prog", s.ProgramName);
+					cmd.Parameters.AddWithValue("@login", s.LoginName);
+					cmd.Parameters.AddWithValue("@status", s == session ? "runnable" : "sleeping");
+					cmd.CommandText = "INSERT INTO sysprocesses VALUES (@spid, @dbid, @host, @prog, @login, @status)";
+					cmd.ExecuteNonQuery();
+				}
+			}
+		}
+
+		/// <summary>A database or file named by identifier, string or @variable.</summary>
+		private static string NameOrValue(Token t, Dictionary<string, object> args)
+		{
+			if (t.Kind == Tk.String) return t.Text.Substring(1, t.Text.Length - 2).Replace("''", "'");
+			if (t.Kind == Tk.Word && t.Text.StartsWith("@"))
+			{
+				if (!args.TryGetValue(t.Text, out object v))
+					throw new ProcedureException(137, "Must declare the scalar variable \"" + t.Text + "\".");
+				return Convert.ToString(v, CultureInfo.InvariantCulture);
+			}
+			return t.Text;
+		}
+
+		/// <summary>
+		/// BACKUP DATABASE d TO DISK = f and RESTORE DATABASE d FROM DISK = f: copies of the
+		/// database file through SQLite's backup, with the progress messages of WITH STATS = n.
+		/// </summary>
+		private void BackupRestore(bool backup, List<Token> words, Dictionary<string, object> args)
+		{
+			string db = NameOrValue(words[2], args);
+			int eq = words.FindIndex(t => t.Is("="));
+			if (words.Count < 6 || !words[4].Is("DISK") || eq != 5)
+				throw new ProcedureException(102, "Incorrect syntax near '" + words[Math.Min(4, words.Count - 1)].Text + "'.");
+			string path = NameOrValue(words[6], args);
+			int stats = 0;
+			int st = words.FindIndex(t => t.Is("STATS"));
+			if (st >= 0)
+				stats = st + 2 < words.Count && words[st + 1].Is("=") ? int.Parse(words[st + 2].Text) : 10;
+			string file = server.FindDatabase(db);
+			if (backup && file == null)
+				throw new ProcedureException(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
+			if (!backup && !File.Exists(path))
+				throw new ProcedureException(3201, "Cannot open backup device '" + path + "'. Operating system error 2(The system cannot find the file specified.).");
+			string from = backup ? file : path, to = backup ? path : server.FileOf(db);
+			var started = DateTime.Now;
+			using (var src = new SqliteConnection("Data Source=" + from + ";Pooling=False;Mode=ReadOnly"))
+			using (var dst = new SqliteConnection("Data Source=" + to + ";Pooling=False"))
+			{
+				src.Open();
+				dst.Open();
+				src.BackupDatabase(dst);
+			}
+			for (int p = stats; stats > 0 && p <= 100; p += stats)
+				Info(p + " percent processed.");
+			long pages = new FileInfo(to).Length / 4096;
+			string what = backup ? "BACKUP" : "RESTORE";
+			Info("Processed " + pages + " pages for database '" + server.DatabaseName(db) + "', file '" + server.DatabaseName(db) + "' on file 1.");
+			Info(what + " DATABASE successfully processed " + pages + " pages in " + (DateTime.Now - started).TotalSeconds.ToString("0.000", CultureInfo.InvariantCulture) + " seconds.");
+			Done(0, 0, 0);
+		}
+
 		private void Query(string sql, Dictionary<string, object> args, int curCmd)
 		{
+			if (CatalogRx.IsMatch(sql))
+				Catalog();
 			using (SqliteCommand cmd = Command(sql, args))
 			using (SqliteDataReader r = cmd.ExecuteReader())
 			{

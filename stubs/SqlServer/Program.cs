@@ -3,7 +3,7 @@
 // database in a data folder, and answers the SQL Browser request on UDP.
 //
 //   dotnet SqlServer.dll [--port 1433] [--browser-port 1434] [--data ./data]
-//                        [--instance MSSQLSERVER] [--create NAME=script.sql]...
+//                        [--instance SQLEXPRESS] [--create NAME=script.sql]...
 using System.Net;
 using System.Net.Sockets;
 
@@ -14,7 +14,7 @@ namespace SqlServerStandIn
 		public static int Main(string[] args)
 		{
 			int port = 1433, browserPort = 1434;
-			string data = "data", instance = "MSSQLSERVER";
+			string data = "data", instance = "SQLEXPRESS";
 			var creates = new List<string>();
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
@@ -34,10 +34,34 @@ namespace SqlServerStandIn
 				int eq = c.IndexOf('=');
 				server.CreateFromScript(c.Substring(0, eq), c.Substring(eq + 1));
 			}
-			var listener = new TcpListener(IPAddress.Loopback, port);
-			listener.Start();
-			Browser.Start(browserPort, instance, port);
+			foreach (IPAddress address in LocalAddresses())
+			{
+				var listener = new TcpListener(address, port);
+				listener.Start();
+				new Thread(() => Accept(server, listener)) { IsBackground = true }.Start();
+				Browser.Start(address, browserPort, instance, port);
+			}
 			Console.WriteLine("SQL Server stand-in listening on 127.0.0.1:" + port + ", data in " + Path.GetFullPath(data));
+			Thread.Sleep(Timeout.Infinite);
+			return 0;
+		}
+
+		/// <summary>
+		/// 127.0.0.1 and this machine's own IPv4 addresses: Mono resolves the host name to the
+		/// latter, so that "HOST\INSTANCE" and "HOST" reach the stand-in too.
+		/// </summary>
+		private static List<IPAddress> LocalAddresses()
+		{
+			var list = new List<IPAddress> { IPAddress.Loopback };
+			foreach (var ni in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
+				foreach (var ua in ni.GetIPProperties().UnicastAddresses)
+					if (ua.Address.AddressFamily == AddressFamily.InterNetwork && !list.Contains(ua.Address) && !IPAddress.IsLoopback(ua.Address))
+						list.Add(ua.Address);
+			return list;
+		}
+
+		private static void Accept(Server server, TcpListener listener)
+		{
 			while (true)
 			{
 				TcpClient client = listener.AcceptTcpClient();
@@ -50,9 +74,18 @@ namespace SqlServerStandIn
 	/// <summary>Stand-in for the SQL Server Browser: answers the server and instance requests.</summary>
 	public static class Browser
 	{
-		public static void Start(int udpPort, string instance, int tcpPort)
+		public static void Start(IPAddress address, int udpPort, string instance, int tcpPort)
 		{
-			var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, udpPort));
+			UdpClient udp;
+			try
+			{
+				udp = new UdpClient(new IPEndPoint(address, udpPort));
+			}
+			catch (SocketException e)
+			{
+				Console.Error.WriteLine("SQL Browser not answered on " + address + ":" + udpPort + ": " + e.Message);
+				return;
+			}
 			new Thread(() =>
 			{
 				while (true)
@@ -73,7 +106,8 @@ namespace SqlServerStandIn
 					resp[1] = (byte)body.Length;
 					resp[2] = (byte)(body.Length >> 8);
 					body.CopyTo(resp, 3);
-					udp.Send(resp, resp.Length, from);
+					try { udp.Send(resp, resp.Length, from); }
+					catch (SocketException e) { Console.Error.WriteLine("browser answer to " + from + ": " + e.Message); }
 				}
 			}) { IsBackground = true }.Start();
 		}

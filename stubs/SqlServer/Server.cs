@@ -46,13 +46,31 @@ namespace SqlServerStandIn
 			var c = new SqliteConnection("Data Source=" + file + ";Default Timeout=30");
 			c.Open();
 			Functions.Register(c);
+			c.CreateFunction("tsql_db_id", (string db) => DatabaseId(db));
+			c.CreateFunction("tsql_serverproperty", (string p) =>
+				p.Equals("productversion", StringComparison.OrdinalIgnoreCase) ? Version :
+				p.Equals("servername", StringComparison.OrdinalIgnoreCase) || p.Equals("machinename", StringComparison.OrdinalIgnoreCase) ? Name :
+				p.Equals("edition", StringComparison.OrdinalIgnoreCase) ? "Express Edition" : null);
 			if (session != null)
 			{
+				c.CreateFunction("tsql_spid", () => (long)session.Spid);
 				c.CreateFunction("tsql_host_name", () => session.HostName);
 				c.CreateFunction("tsql_db_name", () => session.Database);
 			}
 			return c;
 		}
+
+		/// <summary>master is 1; the other databases follow from 5, in name order, as on SQL Server.</summary>
+		public object DatabaseId(string name)
+		{
+			if (name == null) return null;
+			if (name.Equals("master", StringComparison.OrdinalIgnoreCase)) return 1L;
+			int i = DatabaseNames().Where(n => !n.Equals("master", StringComparison.OrdinalIgnoreCase)).ToList()
+				.FindIndex(n => n.Equals(name, StringComparison.OrdinalIgnoreCase));
+			return i < 0 ? null : (object)(long)(i + 5);
+		}
+
+		public string FileOf(string name) { return FindDatabase(name) ?? Path.Combine(DataDir, name + ".db"); }
 
 		public void Add(Session s) { lock (sessions) sessions.Add(s); }
 		public void Remove(Session s) { lock (sessions) sessions.Remove(s); }

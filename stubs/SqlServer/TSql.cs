@@ -163,6 +163,7 @@ namespace SqlServerStandIn
 			{ "GETDATE", "tsql_getdate" }, { "STUFF", "tsql_stuff" }, { "SUBSTRING", "substr" },
 			{ "CHARINDEX", "tsql_charindex" }, { "YEAR", "tsql_year" }, { "MONTH", "tsql_month" }, { "DAY", "tsql_day" },
 			{ "SCOPE_IDENTITY", "last_insert_rowid" }, { "HOST_NAME", "tsql_host_name" }, { "DB_NAME", "tsql_db_name" },
+			{ "DB_ID", "tsql_db_id" }, { "SERVERPROPERTY", "tsql_serverproperty" },
 		};
 
 		/// <summary>Functions whose first argument is a type or date part name, handed on as a string.</summary>
@@ -246,6 +247,7 @@ namespace SqlServerStandIn
 					if (t.Is("@@IDENTITY")) t.Text = "last_insert_rowid()";
 					else if (t.Is("@@ROWCOUNT")) t.Text = "changes()";
 					else if (t.Is("@@VERSION")) t.Text = "'Microsoft SQL Server " + Server.Version + "'";
+					else if (t.Is("@@SPID")) t.Text = "tsql_spid()";
 					continue;
 				}
 				// db..name, db.dbo.name and dbo.name lose their qualifiers
@@ -253,6 +255,13 @@ namespace SqlServerStandIn
 				{
 					s.RemoveRange(i, 3);
 					i--;
+					continue;
+				}
+				// the catalog views: sys.databases -> sys_databases, which Catalog fills
+				if (t.Is("sys") && At(s, i + 1, ".") && i + 2 < s.Count && s[i + 2].Kind == Tk.Word)
+				{
+					t.Text = "sys_" + s[i + 2].Text;
+					s.RemoveRange(i + 1, 2);
 					continue;
 				}
 				if (t.Is("dbo") && At(s, i + 1, "."))

@@ -69,7 +69,8 @@ namespace Tests.StandIns
 	public class SqlServerFixture : IDisposable
 	{
 		public readonly int Port = StandIn.FreePort();
-		public readonly int BrowserPort = StandIn.FreePort();
+		// SqlClient asks the SQL Browser on UDP 1434 for named instances
+	public readonly int BrowserPort = 1434;
 		public readonly string DataDir = Path.Combine(Path.GetTempPath(), "sqlstandin-" + Guid.NewGuid().ToString("N"));
 		private readonly Process process;
 

@@ -14,7 +14,8 @@ namespace Tests.UOThread
 {
 	public class LicenceServerFixture : IDisposable
 	{
-		public readonly int Port = StandIn.FreePort();
+		/// <summary>The port of the licence web service's address in UOThread's settings.</summary>
+		public readonly int Port = 8085;
 		private readonly Process process;
 
 		public LicenceServerFixture()
@@ -39,9 +40,6 @@ namespace Tests.UOThread
 		{
 			this.sql = sql;
 			this.licence = licence;
-			Type settings = typeof(global::UOThread.Program).Assembly.GetType("UOThread.Properties.Settings");
-			SettingsBase def = (SettingsBase)settings.GetProperty("Default").GetValue(null);
-			def["UOThread_PelterelWS_Expirator"] = "http://127.0.0.1:" + licence.Port + "/Expirator.asmx";
 			File.Delete("UOThread.log");
 		}
 
@@ -55,24 +53,48 @@ namespace Tests.UOThread
 			}
 		}
 
-		/// <summary>Runs Program.Main as the program does; returns the splash's text (null when none), closing it.</summary>
-		private string RunMain(string arg)
+		/// <summary>
+		/// Runs Program.Main as the program does, in an application domain of its own (its web
+		/// service client changes the domain's configuration system under Mono); returns the
+		/// splash's text (null when none), closing it.
+		/// </summary>
+		private static string RunMain(string arg)
 		{
-			MethodInfo main = typeof(global::UOThread.Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-			Thread t = new Thread(() => main.Invoke(null, new object[] { new[] { arg } }));
-			t.SetApartmentState(ApartmentState.STA);
-			t.Start();
-			string shown = null;
-			while (!t.Join(200))
+			AppDomainSetup setup = new AppDomainSetup();
+			setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+			setup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+			AppDomain domain = AppDomain.CreateDomain("UOThread", null, setup);
+			try
 			{
-				Form splash = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is global::UOThread.SplashForm);
-				if (splash != null && splash.Visible)
-				{
-					shown = ((global::UOThread.SplashForm)splash).lblDays.Text;
-					splash.BeginInvoke((Action)splash.Close);
-				}
+				MainRunner runner = (MainRunner)domain.CreateInstanceAndUnwrap(typeof(MainRunner).Assembly.FullName, typeof(MainRunner).FullName);
+				return runner.Run(arg);
 			}
-			return shown;
+			finally
+			{
+				AppDomain.Unload(domain);
+			}
+		}
+
+		public class MainRunner : MarshalByRefObject
+		{
+			public string Run(string arg)
+			{
+				MethodInfo main = typeof(global::UOThread.Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+				Thread t = new Thread(() => main.Invoke(null, new object[] { new[] { arg } }));
+				t.SetApartmentState(ApartmentState.STA);
+				t.Start();
+				string shown = null;
+				while (!t.Join(200))
+				{
+					Form splash = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is global::UOThread.SplashForm);
+					if (splash != null && splash.Visible)
+					{
+						shown = ((global::UOThread.SplashForm)splash).lblDays.Text;
+						splash.BeginInvoke((Action)splash.Close);
+					}
+				}
+				return shown;
+			}
 		}
 
 		private static string Log()
