@@ -94,7 +94,8 @@ CREATE TABLE HCAIStatusLog (
 	StatusDate datetime NOT NULL,
 	StatusTime datetime NOT NULL,
 	IsCurrentStatus bit NOT NULL,
-	Archived bit NOT NULL
+	Archived bit NOT NULL,
+	HCAIDocumentNumber varchar(50) NULL
 )
 GO
 

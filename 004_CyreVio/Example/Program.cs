@@ -18,7 +18,7 @@ namespace CyreVioExample
 				Console.WriteLine("Usage: CyreVioExample host port [dbServer] [dbName]");
 				return 1;
 			}
-			string dbServer = args.Length > 2 ? args[2] : "(local)";
+			string dbServer = args.Length > 2 ? args[2] : "(local)\\SQLEXPRESS";
 			string dbName = args.Length > 3 ? args[3] : "UniversalCPR";
 
 			GalneVo client = new GalneVo();

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using System.Xml;
 using System.Data.SqlClient;
+using CyreVio;
 namespace QuabeVan
 {
     /// <summary>

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Data.SqlClient;
 using System.ComponentModel;
 using System.IO;
+using CyreVio;
 
 namespace QuabeVan
 {
@@ -54,7 +55,7 @@ namespace QuabeVan
 		// EventHandler NewMessageEvent; This is used for firing new 
 		//  message events.
 		//---------------------------------------------------------------
-		public event NewMessage NewMassageEvent;
+		public event NetEventDelegate NewMassageEvent;
 		public void FireNewMessageEvent(string s)
 		{
             if (NewMassageEvent != null)

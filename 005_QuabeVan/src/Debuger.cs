@@ -64,7 +64,7 @@ namespace QuabeVan
             try
             {
                 System.Net.Mail.SmtpClient Client = new
-                    System.Net.Mail.SmtpClient("smtp.gmail.com", 587);
+                    System.Net.Mail.SmtpClient(System.Configuration.ConfigurationManager.AppSettings["SmtpHost"] ?? "smtp.gmail.com", 587);
                 // Port 587 needs this set, or the server rejects the login.
                 Client.EnableSsl = true;
                 System.Net.NetworkCredential Credentials = new

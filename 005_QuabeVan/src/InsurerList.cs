@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Xml;
 using System.Data.SqlClient;
+using CyreVio;
 namespace QuabeVan
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Xml;
+using CyreVio;
 namespace QuabeVan
 {
     /// <summary>

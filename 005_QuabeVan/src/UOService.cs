@@ -18,6 +18,7 @@ using System.Data.Sql;
 
 using System.Collections.Generic;
 using System.Linq;
+using CyreVio;
 
 namespace QuabeVan
 {
@@ -136,7 +137,7 @@ namespace QuabeVan
 
 
                           tries++;
-                      } while (docStatus != null && Misc.MyConvert.IsNumeric(docStatus.HCAI_Document_Number) && tries <100);
+                      } while (docStatus != null && MyConvert.IsNumeric(docStatus.HCAI_Document_Number) && tries <100);
 
                       //at the end always remove key
                       UOMessage msg2 = new UOMessage(Commands.SENDING_HCAI_TABLE_LEFT_SIDE);
@@ -195,14 +196,14 @@ namespace QuabeVan
                   reader = ExecQuery(myDB, "SELECT * FROM Business_Center");
                   if (reader.Read())
                   {
-                      string login = Misc.MyConvert.MyReaderFldToString(reader, "HCAILogin");
-                      string password = Misc.MyConvert.MyReaderFldToString(reader, "HCAIPassword");
-                      string clinicID = Misc.MyConvert.MyReaderFldToString(reader, "HCAIID");
+                      string login = MyConvert.MyReaderFldToString(reader, "HCAILogin");
+                      string password = MyConvert.MyReaderFldToString(reader, "HCAIPassword");
+                      string clinicID = MyConvert.MyReaderFldToString(reader, "HCAIID");
                     
                       hcai = new HCAIModule(map.ServerName, map.DBName, login, password, clinicID, mSept2010);
-                      hcai.BusinessName = Misc.MyConvert.MyReaderFldToString(reader, "BusinessName");
-                      hcai.BusinessPhone = Misc.MyConvert.MyReaderFldToString(reader, "PNLine1");
-                      hcai.WebID = Misc.MyConvert.MyReaderFldToString(reader, "ReleaseDate");
+                      hcai.BusinessName = MyConvert.MyReaderFldToString(reader, "BusinessName");
+                      hcai.BusinessPhone = MyConvert.MyReaderFldToString(reader, "PNLine1");
+                      hcai.WebID = MyConvert.MyReaderFldToString(reader, "ReleaseDate");
                   }
                   reader.Close();
                   reader = null;
@@ -292,7 +293,7 @@ namespace QuabeVan
                               if (MyReaderFldToDateString(reader, "MinDate") == "")
                               {
                                   Debuger.WriteToFile("Check pending: min date does not exist", isDebug);
-                                  return;
+                                  continue;
                               }
                               startDate = (DateTime)reader["MinDate"];                                                           
                               endDate = startDate.AddDays(1);
@@ -322,7 +323,7 @@ namespace QuabeVan
                                       {
                                           Debuger.WriteToFile("Check pending: Updating map.", isDebug);
                                           BatchItem bi = myColl.GetItem(i);
-                                          map.UpdateDocumentStatus(bi.OCFID, bi.OCFType, (HCAIStatus)bi.NewStatus, bi.ATotal, bi.StatusTime, bi.StatusTime);
+                                          map.UpdateDocumentStatus(bi.OCFID, bi.OCFType, (HCAIStatus)bi.NewStatus, bi.ATotal, bi.StatusDate, bi.StatusTime);
                                       }
                                       ReleaseMap(map);
                                   }                                  
@@ -627,8 +628,8 @@ namespace QuabeVan
                   // Server discovery request, see [MC-SQLR] 2.2.3, #x02 = CLNT_BCAST_EX
                   byte[] clntBcastEx = new byte[] { 0x02 };
 
-                  // Send to broadcast address UDP 1434
-                  IPEndPoint ep = new IPEndPoint(IPAddress.Broadcast, 1434);
+                  // Send to the broadcast address (or the setting SqlBrowserAddress), UDP 1434
+                  IPEndPoint ep = new IPEndPoint(IPAddress.Parse(System.Configuration.ConfigurationManager.AppSettings["SqlBrowserAddress"] ?? IPAddress.Broadcast.ToString()), 1434);
                   sock.SendTo(clntBcastEx, ep);
 
                   int bytes = 0;
@@ -707,8 +708,9 @@ namespace QuabeVan
               }
               catch (SocketException ex)
               {
-                  // Ignore Request timed out/No such host is known (Mono bug)
-                  if (ex.ErrorCode != 10060 && ex.ErrorCode != 10065)
+                  // Ignore Request timed out/No such host is known (Mono bug); Mono on Linux reports
+                  // the receive timeout as "would block" (10035)
+                  if (ex.ErrorCode != 10060 && ex.ErrorCode != 10065 && ex.ErrorCode != 10035)
                   {
                       throw;
                   }
@@ -1257,7 +1259,7 @@ H.OCFStatus <> 1
                       {
                           //accept connection
                           ClientConnection client = new ClientConnection(mClientNumber, mSocket2, mSocket1, this, mSept2010);
-                          client.NewMassageEvent += new NewMessage(OnNewMessageEvent);
+                          client.NewMassageEvent += new NetEventDelegate(OnNewMessageEvent);
                           mClientNumber++;
 
                           mClientsMut.WaitOne();

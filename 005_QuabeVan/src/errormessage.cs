@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Xml;
 using System.Runtime.InteropServices;
+using CyreVio;
 
 namespace QuabeVan
 {

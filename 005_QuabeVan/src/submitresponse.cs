@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Runtime.InteropServices;
+using CyreVio;
 
 namespace QuabeVan
 {
