@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using DataGrid;
 using System.Data;
 using System.Windows.Forms;
 
