@@ -36,7 +36,20 @@ namespace Stimulsoft.Report.Render
 		public StiReport Report
 		{
 			get { return report; }
-			set { report = value; Refresh(); }
+			set
+			{
+				if (report != null)
+					report.Rendered -= OnRendered;
+				report = value;
+				if (report != null)
+					report.Rendered += OnRendered;
+				Refresh();
+			}
+		}
+
+		private void OnRendered(object sender, EventArgs e)
+		{
+			Refresh();
 		}
 
 		/// <summary>The text the control shows.</summary>

@@ -36,6 +36,9 @@ namespace Stimulsoft.Report
 
 		[StiNonSerialized] public bool IsRendered { get { return RenderedPages != null; } }
 
+		/// <summary>Raised when a Render has laid the pages out, for the preview showing the report.</summary>
+		public event EventHandler Rendered;
+
 		/// <summary>Rows per rendered page.</summary>
 		public const int LinesPerPage = 50;
 
@@ -226,6 +229,8 @@ namespace Stimulsoft.Report
 				}
 				RenderedPages.Add(onPage);
 			}
+			if (Rendered != null)
+				Rendered(this, EventArgs.Empty);
 		}
 
 		/// <summary>The rendered pages as plain text, a line per band line.</summary>

@@ -91,7 +91,7 @@ namespace Stimulsoft.Report
 			Pages.Add(new StiPage { Name = "Page1" });
 		}
 
-		public StiDataSourcesCollection DataSources { get { return Dictionary.DataSources; } }
+		[StiNonSerialized] public StiDataSourcesCollection DataSources { get { return Dictionary.DataSources; } }
 
 		#region Text form
 

@@ -62,7 +62,7 @@ namespace Tests.UOThread
 		{
 			AppDomainSetup setup = new AppDomainSetup();
 			setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
-			setup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+			setup.ConfigurationFile = System.IO.Path.Combine(setup.ApplicationBase, "UOThread.exe.config");
 			AppDomain domain = AppDomain.CreateDomain("UOThread", null, setup);
 			try
 			{

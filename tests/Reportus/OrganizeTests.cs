@@ -1,0 +1,198 @@
+using System;
+using System.Data.SqlClient;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Reportus;
+using Stimulsoft.Report;
+using Stimulsoft.Report.Dictionary;
+using Tests.StandIns;
+using Xunit;
+
+namespace Tests.Reportus
+{
+	/// <summary>The explorer's organize actions, export and import, and the access bits.</summary>
+	[Collection("SqlServer")]
+	public class OrganizeTests
+	{
+		private readonly SqlServerFixture sql;
+
+		public OrganizeTests(SqlServerFixture sql)
+		{
+			this.sql = sql;
+			Settings.BuildConnectionString(sql.Server, "UniversalCPR");
+		}
+
+		private object Scalar(string text, params object[] args)
+		{
+			using (SqlConnection c = new SqlConnection(sql.ConnectionString()))
+			{
+				c.Open();
+				SqlCommand cmd = new SqlCommand(text, c);
+				for (int i = 0; i < args.Length; i++)
+					cmd.Parameters.AddWithValue("@p" + i, args[i]);
+				return cmd.ExecuteScalar();
+			}
+		}
+
+		private int Category(string name)
+		{
+			return Convert.ToInt32(Scalar("INSERT INTO RM_Category (CategoryName) VALUES (@p0); SELECT @@IDENTITY", name));
+		}
+
+		private int Report(int category, string name, string content)
+		{
+			return Convert.ToInt32(Scalar("INSERT INTO RM_Report (CategoryID, ReportName, ReportDescription, IsPredefined, Content, Version) "
+				+ "VALUES (@p0, @p1, 'old', 0, @p2, '1.1'); SELECT @@IDENTITY", category, name, content ?? (object)DBNull.Value));
+		}
+
+		private static TreeNode Find(TreeView tv, string name)
+		{
+			return tv.Nodes.Find(name, true).Single();
+		}
+
+		[Fact]
+		public void OrganizeStoresEachChange()
+		{
+			int billing = Category("Billing");
+			int monthly = Report(billing, "Monthly", null);
+			MainForm main = new MainForm();
+			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.Yes))
+			using (FormOrganize f = new FormOrganize(main.repTree.Nodes, main.imageList1, FormOrganize.ViewMode.Default, "", false))
+			{
+				f.Show();
+				Application.DoEvents();
+				TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
+				TreeNode group = Find(tv, "Billing"), report = Find(tv, "Monthly");
+
+				UiThread.Call(f, "tvReports_AfterLabelEdit", tv, new NodeLabelEditEventArgs(report, "Monthly Totals"));
+				UiThread.Call(f, "tvReports_AfterLabelEdit", tv, new NodeLabelEditEventArgs(group, "Accounts"));
+				Assert.Equal("Monthly Totals", Scalar("SELECT ReportName FROM RM_Report WHERE ReportID = @p0", monthly));
+				Assert.Equal("Accounts", Scalar("SELECT CategoryName FROM RM_Category WHERE CategoryID = @p0", billing));
+
+				UiThread.Call(f, "btnNewGrp_Click", null, EventArgs.Empty);
+				TreeNode archive = tv.SelectedNode;
+				UiThread.Call(f, "tvReports_AfterLabelEdit", tv, new NodeLabelEditEventArgs(archive, "Archive"));
+				int archiveID = Convert.ToInt32(Scalar("SELECT CategoryID FROM RM_Category WHERE CategoryName = 'Archive'"));
+
+				// drag the report onto the new group
+				typeof(FormOrganize).GetField("sourceNode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(f, report);
+				Point drop = tv.PointToScreen(new Point(archive.Bounds.X + 2, archive.Bounds.Y + 2));
+				UiThread.Call(f, "tvReports_DragDrop", tv, new DragEventArgs(new DataObject(DataFormats.Text, "x"), 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move));
+				Assert.Equal(archiveID, Convert.ToInt32(Scalar("SELECT CategoryID FROM RM_Report WHERE ReportID = @p0", monthly)));
+
+				TreeNode moved = archive.Nodes[0];
+				tv.SelectedNode = moved;
+				UiThread.Field<TextBox>(f, "tbDescr").Text = "Totals by month";
+				UiThread.Call(f, "tbDescr_Leave", null, EventArgs.Empty);
+				Assert.Equal("Totals by month", Scalar("SELECT ReportDescription FROM RM_Report WHERE ReportID = @p0", monthly));
+
+				UiThread.Call(f, "btnDelete_Click", null, EventArgs.Empty);
+				Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM RM_Report WHERE ReportID = @p0", monthly)));
+				tv.SelectedNode = archive;
+				UiThread.Call(f, "btnDelete_Click", null, EventArgs.Empty);
+				Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM RM_Category WHERE CategoryID = @p0", archiveID)));
+				Assert.Equal(2, boxes.Seen.Count);
+			}
+			main.Dispose();
+		}
+
+		/// <summary>A report as the builder leaves it: its connection, the business source and a header.</summary>
+		private static string Content()
+		{
+			StiReport r = new StiReport();
+			r.Dictionary.Databases.Add(new StiSqlDatabase("Connection", "Connection", Settings.ConnectionString));
+			StiSqlSource business = new StiSqlSource("Connection", "dsBusiness", "dsBusiness", "SELECT TOP 1 BusinessName, LogoImage FROM Business_Center", true);
+			business.Columns.Add(new StiDataColumn("BusinessName", typeof(string)));
+			business.Columns.Add(new StiDataColumn("LogoImage", typeof(int[])));
+			r.Dictionary.DataSources.Add(business);
+			Stimulsoft.Report.Components.StiHeaderBand band = new Stimulsoft.Report.Components.StiHeaderBand { Name = "HeaderBand", Height = 0.3 };
+			band.Components.Add(new Stimulsoft.Report.Components.StiText { Name = "tbHeader", Text = "Visits\r\nby \"month\"" });
+			r.Pages[0].Components.Add(band);
+			return r.SavePackedReportToString();
+		}
+
+		[Fact]
+		public void ExportThenImportGivesTheSameContent()
+		{
+			string content = Content();
+			int general = Convert.ToInt32(Scalar("SELECT CategoryID FROM RM_Category WHERE CategoryName = 'General'"));
+			int id = Report(general, "Visits", content);
+			MainForm main = new MainForm();
+			string file = Path.Combine(Path.GetTempPath(), "visits-" + Guid.NewGuid().ToString("N") + ".rex");
+			using (FormOrganize export = new FormOrganize(main.repTree.Nodes, main.imageList1, FormOrganize.ViewMode.Export, "", false))
+			{
+				// what Save to disk writes, without its file dialog
+				MethodInfoCall(export, "getReportDefinition", id, file);
+			}
+
+			Thread driver = new Thread(() =>
+			{
+				FormOrganize import = UiThread.WaitFor<FormOrganize>();
+				UiThread.On(import, () =>
+				{
+					TreeView tv = UiThread.Field<TreeView>(import, "tvReports");
+					tv.SelectedNode = tv.Nodes.Find("General", false)[0];
+					UiThread.Field<TextBox>(import, "tbRepName").Text = "Visits again";
+					UiThread.Field<Button>(import, "btnSave").PerformClick();
+				});
+			});
+			driver.Start();
+			main.ImportReport(file);
+			driver.Join();
+
+			Assert.Equal(content, Scalar("SELECT Content FROM RM_Report WHERE ReportName = 'Visits again'"));
+			Assert.Contains("Visits again", main.repTree.Nodes.Find("General", false)[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+			main.Dispose();
+			File.Delete(file);
+		}
+
+		[Fact]
+		public void OpeningAReportShowsItInAViewer()
+		{
+			int general = Convert.ToInt32(Scalar("SELECT CategoryID FROM RM_Category WHERE CategoryName = 'General'"));
+			Report(general, "Header only", Content());
+			MainForm main = new MainForm();
+			main.Show();
+			FormStimulViewer viewer = main.OpenReport(Find(main.repTree, "Header only"));
+			Assert.Same(main, viewer.MdiParent);
+			Stimulsoft.Report.Render.StiPreviewControl preview = UiThread.Field<Stimulsoft.Report.Render.StiPreviewControl>(viewer, "stiPreview");
+			Assert.Contains("Visits", preview.PreviewText);
+			main.Dispose();
+		}
+
+		private static void MethodInfoCall(FormOrganize f, string method, int id, string file)
+		{
+			string def = (string)typeof(FormOrganize).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(f, new object[] { id });
+			Assert.NotEqual("", def);
+			using (StreamWriter w = new StreamWriter(file, false, Encoding.Unicode))
+				w.Write(def);
+		}
+
+		[Fact]
+		public void AccessBitsGateWhatTheUserIsOffered()
+		{
+			Scalar("INSERT INTO Users (UserName, Password, Status, ReportManagerAccess, RmpAccess) VALUES ('clerk', 'pw', 1, 1, 5)");
+			Scalar("INSERT INTO Users (UserName, Password, Status, ReportManagerAccess, RmpAccess) VALUES ('nurse', 'pw', 1, 0, 15)");
+			Assert.True(Settings.Login("clerk", "pw"));
+			Assert.True(Settings.Access_ReportBuilder);
+			Assert.False(Settings.Access_ImportExport);
+			Assert.True(Settings.Access_OrganizeRep);
+			Assert.False(Settings.Access_AccessControl);
+			MainForm main = new MainForm();
+			Assert.False(UiThread.Field<ToolStripMenuItem>(main, "miImport").Enabled);
+			Assert.True(UiThread.Field<ToolStripMenuItem>(main, "miBuilder").Enabled);
+			main.Dispose();
+
+			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.OK))
+			{
+				Assert.False(Settings.Login("nurse", "pw"));
+				Assert.Equal(new[] { "This user does not have permissions to aceess Report Manager!" }, boxes.Seen);
+			}
+			Assert.True(Settings.Login("admin", "admin"));
+		}
+	}
+}
