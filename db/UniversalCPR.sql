@@ -117,7 +117,7 @@ GO
 
 CREATE TABLE InvoiceItemDetails (
 	InvoiceID float NOT NULL,
-	aItemAmount float NULL
+	aItemAmount money NULL
 )
 GO
 
@@ -190,5 +190,23 @@ GO
 INSERT INTO Users (UserName, Password, Status, ReportManagerAccess, RmpAccess) VALUES ('admin', 'admin', 1, 1, 15)
 GO
 
-INSERT INTO RM_Category (CategoryName, CategoryDescription) VALUES ('General', 'General reports')
+INSERT INTO RM_Category (CategoryName, CategoryDescription) VALUES ('General', 'General reports');
+GO
+
+-- What the Report Builder offers: clients, their cases, the cases' invoices and the invoices'
+-- items, each linked to the object above it.
+INSERT INTO RM_Objects (ParentID, ObjectName, ParentName, Title, LinkType, LinkExpression) VALUES (NULL, 'Client', NULL, 'Clients', NULL, NULL);
+INSERT INTO RM_Objects (ParentID, ObjectName, ParentName, Title, LinkType, LinkExpression) VALUES (1, 'Client_Case', 'Client', 'Cases', 1, 'Client_Case.client_id = Client.client_id');
+INSERT INTO RM_Objects (ParentID, ObjectName, ParentName, Title, LinkType, LinkExpression) VALUES (2, 'InvoceGeneralInfo', 'Client_Case', 'Invoices', 1, 'InvoceGeneralInfo.CaseID = Client_Case.CaseID');
+INSERT INTO RM_Objects (ParentID, ObjectName, ParentName, Title, LinkType, LinkExpression) VALUES (3, 'InvoiceItemDetails', 'InvoceGeneralInfo', 'Invoice items', 2, 'InvoiceItemDetails.InvoiceID = InvoceGeneralInfo.InvoiceID');
+GO
+
+INSERT INTO RM_Fields (ObjectName, FieldName, Title, CanGroup, CanSort) VALUES ('Client', 'last_name', 'Last name', 1, 1);
+INSERT INTO RM_Fields (ObjectName, FieldName, Title, CanGroup, CanSort) VALUES ('Client', 'first_name', 'First name', 1, 1);
+INSERT INTO RM_Fields (ObjectName, FieldName, Title, CanGroup, CanSort) VALUES ('Client_Case', 'CaseID', 'Case', 1, 1);
+INSERT INTO RM_Fields (ObjectName, FieldName, Title, CanGroup, CanSort) VALUES ('InvoceGeneralInfo', 'MVATotal', 'Invoice total', 0, 1);
+INSERT INTO RM_Fields (ObjectName, FieldName, Title, CanGroup, CanSort) VALUES ('InvoiceItemDetails', 'aItemAmount', 'Item amount', 0, 1);
+GO
+
+INSERT INTO RM_Parameters (ObjectName, FieldName, ParamPrompt, ParamOperator, ParamSQL) VALUES ('Client', 'last_name', 'Client last name', '=', 'SELECT DISTINCT last_name AS PValue FROM Client ORDER BY last_name');
 GO

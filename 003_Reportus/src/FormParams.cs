@@ -50,7 +50,8 @@ namespace Reportus
 					((StiDateTimePickerControl)target).Value = ((DateTimePicker)c).Value;
 				else if (c is ComboBox && target is StiComboBoxControl)
 				{
-					((StiComboBoxControl)target).Text = c.Text;
+					// a combo box left off stands for no value: its parameter expression reads "NULL"
+					((StiComboBoxControl)target).Text = c.Enabled ? c.Text : "NULL";
 					((StiComboBoxControl)target).SelectedItem = ((ComboBox)c).SelectedValue ?? (c.Text == "" ? null : c.Text);
 				}
 				else if (c is TextBox && target is StiTextBoxControl)

@@ -209,6 +209,9 @@ namespace SqlServerStandIn
 				case "sp_who2":
 					Who2();
 					return;
+				case "sp_help":
+					Help(values.Count > 0 ? Convert.ToString(values[0]) : null);
+					return;
 				default:
 					throw new ProcedureException(2812, "Could not find stored procedure '" + name + "'.");
 			}
@@ -229,6 +232,37 @@ namespace SqlServerStandIn
 					s.ProgramName, spid, "0" });
 			}
 			Send(cols, rows);
+		}
+
+		/// <summary>sp_help @objname: the object, then its columns (Column_name, Type, Length, Prec, Scale, Nullable).</summary>
+		private void Help(string name)
+		{
+			var columns = new List<object[]>();
+			string kind = null;
+			using (SqliteCommand cmd = session.Connection.CreateCommand())
+			{
+				cmd.CommandText = "SELECT type FROM sqlite_master WHERE name = @n COLLATE NOCASE";
+				cmd.Parameters.AddWithValue("@n", name ?? "");
+				kind = cmd.ExecuteScalar() as string;
+				if (kind == null)
+					throw new ProcedureException(15009, "The object '" + name + "' does not exist in database '" + session.Database + "' or is invalid for this operation.");
+				cmd.CommandText = "SELECT name, type, \"notnull\" FROM pragma_table_info(@n)";
+				using (SqliteDataReader r = cmd.ExecuteReader())
+					while (r.Read())
+					{
+						string decl = r.GetString(1).ToLowerInvariant();
+						var m = Regex.Match(decl, @"^\s*(\w+)\s*(?:\(\s*(\w+)\s*(?:,\s*(\d+))?\s*\))?");
+						string type = m.Groups[1].Value == "integer" ? "int" : m.Groups[1].Value;
+						string length = m.Groups[2].Success ? m.Groups[2].Value : "";
+						columns.Add(new object[] { r.GetString(0), type, "no", length, "", m.Groups[3].Success ? m.Groups[3].Value : "",
+							r.GetInt64(2) == 0 ? "yes" : "no", "no", "no", TSql.StringTypes.Contains(type) ? "SQL_Latin1_General_CP1_CI_AS" : null });
+					}
+			}
+			string[] first = { "Name", "Owner", "Type", "Created_datetime" };
+			Send(first.Select(n => new Column { Name = n, Type = ColType.NVarChar }).ToList(),
+				new List<object[]> { new object[] { name, "dbo", kind == "view" ? "view" : "user table", Dates.Format(DateTime.Now) } });
+			string[] names = { "Column_name", "Type", "Computed", "Length", "Prec", "Scale", "Nullable", "TrimTrailingBlanks", "FixedLenNullInSource", "Collation" };
+			Send(names.Select(n => new Column { Name = n, Type = ColType.NVarChar }).ToList(), columns);
 		}
 
 		private object Scalar(string sql, Dictionary<string, object> args)

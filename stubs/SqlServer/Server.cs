@@ -90,7 +90,12 @@ namespace SqlServerStandIn
 					var ex = new Executor(this, session, null, false);
 					ex.Run(batch.ToString(), new Dictionary<string, object>());
 					if (ex.LastError != null)
+					{
+						session.Connection.Dispose();
+						SqliteConnection.ClearAllPools();
+						File.Delete(FileOf(name));
 						throw new InvalidOperationException(script + ": " + ex.LastError);
+					}
 					batch.Clear();
 				}
 				else

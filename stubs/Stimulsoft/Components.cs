@@ -313,7 +313,14 @@ namespace Stimulsoft.Report.Components.TextFormats
 		{
 			if (value == null || value is DBNull || Convert.ToString(value) == "")
 				return "";
-			return Convert.ToDecimal(value).ToString("C2", System.Globalization.CultureInfo.CurrentCulture);
+			System.Globalization.NumberFormatInfo nf = System.Globalization.CultureInfo.CurrentCulture.NumberFormat;
+			if (nf.CurrencySymbol == "\u00A4")
+			{
+				// the invariant culture has no currency of its own: dollars
+				nf = (System.Globalization.NumberFormatInfo)nf.Clone();
+				nf.CurrencySymbol = "$";
+			}
+			return Convert.ToDecimal(value).ToString("C2", nf);
 		}
 	}
 }

@@ -60,22 +60,96 @@ namespace Stimulsoft.Report
 			return null;
 		}
 
-		private static readonly Regex IifRx = new Regex(@"^IIF\(!(\w+)\.Enabled,\s*System\.DBNull\.Value,\s*(\w+)\.(Text|SelectedItem|Value\.ToString\(""([^""]*)""\))\)$");
-
 		/// <summary>A parameter's value from its expression over the dialog's controls.</summary>
 		public object ParameterValue(StiDataParameter p)
 		{
 			if (p.ParameterValue != null)
 				return p.ParameterValue;
-			Match m = IifRx.Match(p.Expression ?? "");
-			if (!m.Success)
+			if (string.IsNullOrEmpty(p.Expression))
 				return DBNull.Value;
-			StiComponent c = FindControl(m.Groups[2].Value);
-			if (c == null || !c.Enabled)
+			object v = Eval(p.Expression);
+			return v ?? DBNull.Value;
+		}
+
+		/// <summary>The arguments of a call, split at its top-level commas.</summary>
+		private static List<string> SplitTop(string s, char separator)
+		{
+			List<string> parts = new List<string>();
+			int depth = 0, start = 0;
+			bool quoted = false;
+			for (int i = 0; i < s.Length; i++)
+			{
+				char c = s[i];
+				if (c == '"' && (i == 0 || s[i - 1] != '\\')) quoted = !quoted;
+				if (quoted) continue;
+				if (c == '(') depth++;
+				else if (c == ')') depth--;
+				else if (c == separator && depth == 0)
+				{
+					parts.Add(s.Substring(start, i - start).Trim());
+					start = i + 1;
+				}
+			}
+			parts.Add(s.Substring(start).Trim());
+			return parts;
+		}
+
+		private static readonly Regex MemberRx = new Regex(@"^(\w+)\.(Text|SelectedItem|Enabled|Checked|Visible)$");
+		private static readonly Regex DateRx = new Regex(@"^(\w+)\.Value\.ToString\(""([^""]*)""\)$");
+
+		/// <summary>
+		/// The expressions 003 writes over the dialog's controls: IIF(cond, a, b), !, ==, +,
+		/// "strings", System.DBNull.Value and a control's Text, SelectedItem, Enabled, Checked,
+		/// Visible or Value.ToString("format").
+		/// </summary>
+		public object Eval(string e)
+		{
+			e = e.Trim();
+			List<string> sum = SplitTop(e, '+');
+			if (sum.Count > 1)
+				return string.Concat(sum.Select(t => Convert.ToString(Eval(t), CultureInfo.InvariantCulture)));
+			if (e.StartsWith("!"))
+				return !Truth(Eval(e.Substring(1)));
+			int eq = e.IndexOf("==", StringComparison.Ordinal);
+			if (eq > 0 && SplitTop(e, '=').Count > 1)
+				return Equals(Convert.ToString(Eval(e.Substring(0, eq))), Convert.ToString(Eval(e.Substring(eq + 2))));
+			if (e.StartsWith("IIF(", StringComparison.OrdinalIgnoreCase) && e.EndsWith(")"))
+			{
+				List<string> args = SplitTop(e.Substring(4, e.Length - 5), ',');
+				return Truth(Eval(args[0])) ? Eval(args[1]) : Eval(args[2]);
+			}
+			if (e.StartsWith("(") && e.EndsWith(")"))
+				return Eval(e.Substring(1, e.Length - 2));
+			if (e.StartsWith("\"") && e.EndsWith("\"") && e.Length >= 2)
+				return Regex.Unescape(e.Substring(1, e.Length - 2));
+			if (e == "System.DBNull.Value")
 				return DBNull.Value;
-			if (m.Groups[3].Value == "Text") return ((StiReportControl)c).Text;
-			if (m.Groups[3].Value == "SelectedItem") return ((StiComboBoxControl)c).SelectedItem ?? (object)DBNull.Value;
-			return ((StiDateTimePickerControl)c).Value.ToString(m.Groups[4].Value, CultureInfo.InvariantCulture);
+			Match d = DateRx.Match(e);
+			if (d.Success)
+			{
+				StiDateTimePickerControl c = FindControl(d.Groups[1].Value) as StiDateTimePickerControl;
+				return c == null ? (object)DBNull.Value : c.Value.ToString(d.Groups[2].Value, CultureInfo.InvariantCulture);
+			}
+			Match m = MemberRx.Match(e);
+			if (m.Success)
+			{
+				StiComponent c = FindControl(m.Groups[1].Value);
+				StiForm form = c == null ? Pages.Items.OfType<StiForm>().FirstOrDefault(f => f.Name == m.Groups[1].Value) : null;
+				switch (m.Groups[2].Value)
+				{
+					case "Visible": return form != null ? form.Visible : c != null && c.Enabled;
+					case "Enabled": return c != null && c.Enabled;
+					case "Checked": return c is StiCheckBoxControl && ((StiCheckBoxControl)c).Checked;
+					case "SelectedItem": return c is StiComboBoxControl ? ((StiComboBoxControl)c).SelectedItem ?? DBNull.Value : DBNull.Value;
+					default: return c is StiReportControl ? ((StiReportControl)c).Text : "";
+				}
+			}
+			return e;
+		}
+
+		private static bool Truth(object v)
+		{
+			return v is bool && (bool)v;
 		}
 
 		private DataTable Fill(StiSqlSource s)
@@ -138,7 +212,8 @@ namespace Stimulsoft.Report
 				if (e == "Time") return DateTime.Now.ToString("g", CultureInfo.CurrentCulture);
 				if (e == "PageNofM") return "Page " + page + " of " + pages;
 				if (e == "PageNumber") return page.ToString();
-				return "";
+				try { return Convert.ToString(Eval(e), CultureInfo.CurrentCulture); }
+				catch (Exception) { return ""; }
 			});
 		}
 

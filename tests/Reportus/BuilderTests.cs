@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Reportus;
+using Tests.StandIns;
+using Xunit;
+
+namespace Tests.Reportus
+{
+	/// <summary>The Report Builder wizard, from the database's metadata to the report it shows.</summary>
+	[Collection("SqlServer")]
+	public class BuilderTests
+	{
+		private readonly SqlServerFixture sql;
+
+		public BuilderTests(SqlServerFixture sql)
+		{
+			this.sql = sql;
+			Settings.BuildConnectionString(sql.Server, "UniversalCPR");
+			Assert.True(Settings.Login("admin", "admin"));
+		}
+
+		private void Exec(string text)
+		{
+			using (SqlConnection c = new SqlConnection(sql.ConnectionString()))
+			{
+				c.Open();
+				new SqlCommand(text, c).ExecuteNonQuery();
+			}
+		}
+
+		/// <summary>Answers each field dialog by checking the wanted fields of its object.</summary>
+		private static Thread AnswerFieldDialogs(Dictionary<string, string[]> wanted, Func<bool> done)
+		{
+			Thread t = new Thread(() =>
+			{
+				while (!done())
+				{
+					FormSelectFields f = Application.OpenForms.Cast<Form>().OfType<FormSelectFields>().FirstOrDefault(x => x.Visible);
+					if (f == null) { Thread.Sleep(100); continue; }
+					UiThread.On(f, () =>
+					{
+						string obj = f.SelectedFields.Keys.Cast<string>().Single();
+						for (int i = 0; i < f.lbFields.Items.Count; i++)
+							f.lbFields.SetItemChecked(i, wanted[obj].Contains(f.lbFields.Items[i].ToString()));
+						UiThread.Field<Button>(f, "btnOK").PerformClick();
+					});
+					Thread.Sleep(300);
+				}
+			}) { IsBackground = true };
+			t.Start();
+			return t;
+		}
+
+		private static void Check(ReportBuilderForm b, string title)
+		{
+			TreeView tv = UiThread.Field<TreeView>(b, "tvObjects");
+			TreeNode node = tv.Nodes.Cast<TreeNode>().SelectMany(All).First(n => n.Text == title);
+			node.Checked = true;
+		}
+
+		private static IEnumerable<TreeNode> All(TreeNode n)
+		{
+			yield return n;
+			foreach (TreeNode c in n.Nodes)
+				foreach (TreeNode d in All(c))
+					yield return d;
+		}
+
+		private static void Pick(ReportBuilderForm b, string combo, string dataField)
+		{
+			ComboBox cb = UiThread.Field<ComboBox>(b, combo);
+			cb.SelectedItem = cb.Items.Cast<QueryBuilder.Field>().First(f => f.DataField == dataField);
+		}
+
+		[Fact]
+		public void WizardBuildsAGroupedTotalledReportForAParameter()
+		{
+			Exec("INSERT Client VALUES (7101, 'Doe', 'Jane'); INSERT Client VALUES (7102, 'Roe', 'Rick');"
+				+ "INSERT Client_Case VALUES ('CA-1', 7101); INSERT Client_Case VALUES ('CA-2', 7101); INSERT Client_Case VALUES ('CR-1', 7102);"
+				+ "INSERT InvoceGeneralInfo VALUES (8101, 'CA-1', 0); INSERT InvoceGeneralInfo VALUES (8102, 'CA-2', 0); INSERT InvoceGeneralInfo VALUES (8103, 'CR-1', 0);"
+				+ "INSERT InvoiceItemDetails VALUES (8101, 100); INSERT InvoiceItemDetails VALUES (8101, 25.5); INSERT InvoiceItemDetails VALUES (8102, 40); INSERT InvoiceItemDetails VALUES (8103, 999)");
+			MainForm main = new MainForm();
+			main.Show();
+			ReportBuilderForm b = main.OpenReportBuilder();
+			Application.DoEvents();
+			bool picked = false;
+			AnswerFieldDialogs(new Dictionary<string, string[]>
+			{
+				{ "Client", new[] { "last_name" } }, { "Client_Case", new[] { "CaseID" } },
+				{ "InvoceGeneralInfo", new string[0] }, { "InvoiceItemDetails", new[] { "aItemAmount" } },
+			}, () => picked);
+			Check(b, "Clients");
+			Check(b, "Cases");
+			Check(b, "Invoices");
+			Check(b, "Invoice items");
+			picked = true;
+
+			UiThread.Call(b, "tabTotals_Enter", null, EventArgs.Empty);
+			UiThread.Call(b, "tabWiz_Enter", null, EventArgs.Empty);
+			Pick(b, "cbSort1", "CaseID");
+			UiThread.Field<ComboBox>(b, "cbOrder1").SelectedIndex = 1;
+			Pick(b, "cbGroup1", "CaseID");
+			Pick(b, "cbFieldPar", "last_name");
+			UiThread.Call(b, "btnAddParam_Click", null, EventArgs.Empty);
+			UiThread.Call(b, "button1_Click_1", null, EventArgs.Empty);
+			TabControl tabs = UiThread.Field<TabControl>(b, "tabWiz");
+			tabs.SelectedIndex = tabs.TabCount - 1;
+
+			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.OK))
+			{
+				UiThread.Call(b, "btnNext_Click", null, EventArgs.Empty);
+				Assert.Equal(new[] { "Please enter Report name" }, boxes.Seen);
+			}
+
+			Thread prompt = new Thread(() =>
+			{
+				FormParams p = UiThread.WaitFor<FormParams>();
+				while (p.Visible)
+				{
+					UiThread.On(p, () =>
+					{
+						ComboBox name = p.Controls.OfType<ComboBox>().Single();
+						name.Enabled = true;
+						name.SelectedIndex = name.FindStringExact("Doe");
+						UiThread.Call(p, "btnOK_Click", null, EventArgs.Empty);
+						p.DialogResult = DialogResult.OK;
+					});
+					Thread.Sleep(500);
+				}
+			}) { IsBackground = true };
+			prompt.Start();
+			UiThread.Field<TextBox>(b, "tbHeader").Text = "Items by case";
+			UiThread.Call(b, "btnNext_Click", null, EventArgs.Empty);
+			prompt.Join(30000);
+
+			FormStimulViewer viewer = main.MdiChildren.OfType<FormStimulViewer>().Single();
+			string text = UiThread.Field<Stimulsoft.Report.Render.StiPreviewControl>(viewer, "stiPreview").PreviewText;
+			string[] lines = text.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			Assert.Contains("Items by case", text);
+			Assert.DoesNotContain("CR-1", text);
+			// sorted descending by case, grouped by case, each group totalled, then the grand total
+			int ca2 = Array.FindIndex(lines, l => l.StartsWith("CA-2"));
+			int ca1 = Array.FindIndex(lines, l => l.StartsWith("CA-1"));
+			Assert.True(ca2 >= 0 && ca1 > ca2, text);
+			Assert.Contains(lines, l => l.Contains("125.50"));
+			Assert.Contains(lines, l => l.Contains("40.00"));
+			Assert.Contains(lines, l => l.Contains("165.50"));
+			main.Dispose();
+		}
+	}
+}
