@@ -23,8 +23,8 @@ namespace DataGrid
 		{
 			public ColumnDetailsDataTable() : base("ColumnDetails")
 			{
-				Columns.Add("Field", typeof(string));
 				Columns.Add("Title", typeof(string));
+				Columns.Add("Field", typeof(string));
 				Columns.Add("IsForPrint", typeof(bool));
 				Columns.Add("IsForScreen", typeof(bool));
 				Columns.Add("ControlName", typeof(string));
@@ -41,11 +41,11 @@ namespace DataGrid
 				return (ColumnDetailsRow)NewRow();
 			}
 
-			public ColumnDetailsRow AddColumnDetailsRow(string field, string title, bool isForPrint, bool isForScreen,
+			public ColumnDetailsRow AddColumnDetailsRow(string title, string field, bool isForPrint, bool isForScreen,
 				string controlName, int columnID, double width, bool showInGrandTotal, bool showInGroupTotal, bool canGroup, bool canSort)
 			{
 				ColumnDetailsRow row = NewColumnDetailsRow();
-				row.ItemArray = new object[] { field, title, isForPrint, isForScreen, controlName, columnID, width,
+				row.ItemArray = new object[] { title, field, isForPrint, isForScreen, controlName, columnID, width,
 					showInGrandTotal, showInGroupTotal, canGroup, canSort };
 				Rows.Add(row);
 				return row;

@@ -119,17 +119,19 @@ namespace Tests.Reportus
 			Thread prompt = new Thread(() =>
 			{
 				FormParams p = UiThread.WaitFor<FormParams>();
-				while (p.Visible)
+				Thread.Sleep(300);
+				UiThread.On(p, () =>
 				{
-					UiThread.On(p, () =>
-					{
-						ComboBox name = p.Controls.OfType<ComboBox>().Single();
-						name.Enabled = true;
-						name.SelectedIndex = name.FindStringExact("Doe");
-						UiThread.Call(p, "btnOK_Click", null, EventArgs.Empty);
-						p.DialogResult = DialogResult.OK;
-					});
+					ComboBox name = p.Controls.OfType<ComboBox>().Single();
+					name.SelectedIndex = name.FindStringExact("Doe");
+					UiThread.Call(p, "btnOK_Click", null, EventArgs.Empty);
+					p.DialogResult = DialogResult.OK;
+				});
+				for (int i = 0; i < 20 && p.Visible; i++)
+				{
 					Thread.Sleep(500);
+					if (p.Visible)
+						UiThread.On(p, () => p.DialogResult = DialogResult.OK);
 				}
 			}) { IsBackground = true };
 			prompt.Start();

@@ -1,0 +1,203 @@
+using System;
+using System.Data.SqlClient;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using DataGrid;
+using Reportus;
+using Stimulsoft.Report;
+using Stimulsoft.Report.Dictionary;
+using Tests.StandIns;
+using Xunit;
+
+namespace Tests.Reportus
+{
+	/// <summary>The report viewer: parameters, refresh, save, customize; and the report's definition rules.</summary>
+	[Collection("SqlServer")]
+	public class ViewerTests
+	{
+		private readonly SqlServerFixture sql;
+
+		public ViewerTests(SqlServerFixture sql)
+		{
+			this.sql = sql;
+			Settings.BuildConnectionString(sql.Server, "UniversalCPR");
+			Assert.True(Settings.Login("admin", "admin"));
+			if (Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Client WHERE client_id = 7301")) == 0)
+				Scalar("INSERT Client VALUES (7301, 'Vance', 'Val'); INSERT Client VALUES (7302, 'Wolfe', 'Wes');"
+					+ "INSERT Client_Case VALUES ('VA-1', 7301); INSERT Client_Case VALUES ('WO-1', 7302);");
+		}
+
+		private object Scalar(string text, params object[] args)
+		{
+			using (SqlConnection c = new SqlConnection(sql.ConnectionString()))
+			{
+				c.Open();
+				SqlCommand cmd = new SqlCommand(text, c);
+				for (int i = 0; i < args.Length; i++)
+					cmd.Parameters.AddWithValue("@p" + i, args[i]);
+				return cmd.ExecuteScalar();
+			}
+		}
+
+		/// <summary>Clients and their cases, a blank-able parameter on the client's last name, as the builder makes it.</summary>
+		private static StimulReport Build(QueryBuilder qb)
+		{
+			foreach (string o in new[] { "Client", "Client_Case" })
+				qb.AddObject(Settings.MetaData.Tables["ObjectsTree"].Select("ObjectName='" + o + "'").First());
+			qb.AddField("Client", "last_name", "varchar");
+			qb.AddField("Client_Case", "CaseID", "varchar");
+			qb.Parameters.Add(new QueryBuilder.Parameter { Name = "last_name", ObjectName = "Client", Type = "varchar", Operator = "=", Prompt = "Client",
+				Sql = "SELECT DISTINCT last_name AS PValue FROM Client", AllowNull = true });
+			StimulReport rep = new StimulReport();
+			rep.CreateHeader("Cases");
+			rep.CreateBody(Settings.MetaData, qb, "None", new ReportBase.TableStyle(Color.SkyBlue, Color.White, Color.AliceBlue, Color.White, true, true, false, true));
+			rep.CreatePageHeader();
+			rep.CreatePageFooter();
+			return rep;
+		}
+
+		private int Store(StimulReport rep, string name, bool predefined)
+		{
+			int id = Convert.ToInt32(Scalar("INSERT INTO RM_Report (CategoryID, ReportName, IsPredefined, Version) VALUES (1, @p0, @p1, '1.1'); SELECT @@IDENTITY", name, predefined));
+			rep.ReportID = id;
+			rep.Save();
+			return id;
+		}
+
+		/// <summary>Answers the parameter prompt: the client's name, or the box left off.</summary>
+		private static Thread Prompt(string name)
+		{
+			Thread t = new Thread(() =>
+			{
+				FormParams p = UiThread.WaitFor<FormParams>();
+				Thread.Sleep(300);
+				UiThread.On(p, () =>
+				{
+					CheckBox use = p.Controls.OfType<CheckBox>().Single();
+					if (use.Checked != (name != null))
+						UiThread.Call(use, "OnClick", EventArgs.Empty);   // the user's click
+					ComboBox box = p.Controls.OfType<ComboBox>().Single();
+					if (name != null)
+						box.SelectedIndex = box.FindStringExact(name);
+					UiThread.Call(p, "btnOK_Click", null, EventArgs.Empty);
+					p.DialogResult = DialogResult.OK;
+				});
+				for (int i = 0; i < 20 && p.Visible; i++)
+				{
+					Thread.Sleep(500);
+					if (p.Visible)
+						UiThread.On(p, () => p.DialogResult = DialogResult.OK);
+				}
+			}) { IsBackground = true };
+			t.Start();
+			return t;
+		}
+
+		private static string Shown(FormStimulViewer viewer)
+		{
+			return UiThread.Field<Stimulsoft.Report.Render.StiPreviewControl>(viewer, "stiPreview").PreviewText;
+		}
+
+		[Fact]
+		public void StoredReportAsksItsParameterAndRefreshAsksAgain()
+		{
+			int id = Store(Build(new QueryBuilder()), "Cases by client", false);
+			MainForm main = new MainForm();
+			main.Show();
+			Thread prompt = Prompt("Vance");
+			FormStimulViewer viewer = main.OpenReport(main.repTree.Nodes.Find("Cases by client", true).Single());
+			prompt.Join();
+			Assert.Contains("VA-1", Shown(viewer));
+			Assert.DoesNotContain("WO-1", Shown(viewer));
+
+			prompt = Prompt(null);
+			UiThread.Call(viewer, "toolStripButton2_Click", null, EventArgs.Empty);
+			prompt.Join();
+			Assert.Contains("VA-1", Shown(viewer));
+			Assert.Contains("WO-1", Shown(viewer));
+			main.Dispose();
+		}
+
+		[Fact]
+		public void SavedReportReloadsTheSameContent()
+		{
+			StimulReport rep = Build(new QueryBuilder());
+			int id = Store(rep, "Saved cases", false);
+			string saved = rep.Report.SavePackedReportToString();
+			Assert.Equal(saved, Scalar("SELECT Content FROM RM_Report WHERE ReportID = @p0", id));
+
+			StimulReport reloaded = new StimulReport(new StiReport(), "", id);
+			Assert.Equal(saved, reloaded.Report.SavePackedReportToString());
+		}
+
+		[Fact]
+		public void NewReportIsSavedThroughNewReportAndAppearsInTheExplorer()
+		{
+			MainForm main = new MainForm();
+			main.Show();
+			Thread prompt = Prompt(null);
+			FormStimulViewer viewer = new FormStimulViewer(Build(new QueryBuilder()), "Fresh report");
+			prompt.Join();
+			viewer.MdiParent = main;
+			viewer.Show();
+			Thread organize = new Thread(() =>
+			{
+				FormOrganize f = UiThread.WaitFor<FormOrganize>();
+				UiThread.On(f, () =>
+				{
+					TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
+					tv.SelectedNode = tv.Nodes.Find("General", false)[0];
+					UiThread.Field<Button>(f, "btnSave").PerformClick();
+				});
+			}) { IsBackground = true };
+			organize.Start();
+			UiThread.Call(viewer, "saveToolStripButton_Click", null, EventArgs.Empty);
+			organize.Join();
+
+			object content = Scalar("SELECT Content FROM RM_Report WHERE ReportName = 'Fresh report'");
+			Assert.Contains("Cases", (string)content);
+			Assert.Contains("Fresh report", main.repTree.Nodes.Find("General", false)[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+			main.Dispose();
+		}
+
+		[Fact]
+		public void CustomizeChangesTheRenderedColumnsAndTheSavedReportKeepsThem()
+		{
+			StimulReport rep = Build(new QueryBuilder());
+			int id = Store(rep, "Customized cases", false);
+			rep.Report.Dictionary.DataSources["dsMain"].Parameters[0].ParameterValue = DBNull.Value;
+			using (CustomizeForm f = new CustomizeForm(rep))
+			{
+				dsMeta.ColumnDetailsRow caseColumn = rep.ColumnDetails.Rows.Cast<dsMeta.ColumnDetailsRow>().Single(r => r.Field == "CaseID");
+				dsMeta.ColumnDetailsRow nameColumn = rep.ColumnDetails.Rows.Cast<dsMeta.ColumnDetailsRow>().Single(r => r.Field == "last_name");
+				caseColumn.IsForPrint = false;
+				nameColumn.Title = "Client name";
+				UiThread.Call(f, "btnOK_Click", null, EventArgs.Empty);
+			}
+			rep.Report.Render();
+			string shown = rep.Report.RenderedText();
+			Assert.Contains("Client name", shown);
+			Assert.DoesNotContain("VA-1", shown);
+			Assert.Contains("Vance", shown);
+
+			rep.Save();
+			StimulReport reloaded = new StimulReport(new StiReport(), "", id);
+			reloaded.ParseDefinition();
+			Assert.Equal(new[] { "Client name" }, reloaded.ColumnDetails.Rows.Cast<dsMeta.ColumnDetailsRow>().Where(r => r.IsForPrint).Select(r => r.Title));
+		}
+
+		[Fact]
+		public void ParseQueryReadsBackWhatCreateBodyWrote()
+		{
+			QueryBuilder qb = new QueryBuilder();
+			StimulReport rep = Build(qb);
+			QueryBuilder read = new StimulReport { Report = rep.Report }.ParseQuery();
+			Assert.Equal(qb.Fields.Cast<QueryBuilder.Field>().Select(f => f.ObjName + "." + f.DataField),
+				read.Fields.Cast<QueryBuilder.Field>().Select(f => f.ObjName + "." + f.DataField));
+			Assert.Equal(new[] { "Client", "Client_Case" }, read.Objects.Cast<System.Data.DataRow>().Select(o => o["ObjectName"].ToString()));
+			Assert.Equal(new[] { "varchar", "varchar" }, read.Fields.Cast<QueryBuilder.Field>().Select(f => f.Type));
+		}
+	}
+}
