@@ -189,6 +189,89 @@ namespace Tests.Reportus
 		}
 
 		[Fact]
+		public void Version10ReportIsUpgradedOnceWhenOpened()
+		{
+			StimulReport rep = Build(new QueryBuilder());
+			StiSqlSource main = (StiSqlSource)rep.Report.Dictionary.DataSources["dsMain"];
+			// the SQL of a version 1.0 report: the column compared as it is
+			main.SqlCommand = main.SqlCommand.Replace("ISNULL(Client.[last_name], '999999999')", "Client.[last_name]");
+			rep.Version = "1.0";
+			int id = Store(rep, "Old cases", false);
+
+			MainForm form = new MainForm();
+			form.Show();
+			Thread prompt = Prompt(null);
+			FormStimulViewer viewer = form.OpenReport(form.repTree.Nodes.Find("Old cases", true).Single());
+			prompt.Join();
+
+			Assert.Equal("1.1", Scalar("SELECT Version FROM RM_Report WHERE ReportID = @p0", id));
+			string stored = (string)Scalar("SELECT Content FROM RM_Report WHERE ReportID = @p0", id);
+			Assert.Contains("ISNULL(Client.[last_name], '9999999999') = CASE WHEN @Param1 IS NULL THEN ISNULL(Client.[last_name], '9999999999')", stored);
+			Assert.Contains("VA-1", Shown(viewer));
+			form.Dispose();
+		}
+
+		[Fact]
+		public void LayoutEditorOnAPredefinedReportOpensACopy()
+		{
+			Store(Build(new QueryBuilder()), "Standard cases", true);
+			MainForm main = new MainForm();
+			main.Show();
+			Thread prompt = Prompt(null);
+			FormStimulViewer viewer = main.OpenReport(main.repTree.Nodes.Find("Standard cases", true).Single());
+			prompt.Join();
+			Thread organize = new Thread(() =>
+			{
+				FormOrganize f = UiThread.WaitFor<FormOrganize>();
+				UiThread.On(f, () =>
+				{
+					TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
+					tv.SelectedNode = tv.Nodes.Find("General", false)[0];
+					UiThread.Field<Button>(f, "btnSave").PerformClick();
+				});
+			}) { IsBackground = true };
+			organize.Start();
+			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.Yes))
+			{
+				UiThread.Call(viewer, "layoutEditorToolStripMenuItem_Click", null, EventArgs.Empty);
+				organize.Join();
+				Assert.StartsWith("This report cannot be modified through Layout Designer!", boxes.Seen[0]);
+			}
+
+			Assert.Equal(false, Scalar("SELECT IsPredefined FROM RM_Report WHERE ReportName = 'Standard cases copy'"));
+			Assert.Equal(true, Scalar("SELECT IsPredefined FROM RM_Report WHERE ReportName = 'Standard cases'"));
+			Assert.Single(main.MdiChildren.OfType<FormStimulEditor>());
+			Assert.Empty(main.MdiChildren.OfType<FormStimulViewer>());
+			main.Dispose();
+		}
+
+		[Fact]
+		public void ClosingAChangedReportAsksToSave()
+		{
+			Store(Build(new QueryBuilder()), "Changing cases", false);
+			MainForm main = new MainForm();
+			main.Show();
+			Thread prompt = Prompt(null);
+			FormStimulViewer viewer = main.OpenReport(main.repTree.Nodes.Find("Changing cases", true).Single());
+			prompt.Join();
+			// what Customize or Page Setup leave behind
+			typeof(FormStimulViewer).GetField("wasChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(viewer, true);
+
+			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.Cancel))
+			{
+				viewer.Close();
+				Assert.Equal(new[] { "This report has been changed.\nDo you want to save these changes?" }, boxes.Seen);
+				Assert.False(viewer.IsDisposed);
+			}
+			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.No))
+			{
+				viewer.Close();
+				Assert.True(viewer.IsDisposed);
+			}
+			main.Dispose();
+		}
+
+		[Fact]
 		public void ParseQueryReadsBackWhatCreateBodyWrote()
 		{
 			QueryBuilder qb = new QueryBuilder();
