@@ -265,7 +265,7 @@ namespace Stimulsoft.Report
 				string last = null;
 				List<DataRow> group = new List<DataRow>();
 				DataRow previous = null;
-				foreach (DataRow row in data[dataBand.DataSourceName].Rows)
+				foreach (DataRow row in Sorted(data[dataBand.DataSourceName], dataBand.Sort))
 				{
 					if (groupHeader != null)
 					{
@@ -306,6 +306,20 @@ namespace Stimulsoft.Report
 			}
 			if (Rendered != null)
 				Rendered(this, EventArgs.Empty);
+		}
+
+		/// <summary>The rows in the data band's order: Sort holds pairs of direction (ASC or DESC) and column.</summary>
+		private static IEnumerable<DataRow> Sorted(DataTable t, string[] sort)
+		{
+			List<string> keys = new List<string>();
+			for (int i = 0; sort != null && i + 1 < sort.Length; i += 2)
+				if (t.Columns.Contains(sort[i + 1]))
+					keys.Add("[" + sort[i + 1] + "] " + (sort[i].Equals("DESC", StringComparison.OrdinalIgnoreCase) ? "DESC" : "ASC"));
+			if (keys.Count == 0)
+				return t.Rows.Cast<DataRow>();
+			DataView v = new DataView(t);
+			v.Sort = string.Join(", ", keys);
+			return v.Cast<DataRowView>().Select(r => r.Row).ToList();
 		}
 
 		/// <summary>The rendered pages as plain text, a line per band line.</summary>

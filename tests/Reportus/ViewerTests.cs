@@ -174,18 +174,30 @@ namespace Tests.Reportus
 				dsMeta.ColumnDetailsRow nameColumn = rep.ColumnDetails.Rows.Cast<dsMeta.ColumnDetailsRow>().Single(r => r.Field == "last_name");
 				caseColumn.IsForPrint = false;
 				nameColumn.Title = "Client name";
+				UiThread.Field<ComboBox>(f, "cbGroupBy").SelectedValue = "last_name";
+				UiThread.Field<ComboBox>(f, "cbSort1").SelectedIndex = 1;
+				UiThread.Field<ComboBox>(f, "cbOrder1").SelectedIndex = 1;
+				// the font dialog's choice for the header
+				rep.HeaderFont = new Font(FontFamily.GenericSerif, 21);
+				typeof(CustomizeForm).GetField("HeaderFontChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).SetValue(f, true);
 				UiThread.Call(f, "btnOK_Click", null, EventArgs.Empty);
 			}
 			rep.Report.Render();
 			string shown = rep.Report.RenderedText();
 			Assert.Contains("Client name", shown);
 			Assert.DoesNotContain("VA-1", shown);
-			Assert.Contains("Vance", shown);
+			// grouped by client, sorted descending: Wolfe's group before Vance's
+			string[] lines = shown.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			int wolfe = Array.IndexOf(lines, "Wolfe"), vance = Array.IndexOf(lines, "Vance");
+			Assert.True(wolfe >= 0 && vance > wolfe, shown);
 
 			rep.Save();
 			StimulReport reloaded = new StimulReport(new StiReport(), "", id);
 			reloaded.ParseDefinition();
 			Assert.Equal(new[] { "Client name" }, reloaded.ColumnDetails.Rows.Cast<dsMeta.ColumnDetailsRow>().Where(r => r.IsForPrint).Select(r => r.Title));
+			Assert.Equal("last_name", reloaded.GroupBy);
+			Assert.Equal(new[] { "DESC", "last_name" }, reloaded.OrderBy);
+			Assert.Equal(21, reloaded.HeaderFont.Size);
 		}
 
 		[Fact]
