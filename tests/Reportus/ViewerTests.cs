@@ -95,6 +95,23 @@ namespace Tests.Reportus
 			return t;
 		}
 
+		/// <summary>Answers FormOrganize's New Report: the General group, the name it offers.</summary>
+		private static Thread SaveIntoGeneral()
+		{
+			Thread t = new Thread(() =>
+			{
+				FormOrganize f = UiThread.WaitFor<FormOrganize>();
+				UiThread.On(f, () =>
+				{
+					TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
+					tv.SelectedNode = tv.Nodes.Find("General", false)[0];
+					UiThread.Field<Button>(f, "btnSave").PerformClick();
+				});
+			}) { IsBackground = true };
+			t.Start();
+			return t;
+		}
+
 		private static string Shown(FormStimulViewer viewer)
 		{
 			return UiThread.Field<Stimulsoft.Report.Render.StiPreviewControl>(viewer, "stiPreview").PreviewText;
@@ -142,17 +159,7 @@ namespace Tests.Reportus
 			prompt.Join();
 			viewer.MdiParent = main;
 			viewer.Show();
-			Thread organize = new Thread(() =>
-			{
-				FormOrganize f = UiThread.WaitFor<FormOrganize>();
-				UiThread.On(f, () =>
-				{
-					TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
-					tv.SelectedNode = tv.Nodes.Find("General", false)[0];
-					UiThread.Field<Button>(f, "btnSave").PerformClick();
-				});
-			}) { IsBackground = true };
-			organize.Start();
+			Thread organize = SaveIntoGeneral();
 			UiThread.Call(viewer, "saveToolStripButton_Click", null, EventArgs.Empty);
 			organize.Join();
 
@@ -232,17 +239,7 @@ namespace Tests.Reportus
 			Thread prompt = Prompt(null);
 			FormStimulViewer viewer = main.OpenReport(main.repTree.Nodes.Find("Standard cases", true).Single());
 			prompt.Join();
-			Thread organize = new Thread(() =>
-			{
-				FormOrganize f = UiThread.WaitFor<FormOrganize>();
-				UiThread.On(f, () =>
-				{
-					TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
-					tv.SelectedNode = tv.Nodes.Find("General", false)[0];
-					UiThread.Field<Button>(f, "btnSave").PerformClick();
-				});
-			}) { IsBackground = true };
-			organize.Start();
+			Thread organize = SaveIntoGeneral();
 			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.Yes))
 			{
 				UiThread.Call(viewer, "layoutEditorToolStripMenuItem_Click", null, EventArgs.Empty);
