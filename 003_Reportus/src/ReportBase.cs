@@ -21,7 +21,6 @@ namespace Reportus
 			public Color OddRowColor;
 			public Color LinesColor;
 			public bool DrawBorder;
-			private bool[] parts;
 
 			public TableStyle(Color backColor, Color evenRowColor, Color oddRowColor, Color linesColor,
 				bool drawBorder, bool drawHeader, bool drawGroups, bool drawFooter)
@@ -31,7 +30,6 @@ namespace Reportus
 				OddRowColor = oddRowColor;
 				LinesColor = linesColor;
 				DrawBorder = drawBorder;
-				parts = new[] { drawHeader, drawGroups, drawFooter };
 			}
 		}
 

@@ -102,7 +102,7 @@ IEnumerable<XmlElement> Documents(string facility)
 	return state.DocumentElement!.ChildNodes.Cast<XmlElement>().Where(d => d.GetAttribute("FacilityID") == facility);
 }
 
-XmlElement? Find(string facility, string number)
+XmlElement Find(string facility, string number)
 {
 	return Documents(facility).FirstOrDefault(d => d.GetAttribute("HCAI_Document_Number") == number);
 }

@@ -103,24 +103,6 @@ namespace SqlServerStandIn
 			string second = words.Count > 1 ? words[1].Text.ToUpperInvariant() : "";
 			switch (first)
 			{
-				case "SET":
-					Done(0, 0, 0);
-					return;
-				case "USE":
-					Use(words[1].Text);
-					Done(0, 0, 0);
-					return;
-				case "PRINT":
-					Info(Convert.ToString(Scalar("SELECT " + TSql.Rewrite(stmt.Skip(stmt.IndexOf(words[1])).ToList()), args), CultureInfo.InvariantCulture));
-					Done(0, 0, 0);
-					return;
-				case "BEGIN": case "COMMIT": case "ROLLBACK":
-					if (second == "TRAN" || second == "TRANSACTION" || second == "")
-					{
-						Query(first == "BEGIN" ? "BEGIN" : first, args, 0);
-						return;
-					}
-					break;
 				case "CREATE":
 					if (second == "DATABASE")
 					{
@@ -144,17 +126,6 @@ namespace SqlServerStandIn
 			}
 			int cmd = first == "INSERT" ? 0xC3 : first == "DELETE" ? 0xC4 : first == "UPDATE" ? 0xC5 : first == "SELECT" ? 0xC1 : 0;
 			Query(TSql.Rewrite(stmt), args, cmd);
-		}
-
-		private void Use(string db)
-		{
-			if (server.FindDatabase(db) == null)
-				throw new ProcedureException(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
-			string old = session.Database;
-			session.Connection.Dispose();
-			session.Database = server.DatabaseName(db);
-			session.Connection = server.Open(session.Database, session);
-			w?.EnvChange(1, session.Database, old);
 		}
 
 		/// <summary>EXEC name [@p =] value, ...: the arguments evaluated, then the procedure called.</summary>

@@ -110,17 +110,6 @@ namespace SqlServerStandIn
 				len = Math.Min(len, s.Length - start + 1);
 				return s.Substring(0, start - 1) + Str(a[3]) + s.Substring(start - 1 + len);
 			});
-			c.CreateFunction("tsql_charindex", (object[] a) =>
-			{
-				if (IsNull(a[0]) || IsNull(a[1])) return Null;
-				int start = a.Length > 2 ? Math.Max(1, Convert.ToInt32(a[2])) : 1;
-				string s = Str(a[1]);
-				if (start > s.Length) return (object)0L;
-				return (object)(long)(s.IndexOf(Str(a[0]), start - 1, StringComparison.OrdinalIgnoreCase) + 1);
-			});
-			c.CreateFunction("tsql_year", (object[] a) => Dates.TryParse(a[0], out DateTime d) ? (object)(long)d.Year : Null);
-			c.CreateFunction("tsql_month", (object[] a) => Dates.TryParse(a[0], out DateTime d) ? (object)(long)d.Month : Null);
-			c.CreateFunction("tsql_day", (object[] a) => Dates.TryParse(a[0], out DateTime d) ? (object)(long)d.Day : Null);
 			c.CreateFunction("tsql_convert", (object[] a) => ConvertTo((string)a[0], a[1], a.Length > 2 && !IsNull(a[2]) ? Convert.ToInt32(a[2]) : 0));
 			c.CreateFunction("tsql_datediff", (object[] a) =>
 			{
@@ -131,22 +120,6 @@ namespace SqlServerStandIn
 			{
 				if (IsNull(a[1]) || !Dates.TryParse(a[2], out DateTime d)) return Null;
 				return Dates.Format(DateAdd(((string)a[0]).ToLowerInvariant(), Convert.ToInt32(a[1]), d));
-			});
-			c.CreateFunction("tsql_datepart", (object[] a) =>
-			{
-				if (!Dates.TryParse(a[1], out DateTime d)) return Null;
-				switch (((string)a[0]).ToLowerInvariant())
-				{
-					case "year": case "yy": case "yyyy": return (object)(long)d.Year;
-					case "month": case "mm": case "m": return (object)(long)d.Month;
-					case "day": case "dd": case "d": return (object)(long)d.Day;
-					case "hour": case "hh": return (object)(long)d.Hour;
-					case "minute": case "mi": case "n": return (object)(long)d.Minute;
-					case "second": case "ss": case "s": return (object)(long)d.Second;
-					case "weekday": case "dw": return (object)(long)((int)d.DayOfWeek + 1);
-					case "dayofyear": case "dy": case "y": return (object)(long)d.DayOfYear;
-					default: return Null;
-				}
 			});
 		}
 

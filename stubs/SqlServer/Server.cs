@@ -55,7 +55,6 @@ namespace SqlServerStandIn
 			{
 				c.CreateFunction("tsql_spid", () => (long)session.Spid);
 				c.CreateFunction("tsql_host_name", () => session.HostName);
-				c.CreateFunction("tsql_db_name", () => session.Database);
 			}
 			return c;
 		}

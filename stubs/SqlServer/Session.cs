@@ -36,7 +36,6 @@ namespace SqlServerStandIn
 						case 0x01: SqlBatch(msg); break;
 						case 0x03: Rpc(msg); break;
 						case 0x06: w.Done(0xFD, TdsWriter.DoneAttn, 0, 0); w.Flush(); break;
-						case 0x0E: w.Done(0xFD, 0, 0, 0); w.Flush(); break;
 						default: Console.Error.WriteLine("unhandled packet type " + r.Type); break;
 					}
 				}

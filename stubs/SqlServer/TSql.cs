@@ -160,16 +160,14 @@ namespace SqlServerStandIn
 		private static readonly Dictionary<string, string> Renamed = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
 		{
 			{ "ISNULL", "ifnull" }, { "LEN", "tsql_len" }, { "LEFT", "tsql_left" }, { "RIGHT", "tsql_right" },
-			{ "GETDATE", "tsql_getdate" }, { "STUFF", "tsql_stuff" }, { "SUBSTRING", "substr" },
-			{ "CHARINDEX", "tsql_charindex" }, { "YEAR", "tsql_year" }, { "MONTH", "tsql_month" }, { "DAY", "tsql_day" },
-			{ "SCOPE_IDENTITY", "last_insert_rowid" }, { "HOST_NAME", "tsql_host_name" }, { "DB_NAME", "tsql_db_name" },
+			{ "GETDATE", "tsql_getdate" }, { "STUFF", "tsql_stuff" }, { "HOST_NAME", "tsql_host_name" },
 			{ "DB_ID", "tsql_db_id" }, { "SERVERPROPERTY", "tsql_serverproperty" },
 		};
 
 		/// <summary>Functions whose first argument is a type or date part name, handed on as a string.</summary>
 		private static readonly Dictionary<string, string> NamedFirst = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
 		{
-			{ "CONVERT", "tsql_convert" }, { "DATEDIFF", "tsql_datediff" }, { "DATEADD", "tsql_dateadd" }, { "DATEPART", "tsql_datepart" },
+			{ "CONVERT", "tsql_convert" }, { "DATEDIFF", "tsql_datediff" }, { "DATEADD", "tsql_dateadd" },
 		};
 
 		public static readonly HashSet<string> StringTypes = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
@@ -245,8 +243,6 @@ namespace SqlServerStandIn
 				if (t.Kind == Tk.Word && t.Text.StartsWith("@@"))
 				{
 					if (t.Is("@@IDENTITY")) t.Text = "last_insert_rowid()";
-					else if (t.Is("@@ROWCOUNT")) t.Text = "changes()";
-					else if (t.Is("@@VERSION")) t.Text = "'Microsoft SQL Server " + Server.Version + "'";
 					else if (t.Is("@@SPID")) t.Text = "tsql_spid()";
 					continue;
 				}

@@ -258,8 +258,6 @@ namespace Stimulsoft.Report.Components
 		public StiHorAlignment HorAlignment { get; set; }
 		public StiVertAlignment VertAlignment { get; set; }
 		public string DataColumn { get; set; }
-		public bool Stretch { get; set; }
-		public bool AspectRatio { get; set; }
 
 		public StiImage()
 		{

@@ -23,15 +23,6 @@ namespace Tests.Reportus
 			Assert.True(Settings.Login("admin", "admin"));
 		}
 
-		private void Exec(string text)
-		{
-			using (SqlConnection c = new SqlConnection(sql.ConnectionString()))
-			{
-				c.Open();
-				new SqlCommand(text, c).ExecuteNonQuery();
-			}
-		}
-
 		/// <summary>Answers each field dialog by checking the wanted fields of its object.</summary>
 		private static Thread AnswerFieldDialogs(Dictionary<string, string[]> wanted, Func<bool> done)
 		{
@@ -79,7 +70,7 @@ namespace Tests.Reportus
 		[Fact]
 		public void WizardBuildsAGroupedTotalledReportForAParameter()
 		{
-			Exec("INSERT Client VALUES (7101, 'Doe', 'Jane'); INSERT Client VALUES (7102, 'Roe', 'Rick');"
+			sql.Scalar("INSERT Client VALUES (7101, 'Doe', 'Jane'); INSERT Client VALUES (7102, 'Roe', 'Rick');"
 				+ "INSERT Client_Case VALUES ('CA-1', 7101); INSERT Client_Case VALUES ('CA-2', 7101); INSERT Client_Case VALUES ('CR-1', 7102);"
 				+ "INSERT InvoceGeneralInfo VALUES (8101, 'CA-1', 0); INSERT InvoceGeneralInfo VALUES (8102, 'CA-2', 0); INSERT InvoceGeneralInfo VALUES (8103, 'CR-1', 0);"
 				+ "INSERT InvoiceItemDetails VALUES (8101, 100); INSERT InvoiceItemDetails VALUES (8101, 25.5); INSERT InvoiceItemDetails VALUES (8102, 40); INSERT InvoiceItemDetails VALUES (8103, 999)");
@@ -116,25 +107,7 @@ namespace Tests.Reportus
 				Assert.Equal(new[] { "Please enter Report name" }, boxes.Seen);
 			}
 
-			Thread prompt = new Thread(() =>
-			{
-				FormParams p = UiThread.WaitFor<FormParams>();
-				Thread.Sleep(300);
-				UiThread.On(p, () =>
-				{
-					ComboBox name = p.Controls.OfType<ComboBox>().Single();
-					name.SelectedIndex = name.FindStringExact("Doe");
-					UiThread.Call(p, "btnOK_Click", null, EventArgs.Empty);
-					p.DialogResult = DialogResult.OK;
-				});
-				for (int i = 0; i < 20 && p.Visible; i++)
-				{
-					Thread.Sleep(500);
-					if (p.Visible)
-						UiThread.On(p, () => p.DialogResult = DialogResult.OK);
-				}
-			}) { IsBackground = true };
-			prompt.Start();
+			Thread prompt = Dialogs.Prompt("Doe");
 			UiThread.Field<TextBox>(b, "tbHeader").Text = "Items by case";
 			UiThread.Call(b, "btnNext_Click", null, EventArgs.Empty);
 			prompt.Join(30000);

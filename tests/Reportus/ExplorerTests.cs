@@ -23,15 +23,6 @@ namespace Tests.Reportus
 			this.sql = sql;
 		}
 
-		private object Scalar(string text)
-		{
-			using (SqlConnection c = new SqlConnection(sql.ConnectionString()))
-			{
-				c.Open();
-				return new SqlCommand(text, c).ExecuteScalar();
-			}
-		}
-
 		private static void RunMain(params string[] args)
 		{
 			MethodInfo main = typeof(StimulReport).Assembly.GetType("Reportus.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);

@@ -26,26 +26,14 @@ namespace Tests.Reportus
 			Settings.BuildConnectionString(sql.Server, "UniversalCPR");
 		}
 
-		private object Scalar(string text, params object[] args)
-		{
-			using (SqlConnection c = new SqlConnection(sql.ConnectionString()))
-			{
-				c.Open();
-				SqlCommand cmd = new SqlCommand(text, c);
-				for (int i = 0; i < args.Length; i++)
-					cmd.Parameters.AddWithValue("@p" + i, args[i]);
-				return cmd.ExecuteScalar();
-			}
-		}
-
 		private int Category(string name)
 		{
-			return Convert.ToInt32(Scalar("INSERT INTO RM_Category (CategoryName) VALUES (@p0); SELECT @@IDENTITY", name));
+			return Convert.ToInt32(sql.Scalar("INSERT INTO RM_Category (CategoryName) VALUES (@p0); SELECT @@IDENTITY", name));
 		}
 
 		private int Report(int category, string name, string content)
 		{
-			return Convert.ToInt32(Scalar("INSERT INTO RM_Report (CategoryID, ReportName, ReportDescription, IsPredefined, Content, Version) "
+			return Convert.ToInt32(sql.Scalar("INSERT INTO RM_Report (CategoryID, ReportName, ReportDescription, IsPredefined, Content, Version) "
 				+ "VALUES (@p0, @p1, 'old', 0, @p2, '1.1'); SELECT @@IDENTITY", category, name, content ?? (object)DBNull.Value));
 		}
 
@@ -70,31 +58,31 @@ namespace Tests.Reportus
 
 				UiThread.Call(f, "tvReports_AfterLabelEdit", tv, new NodeLabelEditEventArgs(report, "Monthly Totals"));
 				UiThread.Call(f, "tvReports_AfterLabelEdit", tv, new NodeLabelEditEventArgs(group, "Accounts"));
-				Assert.Equal("Monthly Totals", Scalar("SELECT ReportName FROM RM_Report WHERE ReportID = @p0", monthly));
-				Assert.Equal("Accounts", Scalar("SELECT CategoryName FROM RM_Category WHERE CategoryID = @p0", billing));
+				Assert.Equal("Monthly Totals", sql.Scalar("SELECT ReportName FROM RM_Report WHERE ReportID = @p0", monthly));
+				Assert.Equal("Accounts", sql.Scalar("SELECT CategoryName FROM RM_Category WHERE CategoryID = @p0", billing));
 
 				UiThread.Call(f, "btnNewGrp_Click", null, EventArgs.Empty);
 				TreeNode archive = tv.SelectedNode;
 				UiThread.Call(f, "tvReports_AfterLabelEdit", tv, new NodeLabelEditEventArgs(archive, "Archive"));
-				int archiveID = Convert.ToInt32(Scalar("SELECT CategoryID FROM RM_Category WHERE CategoryName = 'Archive'"));
+				int archiveID = Convert.ToInt32(sql.Scalar("SELECT CategoryID FROM RM_Category WHERE CategoryName = 'Archive'"));
 
 				// drag the report onto the new group
 				typeof(FormOrganize).GetField("sourceNode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(f, report);
 				Point drop = tv.PointToScreen(new Point(archive.Bounds.X + 2, archive.Bounds.Y + 2));
 				UiThread.Call(f, "tvReports_DragDrop", tv, new DragEventArgs(new DataObject(DataFormats.Text, "x"), 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move));
-				Assert.Equal(archiveID, Convert.ToInt32(Scalar("SELECT CategoryID FROM RM_Report WHERE ReportID = @p0", monthly)));
+				Assert.Equal(archiveID, Convert.ToInt32(sql.Scalar("SELECT CategoryID FROM RM_Report WHERE ReportID = @p0", monthly)));
 
 				TreeNode moved = archive.Nodes[0];
 				tv.SelectedNode = moved;
 				UiThread.Field<TextBox>(f, "tbDescr").Text = "Totals by month";
 				UiThread.Call(f, "tbDescr_Leave", null, EventArgs.Empty);
-				Assert.Equal("Totals by month", Scalar("SELECT ReportDescription FROM RM_Report WHERE ReportID = @p0", monthly));
+				Assert.Equal("Totals by month", sql.Scalar("SELECT ReportDescription FROM RM_Report WHERE ReportID = @p0", monthly));
 
 				UiThread.Call(f, "btnDelete_Click", null, EventArgs.Empty);
-				Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM RM_Report WHERE ReportID = @p0", monthly)));
+				Assert.Equal(0, Convert.ToInt32(sql.Scalar("SELECT COUNT(*) FROM RM_Report WHERE ReportID = @p0", monthly)));
 				tv.SelectedNode = archive;
 				UiThread.Call(f, "btnDelete_Click", null, EventArgs.Empty);
-				Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM RM_Category WHERE CategoryID = @p0", archiveID)));
+				Assert.Equal(0, Convert.ToInt32(sql.Scalar("SELECT COUNT(*) FROM RM_Category WHERE CategoryID = @p0", archiveID)));
 				Assert.Equal(2, boxes.Seen.Count);
 			}
 			main.Dispose();
@@ -119,7 +107,7 @@ namespace Tests.Reportus
 		public void ExportThenImportGivesTheSameContent()
 		{
 			string content = Content();
-			int general = Convert.ToInt32(Scalar("SELECT CategoryID FROM RM_Category WHERE CategoryName = 'General'"));
+			int general = Convert.ToInt32(sql.Scalar("SELECT CategoryID FROM RM_Category WHERE CategoryName = 'General'"));
 			int id = Report(general, "Visits", content);
 			MainForm main = new MainForm();
 			string file = Path.Combine(Path.GetTempPath(), "visits-" + Guid.NewGuid().ToString("N") + ".rex");
@@ -129,22 +117,11 @@ namespace Tests.Reportus
 				MethodInfoCall(export, "getReportDefinition", id, file);
 			}
 
-			Thread driver = new Thread(() =>
-			{
-				FormOrganize import = UiThread.WaitFor<FormOrganize>();
-				UiThread.On(import, () =>
-				{
-					TreeView tv = UiThread.Field<TreeView>(import, "tvReports");
-					tv.SelectedNode = tv.Nodes.Find("General", false)[0];
-					UiThread.Field<TextBox>(import, "tbRepName").Text = "Visits again";
-					UiThread.Field<Button>(import, "btnSave").PerformClick();
-				});
-			});
-			driver.Start();
+			Thread driver = Dialogs.SaveIntoGeneral("Visits again");
 			main.ImportReport(file);
 			driver.Join();
 
-			Assert.Equal(content, Scalar("SELECT Content FROM RM_Report WHERE ReportName = 'Visits again'"));
+			Assert.Equal(content, sql.Scalar("SELECT Content FROM RM_Report WHERE ReportName = 'Visits again'"));
 			Assert.Contains("Visits again", main.repTree.Nodes.Find("General", false)[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
 			main.Dispose();
 			File.Delete(file);
@@ -153,7 +130,7 @@ namespace Tests.Reportus
 		[Fact]
 		public void OpeningAReportShowsItInAViewer()
 		{
-			int general = Convert.ToInt32(Scalar("SELECT CategoryID FROM RM_Category WHERE CategoryName = 'General'"));
+			int general = Convert.ToInt32(sql.Scalar("SELECT CategoryID FROM RM_Category WHERE CategoryName = 'General'"));
 			Report(general, "Header only", Content());
 			MainForm main = new MainForm();
 			main.Show();
@@ -175,8 +152,8 @@ namespace Tests.Reportus
 		[Fact]
 		public void AccessBitsGateWhatTheUserIsOffered()
 		{
-			Scalar("INSERT INTO Users (UserName, Password, Status, ReportManagerAccess, RmpAccess) VALUES ('clerk', 'pw', 1, 1, 5)");
-			Scalar("INSERT INTO Users (UserName, Password, Status, ReportManagerAccess, RmpAccess) VALUES ('nurse', 'pw', 1, 0, 15)");
+			sql.Scalar("INSERT INTO Users (UserName, Password, Status, ReportManagerAccess, RmpAccess) VALUES ('clerk', 'pw', 1, 1, 5)");
+			sql.Scalar("INSERT INTO Users (UserName, Password, Status, ReportManagerAccess, RmpAccess) VALUES ('nurse', 'pw', 1, 0, 15)");
 			Assert.True(Settings.Login("clerk", "pw"));
 			Assert.True(Settings.Access_ReportBuilder);
 			Assert.False(Settings.Access_ImportExport);

@@ -24,21 +24,9 @@ namespace Tests.Reportus
 			this.sql = sql;
 			Settings.BuildConnectionString(sql.Server, "UniversalCPR");
 			Assert.True(Settings.Login("admin", "admin"));
-			if (Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Client WHERE client_id = 7301")) == 0)
-				Scalar("INSERT Client VALUES (7301, 'Vance', 'Val'); INSERT Client VALUES (7302, 'Wolfe', 'Wes');"
+			if (Convert.ToInt32(sql.Scalar("SELECT COUNT(*) FROM Client WHERE client_id = 7301")) == 0)
+				sql.Scalar("INSERT Client VALUES (7301, 'Vance', 'Val'); INSERT Client VALUES (7302, 'Wolfe', 'Wes');"
 					+ "INSERT Client_Case VALUES ('VA-1', 7301); INSERT Client_Case VALUES ('WO-1', 7302);");
-		}
-
-		private object Scalar(string text, params object[] args)
-		{
-			using (SqlConnection c = new SqlConnection(sql.ConnectionString()))
-			{
-				c.Open();
-				SqlCommand cmd = new SqlCommand(text, c);
-				for (int i = 0; i < args.Length; i++)
-					cmd.Parameters.AddWithValue("@p" + i, args[i]);
-				return cmd.ExecuteScalar();
-			}
 		}
 
 		/// <summary>Clients and their cases, a blank-able parameter on the client's last name, as the builder makes it.</summary>
@@ -60,56 +48,10 @@ namespace Tests.Reportus
 
 		private int Store(StimulReport rep, string name, bool predefined)
 		{
-			int id = Convert.ToInt32(Scalar("INSERT INTO RM_Report (CategoryID, ReportName, IsPredefined, Version) VALUES (1, @p0, @p1, '1.1'); SELECT @@IDENTITY", name, predefined));
+			int id = Convert.ToInt32(sql.Scalar("INSERT INTO RM_Report (CategoryID, ReportName, IsPredefined, Version) VALUES (1, @p0, @p1, '1.1'); SELECT @@IDENTITY", name, predefined));
 			rep.ReportID = id;
 			rep.Save();
 			return id;
-		}
-
-		/// <summary>Answers the parameter prompt: the client's name, or the box left off.</summary>
-		private static Thread Prompt(string name)
-		{
-			Thread t = new Thread(() =>
-			{
-				FormParams p = UiThread.WaitFor<FormParams>();
-				Thread.Sleep(300);
-				UiThread.On(p, () =>
-				{
-					CheckBox use = p.Controls.OfType<CheckBox>().Single();
-					if (use.Checked != (name != null))
-						UiThread.Call(use, "OnClick", EventArgs.Empty);   // the user's click
-					ComboBox box = p.Controls.OfType<ComboBox>().Single();
-					if (name != null)
-						box.SelectedIndex = box.FindStringExact(name);
-					UiThread.Call(p, "btnOK_Click", null, EventArgs.Empty);
-					p.DialogResult = DialogResult.OK;
-				});
-				for (int i = 0; i < 20 && p.Visible; i++)
-				{
-					Thread.Sleep(500);
-					if (p.Visible)
-						UiThread.On(p, () => p.DialogResult = DialogResult.OK);
-				}
-			}) { IsBackground = true };
-			t.Start();
-			return t;
-		}
-
-		/// <summary>Answers FormOrganize's New Report: the General group, the name it offers.</summary>
-		private static Thread SaveIntoGeneral()
-		{
-			Thread t = new Thread(() =>
-			{
-				FormOrganize f = UiThread.WaitFor<FormOrganize>();
-				UiThread.On(f, () =>
-				{
-					TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
-					tv.SelectedNode = tv.Nodes.Find("General", false)[0];
-					UiThread.Field<Button>(f, "btnSave").PerformClick();
-				});
-			}) { IsBackground = true };
-			t.Start();
-			return t;
 		}
 
 		private static string Shown(FormStimulViewer viewer)
@@ -123,13 +65,13 @@ namespace Tests.Reportus
 			int id = Store(Build(new QueryBuilder()), "Cases by client", false);
 			MainForm main = new MainForm();
 			main.Show();
-			Thread prompt = Prompt("Vance");
+			Thread prompt = Dialogs.Prompt("Vance");
 			FormStimulViewer viewer = main.OpenReport(main.repTree.Nodes.Find("Cases by client", true).Single());
 			prompt.Join();
 			Assert.Contains("VA-1", Shown(viewer));
 			Assert.DoesNotContain("WO-1", Shown(viewer));
 
-			prompt = Prompt(null);
+			prompt = Dialogs.Prompt(null);
 			UiThread.Call(viewer, "toolStripButton2_Click", null, EventArgs.Empty);
 			prompt.Join();
 			Assert.Contains("VA-1", Shown(viewer));
@@ -143,7 +85,7 @@ namespace Tests.Reportus
 			StimulReport rep = Build(new QueryBuilder());
 			int id = Store(rep, "Saved cases", false);
 			string saved = rep.Report.SavePackedReportToString();
-			Assert.Equal(saved, Scalar("SELECT Content FROM RM_Report WHERE ReportID = @p0", id));
+			Assert.Equal(saved, sql.Scalar("SELECT Content FROM RM_Report WHERE ReportID = @p0", id));
 
 			StimulReport reloaded = new StimulReport(new StiReport(), "", id);
 			Assert.Equal(saved, reloaded.Report.SavePackedReportToString());
@@ -154,16 +96,16 @@ namespace Tests.Reportus
 		{
 			MainForm main = new MainForm();
 			main.Show();
-			Thread prompt = Prompt(null);
+			Thread prompt = Dialogs.Prompt(null);
 			FormStimulViewer viewer = new FormStimulViewer(Build(new QueryBuilder()), "Fresh report");
 			prompt.Join();
 			viewer.MdiParent = main;
 			viewer.Show();
-			Thread organize = SaveIntoGeneral();
+			Thread organize = Dialogs.SaveIntoGeneral(null);
 			UiThread.Call(viewer, "saveToolStripButton_Click", null, EventArgs.Empty);
 			organize.Join();
 
-			object content = Scalar("SELECT Content FROM RM_Report WHERE ReportName = 'Fresh report'");
+			object content = sql.Scalar("SELECT Content FROM RM_Report WHERE ReportName = 'Fresh report'");
 			Assert.Contains("Cases", (string)content);
 			Assert.Contains("Fresh report", main.repTree.Nodes.Find("General", false)[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
 			main.Dispose();
@@ -219,12 +161,12 @@ namespace Tests.Reportus
 
 			MainForm form = new MainForm();
 			form.Show();
-			Thread prompt = Prompt(null);
+			Thread prompt = Dialogs.Prompt(null);
 			FormStimulViewer viewer = form.OpenReport(form.repTree.Nodes.Find("Old cases", true).Single());
 			prompt.Join();
 
-			Assert.Equal("1.1", Scalar("SELECT Version FROM RM_Report WHERE ReportID = @p0", id));
-			string stored = (string)Scalar("SELECT Content FROM RM_Report WHERE ReportID = @p0", id);
+			Assert.Equal("1.1", sql.Scalar("SELECT Version FROM RM_Report WHERE ReportID = @p0", id));
+			string stored = (string)sql.Scalar("SELECT Content FROM RM_Report WHERE ReportID = @p0", id);
 			Assert.Contains("ISNULL(Client.[last_name], '9999999999') = CASE WHEN @Param1 IS NULL THEN ISNULL(Client.[last_name], '9999999999')", stored);
 			Assert.Contains("VA-1", Shown(viewer));
 			form.Dispose();
@@ -236,10 +178,10 @@ namespace Tests.Reportus
 			Store(Build(new QueryBuilder()), "Standard cases", true);
 			MainForm main = new MainForm();
 			main.Show();
-			Thread prompt = Prompt(null);
+			Thread prompt = Dialogs.Prompt(null);
 			FormStimulViewer viewer = main.OpenReport(main.repTree.Nodes.Find("Standard cases", true).Single());
 			prompt.Join();
-			Thread organize = SaveIntoGeneral();
+			Thread organize = Dialogs.SaveIntoGeneral(null);
 			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.Yes))
 			{
 				UiThread.Call(viewer, "layoutEditorToolStripMenuItem_Click", null, EventArgs.Empty);
@@ -247,8 +189,8 @@ namespace Tests.Reportus
 				Assert.StartsWith("This report cannot be modified through Layout Designer!", boxes.Seen[0]);
 			}
 
-			Assert.Equal(false, Scalar("SELECT IsPredefined FROM RM_Report WHERE ReportName = 'Standard cases copy'"));
-			Assert.Equal(true, Scalar("SELECT IsPredefined FROM RM_Report WHERE ReportName = 'Standard cases'"));
+			Assert.Equal(false, sql.Scalar("SELECT IsPredefined FROM RM_Report WHERE ReportName = 'Standard cases copy'"));
+			Assert.Equal(true, sql.Scalar("SELECT IsPredefined FROM RM_Report WHERE ReportName = 'Standard cases'"));
 			Assert.Single(main.MdiChildren.OfType<FormStimulEditor>());
 			Assert.Empty(main.MdiChildren.OfType<FormStimulViewer>());
 			main.Dispose();
@@ -260,7 +202,7 @@ namespace Tests.Reportus
 			Store(Build(new QueryBuilder()), "Changing cases", false);
 			MainForm main = new MainForm();
 			main.Show();
-			Thread prompt = Prompt(null);
+			Thread prompt = Dialogs.Prompt(null);
 			FormStimulViewer viewer = main.OpenReport(main.repTree.Nodes.Find("Changing cases", true).Single());
 			prompt.Join();
 			// what Customize or Page Setup leave behind

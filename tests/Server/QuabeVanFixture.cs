@@ -83,11 +83,7 @@ namespace Tests.Server
 
 		public object Scalar(string sql)
 		{
-			using (SqlConnection c = new SqlConnection(Sql.ConnectionString()))
-			{
-				c.Open();
-				return new SqlCommand(sql, c).ExecuteScalar();
-			}
+			return Sql.Scalar(sql);
 		}
 
 		public void Dispose()

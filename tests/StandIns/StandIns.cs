@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -85,6 +86,19 @@ namespace Tests.StandIns
 		public string ConnectionString(string database = "UniversalCPR")
 		{
 			return "Server=" + Server + ";Database=" + database + ";User ID=sa;Password=sa";
+		}
+
+		/// <summary>The first value the SQL gives on UniversalCPR; args are @p0, @p1...</summary>
+		public object Scalar(string text, params object[] args)
+		{
+			using (SqlConnection c = new SqlConnection(ConnectionString()))
+			using (SqlCommand cmd = new SqlCommand(text, c))
+			{
+				c.Open();
+				for (int i = 0; i < args.Length; i++)
+					cmd.Parameters.AddWithValue("@p" + i, args[i]);
+				return cmd.ExecuteScalar();
+			}
 		}
 
 		public void Dispose()

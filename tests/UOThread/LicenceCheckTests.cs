@@ -43,16 +43,6 @@ namespace Tests.UOThread
 			File.Delete("UOThread.log");
 		}
 
-		private object Scalar(string query)
-		{
-			using (SqlConnection c = new SqlConnection(sql.ConnectionString()))
-			{
-				c.Open();
-				using (SqlCommand cmd = new SqlCommand(query, c))
-					return cmd.ExecuteScalar();
-			}
-		}
-
 		/// <summary>
 		/// Runs Program.Main as the program does, in an application domain of its own (its web
 		/// service client changes the domain's configuration system under Mono); returns the
@@ -105,18 +95,18 @@ namespace Tests.UOThread
 		[Fact]
 		public void RefusedCheckStoresWhatCameBackAndBlocks()
 		{
-			Scalar("UPDATE Business_Center SET UZ = '', WebID = NULL");
+			sql.Scalar("UPDATE Business_Center SET UZ = '', WebID = NULL");
 
 			string splash = RunMain(sql.Server + ";0;UniversalCPR");
 
 			Assert.Equal("The maximum number of licensed users has been reached!", splash);
 			// the refusal's limit of 0, stored encrypted
-			string uz = (string)Scalar("SELECT UZ FROM Business_Center");
+			string uz = (string)sql.Scalar("SELECT UZ FROM Business_Center");
 			Assert.Equal("0", global::UOThread.RijndaelSimple.Decrypt(uz, "PASSPHRASE", "SALT_VALUE", "SHA1", 2, "INIT_VECTOR_0000", 256));
-			Assert.True(Guid.TryParse((string)Scalar("SELECT WebID FROM Business_Center"), out Guid webId));
+			Assert.True(Guid.TryParse((string)sql.Scalar("SELECT WebID FROM Business_Center"), out Guid webId));
 			// no new date came back: the expired licence stays as it was
-			Assert.Equal("AKBZAKBZCYAKCYAK", Scalar("SELECT EZ FROM Business_Center"));
-			Assert.Equal("01010101010101010101", Scalar("SELECT LZ FROM Business_Center"));
+			Assert.Equal("AKBZAKBZCYAKCYAK", sql.Scalar("SELECT EZ FROM Business_Center"));
+			Assert.Equal("01010101010101010101", sql.Scalar("SELECT LZ FROM Business_Center"));
 		}
 
 		[Fact]
