@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests.Backup
 {
 	[Collection("SqlServer")]
-	public class RestoreWizardTests
+	public class RestoreWizardTests : UiTests
 	{
 		private readonly SqlServerFixture sql;
 		private readonly string server = Environment.MachineName + "\\SQLEXPRESS";

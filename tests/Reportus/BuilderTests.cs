@@ -12,7 +12,7 @@ namespace Tests.Reportus
 {
 	/// <summary>The Report Builder wizard, from the database's metadata to the report it shows.</summary>
 	[Collection("SqlServer")]
-	public class BuilderTests
+	public class BuilderTests : UiTests
 	{
 		private readonly SqlServerFixture sql;
 
@@ -30,7 +30,7 @@ namespace Tests.Reportus
 			{
 				while (!done())
 				{
-					FormSelectFields f = Application.OpenForms.Cast<Form>().OfType<FormSelectFields>().FirstOrDefault(x => x.Visible);
+					FormSelectFields f = UiThread.OpenForms().OfType<FormSelectFields>().FirstOrDefault(x => x.Visible);
 					if (f == null) { Thread.Sleep(100); continue; }
 					UiThread.On(f, () =>
 					{

@@ -14,7 +14,7 @@ namespace Tests.Reportus
 {
 	/// <summary>Reportus's start, login and report explorer.</summary>
 	[Collection("SqlServer")]
-	public class ExplorerTests
+	public class ExplorerTests : UiTests
 	{
 		private readonly SqlServerFixture sql;
 

@@ -16,7 +16,7 @@ namespace Tests.Reportus
 {
 	/// <summary>The explorer's organize actions, export and import, and the access bits.</summary>
 	[Collection("SqlServer")]
-	public class OrganizeTests
+	public class OrganizeTests : UiTests
 	{
 		private readonly SqlServerFixture sql;
 

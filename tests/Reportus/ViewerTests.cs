@@ -15,7 +15,7 @@ namespace Tests.Reportus
 {
 	/// <summary>The report viewer: parameters, refresh, save, customize; and the report's definition rules.</summary>
 	[Collection("SqlServer")]
-	public class ViewerTests
+	public class ViewerTests : UiTests
 	{
 		private readonly SqlServerFixture sql;
 

@@ -26,15 +26,7 @@ namespace Tests.StandIns
 			while (!stop)
 			{
 				Thread.Sleep(100);
-				Form box;
-				try
-				{
-					box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox") && f.Visible);
-				}
-				catch (InvalidOperationException)
-				{
-					continue;
-				}
+				Form box = UiThread.OpenForms().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox") && f.Visible);
 				if (box == null)
 					continue;
 				string text = string.Join(" ", box.Controls.Cast<Control>().Select(c => c.Text).Concat(new[] { box.Text }));
