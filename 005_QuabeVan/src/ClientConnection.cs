@@ -651,7 +651,7 @@ namespace QuabeVan
 				}
 				else if(Command == Commands.RESTART_SERVER)
 				{
-					mParent.RestartService(null);
+					ThreadPool.QueueUserWorkItem(mParent.RestartService);
 				}
 				else if(Command == Commands.CLIENT_PARAMS)
 				{
