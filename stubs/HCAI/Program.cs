@@ -2,7 +2,7 @@
 // program on 127.0.0.1 that does the work 005's HCAIModule asks of it: the insurer and facility
 // lists from its own data file, submissions (numbered and stored in its state file), voids,
 // one adjuster response queued for each plan (OCF18, OCF22, OCF23) until it is acknowledged,
-// and the activity list by submission date. Requests are POSTed XML:
+// its decision following the plan's insurer and total, and the activity list by submission date. Requests are POSTed XML:
 // <request FacilityID Login Password>payload</request>; answers are <root> with a basicmessage
 // whose MessageType is the code 005's MessageType gives.
 //
@@ -45,10 +45,18 @@ while (true)
 		answer = Error("Request", e.Message);
 	}
 	byte[] body = Encoding.UTF8.GetBytes(answer);
-	ctx.Response.ContentType = "text/xml; charset=utf-8";
-	ctx.Response.ContentLength64 = body.Length;
-	ctx.Response.OutputStream.Write(body, 0, body.Length);
-	ctx.Response.Close();
+	try
+	{
+		ctx.Response.ContentType = "text/xml; charset=utf-8";
+		ctx.Response.ContentLength64 = body.Length;
+		ctx.Response.OutputStream.Write(body, 0, body.Length);
+		ctx.Response.Close();
+	}
+	catch (Exception e) when (e is HttpListenerException || e is IOException || e is ObjectDisposedException)
+	{
+		// the caller went away before its answer: the next one is answered all the same
+		Console.WriteLine("answer not delivered: " + e.Message);
+	}
 }
 
 string Handle(string operation, XmlElement request)
@@ -156,10 +164,15 @@ string NextAdjusterResponse(string facility)
 	var doc = Documents(facility).FirstOrDefault(d => d.GetAttribute("AdjusterResponse") == "Queued");
 	if (doc == null)
 		return "<root>" + Header(0) + "</root>";
-	string total = doc.GetAttribute("Total");
+	// the plan's insurer decides: a total within the most it approves for a plan is Approved, one
+	// above it PartiallyApproved with that most; an insurer HCAI does not know, NotApproved
+	double total = doc.GetAttribute("Total") == "" ? 0 : double.Parse(doc.GetAttribute("Total"), CultureInfo.InvariantCulture);
+	var insurer = data.SelectNodes("/hcai/insurer")!.Cast<XmlElement>().FirstOrDefault(i => i.GetAttribute("Insurer_Name") == doc.GetAttribute("MVAInsName"));
+	double most = insurer == null ? 0 : double.Parse(insurer.GetAttribute("Plan_Approval_Limit"), CultureInfo.InvariantCulture);
+	string decision = insurer == null ? "NotApproved" : total <= most ? "Approved" : "PartiallyApproved";
 	return "<root>" + Header(13) + "<adjusterresponse HCAI_Document_Number=\"" + doc.GetAttribute("HCAI_Document_Number")
 		+ "\" PMS_Document_Key=\"" + doc.GetAttribute("PMS_Document_Key") + "\" OCFType=\"" + doc.GetAttribute("OCFType")
-		+ "\" Decision=\"Approved\" Approved_Total=\"" + (total == "" ? "0" : total) + "\" /></root>";
+		+ "\" Decision=\"" + decision + "\" Approved_Total=\"" + Math.Min(total, most).ToString(CultureInfo.InvariantCulture) + "\" /></root>";
 }
 
 string Ack(string facility, XmlElement ack)

@@ -128,7 +128,7 @@ namespace SqlServerStandIn
 			Query(TSql.Rewrite(stmt), args, cmd);
 		}
 
-		/// <summary>EXEC name [@p =] value, ...: the arguments evaluated, then the procedure called.</summary>
+		/// <summary>EXEC name value, ...: the arguments evaluated, then the procedure called.</summary>
 		private void Exec(List<Token> stmt, List<Token> words, Dictionary<string, object> args)
 		{
 			int i = stmt.IndexOf(words[1]);
@@ -139,16 +139,8 @@ namespace SqlServerStandIn
 			var rest = TSql.Trim(stmt.Skip(i).ToList());
 			foreach (List<Token> arg in SplitArgs(rest))
 			{
-				List<Token> a = arg;
-				List<Token> aw = TSql.Words(a);
-				string pname = "";
-				if (aw.Count > 2 && aw[0].Text.StartsWith("@") && aw[1].Is("="))
-				{
-					pname = aw[0].Text;
-					a = TSql.Trim(a.Skip(a.IndexOf(aw[1]) + 1).ToList());
-				}
-				names.Add(pname);
-				values.Add(Scalar("SELECT " + TSql.Rewrite(a), args));
+				names.Add("");
+				values.Add(Scalar("SELECT " + TSql.Rewrite(arg), args));
 			}
 			CallProcedure(name, names, values);
 		}

@@ -51,23 +51,11 @@ namespace SqlServerStandIn
 		public static string Style(DateTime d, int style)
 		{
 			var ci = CultureInfo.InvariantCulture;
-			switch (style)
-			{
-				case 1: return d.ToString("MM/dd/yy", ci);
-				case 101: return d.ToString("MM/dd/yyyy", ci);
-				case 3: return d.ToString("dd/MM/yy", ci);
-				case 103: return d.ToString("dd/MM/yyyy", ci);
-				case 10: return d.ToString("MM-dd-yy", ci);
-				case 110: return d.ToString("MM-dd-yyyy", ci);
-				case 8: case 108: return d.ToString("HH:mm:ss", ci);
-				case 112: return d.ToString("yyyyMMdd", ci);
-				case 120: return d.ToString("yyyy-MM-dd HH:mm:ss", ci);
-				case 121: return Format(d);
-				default:
-					// 0 and 100: "mon dd yyyy hh:miAM", day and hour padded with a space
-					return d.ToString("MMM", ci) + " " + d.Day.ToString().PadLeft(2) + " " + d.Year + " "
-						+ d.ToString("%h", ci).PadLeft(2) + d.ToString(":mmtt", ci);
-			}
+			if (style == 101)
+				return d.ToString("MM/dd/yyyy", ci);
+			// 0 and 100: "mon dd yyyy hh:miAM", day and hour padded with a space
+			return d.ToString("MMM", ci) + " " + d.Day.ToString().PadLeft(2) + " " + d.Year + " "
+				+ d.ToString("%h", ci).PadLeft(2) + d.ToString(":mmtt", ci);
 		}
 	}
 
@@ -88,12 +76,6 @@ namespace SqlServerStandIn
 			c.CreateCollation("TSQLDATE", Dates.Compare);
 			c.CreateFunction("tsql_getdate", () => Dates.Format(DateTime.Now));
 			c.CreateFunction("tsql_len", (object[] a) => IsNull(a[0]) ? Null : (object)(long)Str(a[0]).TrimEnd(' ').Length);
-			c.CreateFunction("tsql_left", (object[] a) =>
-			{
-				if (IsNull(a[0]) || IsNull(a[1])) return Null;
-				string s = Str(a[0]);
-				return s.Substring(0, (int)Math.Min(s.Length, Math.Max(0, Convert.ToInt64(a[1]))));
-			});
 			c.CreateFunction("tsql_right", (object[] a) =>
 			{
 				if (IsNull(a[0]) || IsNull(a[1])) return Null;
@@ -111,48 +93,12 @@ namespace SqlServerStandIn
 				return s.Substring(0, start - 1) + Str(a[3]) + s.Substring(start - 1 + len);
 			});
 			c.CreateFunction("tsql_convert", (object[] a) => ConvertTo((string)a[0], a[1], a.Length > 2 && !IsNull(a[2]) ? Convert.ToInt32(a[2]) : 0));
+			// DATEDIFF(day, a, b): day is the only part the suite's SQL asks for
 			c.CreateFunction("tsql_datediff", (object[] a) =>
 			{
 				if (!Dates.TryParse(a[1], out DateTime x) || !Dates.TryParse(a[2], out DateTime y)) return Null;
-				return (object)DateDiff(((string)a[0]).ToLowerInvariant(), x, y);
+				return (object)(long)(y.Date - x.Date).TotalDays;
 			});
-			c.CreateFunction("tsql_dateadd", (object[] a) =>
-			{
-				if (IsNull(a[1]) || !Dates.TryParse(a[2], out DateTime d)) return Null;
-				return Dates.Format(DateAdd(((string)a[0]).ToLowerInvariant(), Convert.ToInt32(a[1]), d));
-			});
-		}
-
-		public static long DateDiff(string part, DateTime x, DateTime y)
-		{
-			switch (part)
-			{
-				case "year": case "yy": case "yyyy": return y.Year - x.Year;
-				case "month": case "mm": case "m": return (y.Year - x.Year) * 12 + y.Month - x.Month;
-				case "week": case "wk": case "ww": return (long)Math.Floor((y.Date.AddDays(-(int)y.DayOfWeek) - x.Date.AddDays(-(int)x.DayOfWeek)).TotalDays / 7);
-				case "hour": case "hh": return (long)(Trunc(y, TimeSpan.TicksPerHour) - Trunc(x, TimeSpan.TicksPerHour)) / TimeSpan.TicksPerHour;
-				case "minute": case "mi": case "n": return (Trunc(y, TimeSpan.TicksPerMinute) - Trunc(x, TimeSpan.TicksPerMinute)) / TimeSpan.TicksPerMinute;
-				case "second": case "ss": case "s": return (Trunc(y, TimeSpan.TicksPerSecond) - Trunc(x, TimeSpan.TicksPerSecond)) / TimeSpan.TicksPerSecond;
-				case "millisecond": case "ms": return (long)(y - x).TotalMilliseconds;
-				default: return (long)(y.Date - x.Date).TotalDays;
-			}
-		}
-
-		private static long Trunc(DateTime d, long unit) { return d.Ticks - d.Ticks % unit; }
-
-		public static DateTime DateAdd(string part, int n, DateTime d)
-		{
-			switch (part)
-			{
-				case "year": case "yy": case "yyyy": return d.AddYears(n);
-				case "month": case "mm": case "m": return d.AddMonths(n);
-				case "week": case "wk": case "ww": return d.AddDays(7 * n);
-				case "hour": case "hh": return d.AddHours(n);
-				case "minute": case "mi": case "n": return d.AddMinutes(n);
-				case "second": case "ss": case "s": return d.AddSeconds(n);
-				case "millisecond": case "ms": return d.AddMilliseconds(n);
-				default: return d.AddDays(n);
-			}
 		}
 
 		/// <summary>CONVERT(type, value, style).</summary>
@@ -165,7 +111,6 @@ namespace SqlServerStandIn
 			if (paren >= 0)
 			{
 				int.TryParse(t.Substring(paren + 1).TrimEnd(')').Split(',')[0], out len);
-				if (t.Contains("(max)")) len = int.MaxValue;
 				t = t.Substring(0, paren);
 			}
 			var ci = CultureInfo.InvariantCulture;
@@ -180,13 +125,7 @@ namespace SqlServerStandIn
 			}
 			if (TSql.DateTypes.Contains(t))
 			{
-				DateTime d;
-				if (v is string s && (style == 103 || style == 3))
-				{
-					if (!DateTime.TryParseExact(s.Trim(), new[] { "d/M/yyyy", "d/M/yy" }, ci, DateTimeStyles.None, out d))
-						throw new FormatException("Conversion failed when converting date and/or time from character string.");
-				}
-				else if (!Dates.TryParse(v, out d))
+				if (!Dates.TryParse(v, out DateTime d))
 					throw new FormatException("Conversion failed when converting date and/or time from character string.");
 				return Dates.Format(t == "date" ? d.Date : d);
 			}

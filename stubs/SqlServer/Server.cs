@@ -48,9 +48,7 @@ namespace SqlServerStandIn
 			Functions.Register(c);
 			c.CreateFunction("tsql_db_id", (string db) => DatabaseId(db));
 			c.CreateFunction("tsql_serverproperty", (string p) =>
-				p.Equals("productversion", StringComparison.OrdinalIgnoreCase) ? Version :
-				p.Equals("servername", StringComparison.OrdinalIgnoreCase) || p.Equals("machinename", StringComparison.OrdinalIgnoreCase) ? Name :
-				p.Equals("edition", StringComparison.OrdinalIgnoreCase) ? "Express Edition" : null);
+				p.Equals("productversion", StringComparison.OrdinalIgnoreCase) ? Version : null);
 			if (session != null)
 			{
 				c.CreateFunction("tsql_spid", () => (long)session.Spid);

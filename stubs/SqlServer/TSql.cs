@@ -159,7 +159,7 @@ namespace SqlServerStandIn
 
 		private static readonly Dictionary<string, string> Renamed = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
 		{
-			{ "ISNULL", "ifnull" }, { "LEN", "tsql_len" }, { "LEFT", "tsql_left" }, { "RIGHT", "tsql_right" },
+			{ "ISNULL", "ifnull" }, { "LEN", "tsql_len" }, { "RIGHT", "tsql_right" },
 			{ "GETDATE", "tsql_getdate" }, { "STUFF", "tsql_stuff" }, { "HOST_NAME", "tsql_host_name" },
 			{ "DB_ID", "tsql_db_id" }, { "SERVERPROPERTY", "tsql_serverproperty" },
 		};
@@ -167,7 +167,7 @@ namespace SqlServerStandIn
 		/// <summary>Functions whose first argument is a type or date part name, handed on as a string.</summary>
 		private static readonly Dictionary<string, string> NamedFirst = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
 		{
-			{ "CONVERT", "tsql_convert" }, { "DATEDIFF", "tsql_datediff" }, { "DATEADD", "tsql_dateadd" },
+			{ "CONVERT", "tsql_convert" }, { "DATEDIFF", "tsql_datediff" },
 		};
 
 		public static readonly HashSet<string> StringTypes = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
@@ -176,7 +176,7 @@ namespace SqlServerStandIn
 			{ "datetime", "smalldatetime", "date", "datetime2" };
 
 		/// <summary>
-		/// CREATE TABLE's column definitions: the type name in lower case, (max) dropped, text
+		/// CREATE TABLE's column definitions: the type name in lower case, text
 		/// compared without regard to case and dates through the TSQLDATE collation, and
 		/// IDENTITY(1,1) made the rowid (integer PRIMARY KEY AUTOINCREMENT).
 		/// </summary>
@@ -194,18 +194,14 @@ namespace SqlServerStandIn
 				int name = defStart;
 				while (name < i && s[name].Kind == Tk.Space) name++;
 				int type = Next(s, name);
-				if (name < i && type < i && !s[name].Is("CONSTRAINT") && !s[name].Is("PRIMARY") && !s[name].Is("UNIQUE")
-					&& !s[name].Is("FOREIGN") && !s[name].Is("CHECK"))
+				if (name < i && type < i)
 				{
 					Token t = s[type];
 					t.Text = t.Text.ToLowerInvariant();
 					int end = type;
 					int n = Next(s, type);
 					if (At(s, n, "("))
-					{
 						end = Close(s, n);
-						if (s.GetRange(n, end - n).Any(x => x.Is("max"))) { s.RemoveRange(type + 1, end - type); i -= end - type; end = type; }
-					}
 					int identity = -1;
 					for (int k = end + 1; k < i; k++)
 						if (s[k].Is("IDENTITY")) identity = k;
@@ -216,8 +212,6 @@ namespace SqlServerStandIn
 						s.Insert(identity, new Token(Tk.Word, "PRIMARY KEY AUTOINCREMENT"));
 						i -= e - identity;
 						t.Text = "integer";
-						for (int k = identity + 1; k < i; k++)
-							if (s[k].Is("PRIMARY") && At(s, Next(s, k), "KEY")) { int kk = Next(s, k); s.RemoveRange(k, kk - k + 1); i -= kk - k + 1; break; }
 					}
 					else if (StringTypes.Contains(t.Text) || DateTypes.Contains(t.Text))
 					{
@@ -235,7 +229,6 @@ namespace SqlServerStandIn
 		{
 			var s = new List<Token>(input);
 			bool createTable = Words(s).Take(2).Select(t => t.Text.ToUpperInvariant()).SequenceEqual(new[] { "CREATE", "TABLE" });
-			var limits = new List<KeyValuePair<int, string>>();   // position (token index to insert before) and LIMIT text
 			for (int i = 0; i < s.Count; i++)
 			{
 				Token t = s[i];
@@ -305,9 +298,6 @@ namespace SqlServerStandIn
 					string count;
 					if (At(s, n, "(")) { e = Close(s, n); count = Text(s.GetRange(n + 1, e - n - 1)); }
 					else count = s[n].Text;
-					int after = Next(s, e);
-					bool percent = At(s, after, "PERCENT");
-					if (percent) e = after;
 					s.RemoveRange(i, e - i + 1);
 					// find the end of the enclosing parenthesis level
 					int depth = 0, end = i;
@@ -316,19 +306,13 @@ namespace SqlServerStandIn
 						if (s[end].Is("(")) depth++;
 						if (s[end].Is(")")) { if (depth == 0) break; depth--; }
 					}
-					if (!percent)
-						s.Insert(end, new Token(Tk.Word, " LIMIT " + count + " "));
+					s.Insert(end, new Token(Tk.Word, " LIMIT " + count + " "));
 					i--;
 					continue;
 				}
 				if ((t.Is("INSERT") && !At(s, n, "INTO")) || (t.Is("DELETE") && !At(s, n, "FROM")))
 				{
 					s.Insert(i + 1, new Token(Tk.Word, t.Is("INSERT") ? " INTO" : " FROM"));
-					continue;
-				}
-				if (t.Is("CLUSTERED") || t.Is("NONCLUSTERED"))
-				{
-					t.Text = "";
 					continue;
 				}
 			}

@@ -21,7 +21,6 @@ namespace Stimulsoft.Report.Components
 
 		[StiNonSerialized] public StiReport Report { get; set; }
 		[StiNonSerialized] public StiPage Page { get; set; }
-		[StiNonSerialized] public StiContainer Parent { get; set; }
 
 		public StiComponent()
 		{
@@ -42,12 +41,6 @@ namespace Stimulsoft.Report.Components
 	public class StiComponentsCollection : IEnumerable, IStiList
 	{
 		private readonly List<StiComponent> items = new List<StiComponent>();
-		private readonly StiContainer owner;
-
-		public StiComponentsCollection(StiContainer owner)
-		{
-			this.owner = owner;
-		}
 
 		public int Count { get { return items.Count; } }
 
@@ -65,7 +58,6 @@ namespace Stimulsoft.Report.Components
 
 		public void Insert(int index, StiComponent c)
 		{
-			c.Parent = owner;
 			items.Insert(Math.Max(0, Math.Min(index, items.Count)), c);
 		}
 
@@ -77,16 +69,6 @@ namespace Stimulsoft.Report.Components
 		public int IndexOf(string name)
 		{
 			return items.FindIndex(c => c.Name == name);
-		}
-
-		public int IndexOf(StiComponent c)
-		{
-			return items.IndexOf(c);
-		}
-
-		public void Clear()
-		{
-			items.Clear();
 		}
 
 		public IEnumerator GetEnumerator()
@@ -104,12 +86,7 @@ namespace Stimulsoft.Report.Components
 
 		public StiContainer()
 		{
-			Components = new StiComponentsCollection(this);
-		}
-
-		public StiContainer(RectangleD rect) : base(rect)
-		{
-			Components = new StiComponentsCollection(this);
+			Components = new StiComponentsCollection();
 		}
 	}
 
@@ -196,7 +173,6 @@ namespace Stimulsoft.Report.Components
 	{
 		public double Left { get; set; }
 		public double Right { get; set; }
-		public double Top { get; set; }
 		public double Bottom { get; set; }
 	}
 

@@ -10,7 +10,6 @@ namespace Stimulsoft.Report.Dialogs
 	public class StiForm : StiPage
 	{
 		public string Text { get; set; }
-		public DialogResult DialogResult { get; set; }
 		public bool Visible { get; set; }
 		/// <summary>The form's size in pixels.</summary>
 		public new int Width { get; set; }
@@ -98,15 +97,12 @@ namespace Stimulsoft.Report.Events
 	/// <summary>The script a control runs when clicked.</summary>
 	public class StiClickEvent
 	{
-		public string Script { get; set; }
-
 		public StiClickEvent()
 		{
 		}
 
 		public StiClickEvent(string script)
 		{
-			Script = script;
 		}
 	}
 }

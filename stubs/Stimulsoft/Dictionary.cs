@@ -21,7 +21,6 @@ namespace Stimulsoft.Report.Dictionary
 		public T this[int index] { get { return items[index]; } }
 		public T this[string name] { get { return items.Find(i => string.Equals(nameOf(i), name, StringComparison.OrdinalIgnoreCase)); } }
 		public void Add(T item) { items.Add(item); }
-		public void Remove(T item) { items.Remove(item); }
 		public bool Contains(string name) { return this[name] != null; }
 		public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
 
@@ -32,7 +31,6 @@ namespace Stimulsoft.Report.Dictionary
 	public class StiDatabase
 	{
 		public string Name { get; set; }
-		public string Alias { get; set; }
 	}
 
 	public class StiSqlDatabase : StiDatabase
@@ -46,7 +44,6 @@ namespace Stimulsoft.Report.Dictionary
 		public StiSqlDatabase(string name, string alias, string connectionString)
 		{
 			Name = name;
-			Alias = alias;
 			ConnectionString = connectionString;
 		}
 	}

@@ -16,15 +16,15 @@ namespace Stimulsoft.Base.Drawing
 	}
 
 	[Flags]
-	public enum StiBorderSides { None = 0, Top = 1, Left = 2, Right = 4, Bottom = 8, All = 15 }
+	public enum StiBorderSides { Top = 1, Left = 2, Right = 4, Bottom = 8, All = 15 }
 
-	public enum StiPenStyle { Solid, Dash, Dot, DashDot, DashDotDot, Double, None }
+	public enum StiPenStyle { Solid }
 
-	public enum StiVertAlignment { Top, Center, Bottom }
+	public enum StiVertAlignment { Top, Center }
 
-	public enum StiTextHorAlignment { Left, Center, Right, Width }
+	public enum StiTextHorAlignment { Left, Center, Right }
 
-	public enum StiHorAlignment { Left, Center, Right }
+	public enum StiHorAlignment { Center }
 
 	public abstract class StiBrush
 	{
@@ -48,13 +48,5 @@ namespace Stimulsoft.Base.Drawing
 	{
 		public StiBorderSides Side { get; set; }
 		public StiPenStyle Style { get; set; }
-		public Color Color { get; set; }
-		public double Size { get; set; }
-
-		public StiBorder()
-		{
-			Color = Color.Black;
-			Size = 1;
-		}
 	}
 }

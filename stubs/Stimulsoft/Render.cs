@@ -34,7 +34,6 @@ namespace Stimulsoft.Report
 		/// <summary>The lines of the last Render, page by page.</summary>
 		[StiNonSerialized] public List<List<StiRenderedLine>> RenderedPages { get; private set; }
 
-		[StiNonSerialized] public bool IsRendered { get { return RenderedPages != null; } }
 
 		/// <summary>Raised when a Render has laid the pages out, for the preview showing the report.</summary>
 		public event EventHandler Rendered;

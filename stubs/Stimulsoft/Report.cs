@@ -27,7 +27,7 @@ namespace Stimulsoft.Report
 		void AddItem(object item);
 	}
 
-	public enum StiReportUnitType { Centimeters, HundredthsOfInch, Inches, Millimeters }
+	public enum StiReportUnitType { Inches }
 
 	public class StiPagesCollection : IEnumerable, IStiList
 	{
@@ -39,7 +39,6 @@ namespace Stimulsoft.Report
 			this.report = report;
 		}
 
-		public int Count { get { return items.Count; } }
 		public StiPage this[int index] { get { return items[index]; } }
 		public StiPage[] Items { get { return items.ToArray(); } }
 
@@ -248,7 +247,6 @@ namespace Stimulsoft.Report
 			{
 				child.Report = this;
 				child.Page = page;
-				child.Parent = c;
 				StiContainer inner = child as StiContainer;
 				if (inner != null)
 					SetParents(inner, page);

@@ -193,11 +193,17 @@ namespace Tests.Server
 		{
 			HCAIModule hcai = new HCAIModule(svc.MapServer, "UNIVERSALCPR", "hcaiuser", "hcaipass", "FAC-0001", new DateTime(2010, 9, 1));
 			Assert.Equal(HCAIStatus.SuccessfullyDelivered, hcai.submitOCF23("502").New_HCAI_Status);
+			// above the most Lakeshore General approves for a plan; an insurer HCAI does not know
+			svc.Scalar("INSERT OCF18 VALUES (508, 'Ann', 'Adjuster', 'Lakeshore General', 1000, 0, 1); INSERT OCF18 VALUES (509, 'Ann', 'Adjuster', 'Nowhere Insurance', 1000, 0, 1)");
+			hcai.submitOCF18("508");
+			hcai.submitOCF18("509");
 
 			svc.Service.CheckAdjusterResponse(null);
 
 			Assert.Equal((int)HCAIStatus.Approved, svc.MapStatus(502, "OCF23"));
 			Assert.Equal((short)HCAIStatus.Approved, Current("OCFStatus", 502));
+			Assert.Equal((short)HCAIStatus.PartiallyApproved, Current("OCFStatus", 508));
+			Assert.Equal((short)HCAIStatus.NotApproved, Current("OCFStatus", 509));
 			Assert.Null(hcai.getAdjusterResponse());
 		}
 
