@@ -351,7 +351,6 @@ namespace Reportus
 			inTag[0] = "0";
 			inTag[1] = "New Report";
 			newNode.Tag = inTag;
-			newNode.ToolTipText = tbDescr.Text;
 			tvReports.Nodes.Add(newNode);
 			tvReports.SelectedNode = newNode;
 			tvReports.LabelEdit = true;
@@ -430,12 +429,14 @@ namespace Reportus
 			if (targetNode != null)
 			{
                 // Drops count only on a group (root node). Drops on a report do nothing. The new
-                // node takes the source's Tag, so it keeps its report ID.
+                // node takes the source's Tag and description, so it keeps its report ID and the
+                // description that updateReport writes.
                 if (targetNode.Parent == null)
                 {
 
                     TreeNode node = new TreeNode(sourceNode.Text, sourceNode.ImageIndex, sourceNode.SelectedImageIndex);
                     node.Tag = sourceNode.Tag;
+                    node.ToolTipText = sourceNode.ToolTipText;
                     targetNode.Nodes.Add(node);
                     sourceNode.Remove();
                     targetNode.Expand();
@@ -688,11 +689,11 @@ namespace Reportus
 
 		/// <summary>
 		/// Writes the description to the database when focus leaves the box, in every mode but
-		/// NewReport.
+		/// NewReport and Import, where the box holds the description of the report to be saved.
 		/// </summary>
 		private void tbDescr_Leave(object sender, EventArgs e)
 		{
-			if (viewMode == ViewMode.NewReport)
+			if (viewMode == ViewMode.NewReport || viewMode == ViewMode.Import)
 				return;
 
 			if (tvReports.SelectedNode.Parent == null)

@@ -413,6 +413,7 @@ namespace Reportus
             this.dgTotals.RowHeadersVisible = false;
             this.dgTotals.Size = new System.Drawing.Size(647, 365);
             this.dgTotals.TabIndex = 6;
+            this.dgTotals.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgTotals_CellContentClick);
             // 
             // Field
             // 
@@ -1597,6 +1598,19 @@ namespace Reportus
             }
             dgTotals.DataSource = altotals;
 		}
+
+        // A tick is written to the field as the column's TrueValue or FalseValue ("Yes"/"No"):
+        // Mono's check box cell would commit a Boolean, which the field's string property refuses.
+        private void dgTotals_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        {
+            DataGridViewCheckBoxCell cell = e.RowIndex < 0 ? null : dgTotals[e.ColumnIndex, e.RowIndex] as DataGridViewCheckBoxCell;
+            if (cell != null)
+            {
+                bool ticked = !Equals(cell.Value, cell.TrueValue);
+                dgTotals.CancelEdit();
+                cell.Value = ticked ? cell.TrueValue : cell.FalseValue;
+            }
+        }
 
         //+++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++
         //Other event handlers

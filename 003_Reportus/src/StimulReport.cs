@@ -177,7 +177,8 @@ namespace Reportus
             DataView dv = ColumnDetails.DefaultView;
             dv.Sort = "ColumnID";
             StiText f, c;
-            foreach (DataRowView dr in dv)
+            // the view holds the deleted rows too, whose columns go here
+            foreach (DataRowView dr in new DataView(ColumnDetails, dv.RowFilter, dv.Sort, DataViewRowState.CurrentRows | DataViewRowState.Deleted))
             {
                 // Remove Deleted and unused Columns
                 dsMeta.ColumnDetailsRow r = (dsMeta.ColumnDetailsRow)dr.Row;

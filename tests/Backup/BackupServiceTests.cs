@@ -40,6 +40,18 @@ namespace Tests.Backup
 			return Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
 		}
 
+		private static bool BackedUpToday(string name)
+		{
+			try
+			{
+				return BackupManager.LoadSchedule().Schedule.Rows.Cast<BackupScheduleDs.ScheduleRow>().Single(r => r.DbDescription == name).LastBackupDate.Date == DateTime.Today;
+			}
+			catch (Exception e) when (e is System.Xml.XmlException || e is IOException)
+			{
+				return false;   // read while the service writes it
+			}
+		}
+
 		[Fact]
 		public void ServicePassBacksUpWhatIsDueOnceADay()
 		{
@@ -56,7 +68,8 @@ namespace Tests.Backup
 			Thread agent = new Thread(BackupAgent.Execute) { IsBackground = true };
 			agent.Start();
 			string due = Path.Combine(root, "due");
-			for (int i = 0; i < 300 && Files(due).Length == 0; i++)
+			// the pass stores the row's date once the backup file is written
+			for (int i = 0; i < 300 && !BackedUpToday("due"); i++)
 				Thread.Sleep(100);
 			BackupAgent.Stop();
 

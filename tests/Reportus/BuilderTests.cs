@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -53,6 +54,18 @@ namespace Tests.Reportus
 			node.Checked = true;
 		}
 
+		/// <summary>The user's click on the field's check box in the column of the totals grid.</summary>
+		private static void Tick(ReportBuilderForm b, string dataField, string column)
+		{
+			DataGridView grid = UiThread.Field<DataGridView>(b, "dgTotals");
+			DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().Single(r => ((QueryBuilder.Field)r.DataBoundItem).DataField == dataField);
+			Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns[column].Index, row.Index, false);
+			MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+			foreach (string e in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+				UiThread.Call(grid, e, click);
+			Application.DoEvents();
+		}
+
 		private static IEnumerable<TreeNode> All(TreeNode n)
 		{
 			yield return n;
@@ -72,7 +85,7 @@ namespace Tests.Reportus
 		{
 			sql.Scalar("INSERT Client VALUES (7101, 'Doe', 'Jane'); INSERT Client VALUES (7102, 'Roe', 'Rick');"
 				+ "INSERT Client_Case VALUES ('CA-1', 7101); INSERT Client_Case VALUES ('CA-2', 7101); INSERT Client_Case VALUES ('CR-1', 7102);"
-				+ "INSERT InvoceGeneralInfo VALUES (8101, 'CA-1', 0); INSERT InvoceGeneralInfo VALUES (8102, 'CA-2', 0); INSERT InvoceGeneralInfo VALUES (8103, 'CR-1', 0);"
+				+ "INSERT InvoceGeneralInfo VALUES (8101, 'CA-1', 7); INSERT InvoceGeneralInfo VALUES (8102, 'CA-2', 3); INSERT InvoceGeneralInfo VALUES (8103, 'CR-1', 11);"
 				+ "INSERT InvoiceItemDetails VALUES (8101, 100); INSERT InvoiceItemDetails VALUES (8101, 25.5); INSERT InvoiceItemDetails VALUES (8102, 40); INSERT InvoiceItemDetails VALUES (8103, 999)");
 			MainForm main = new MainForm();
 			main.Show();
@@ -82,7 +95,7 @@ namespace Tests.Reportus
 			AnswerFieldDialogs(new Dictionary<string, string[]>
 			{
 				{ "Client", new[] { "last_name" } }, { "Client_Case", new[] { "CaseID" } },
-				{ "InvoceGeneralInfo", new string[0] }, { "InvoiceItemDetails", new[] { "aItemAmount" } },
+				{ "InvoceGeneralInfo", new[] { "MVATotal" } }, { "InvoiceItemDetails", new[] { "aItemAmount" } },
 			}, () => picked);
 			Check(b, "Clients");
 			Check(b, "Cases");
@@ -91,6 +104,12 @@ namespace Tests.Reportus
 			picked = true;
 
 			UiThread.Call(b, "tabTotals_Enter", null, EventArgs.Empty);
+			TabControl tabs = UiThread.Field<TabControl>(b, "tabWiz");
+			tabs.SelectedTab = UiThread.Field<TabPage>(b, "tabTotals");
+			Application.DoEvents();
+			// the invoice total is totalled only when the user ticks it
+			Tick(b, "MVATotal", "AddGroupTotal");
+			Tick(b, "MVATotal", "AddGrandTotal");
 			UiThread.Call(b, "tabWiz_Enter", null, EventArgs.Empty);
 			Pick(b, "cbSort1", "CaseID");
 			UiThread.Field<ComboBox>(b, "cbOrder1").SelectedIndex = 1;
@@ -98,7 +117,6 @@ namespace Tests.Reportus
 			Pick(b, "cbFieldPar", "last_name");
 			UiThread.Call(b, "btnAddParam_Click", null, EventArgs.Empty);
 			UiThread.Call(b, "button1_Click_1", null, EventArgs.Empty);
-			TabControl tabs = UiThread.Field<TabControl>(b, "tabWiz");
 			tabs.SelectedIndex = tabs.TabCount - 1;
 
 			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.OK))
@@ -124,6 +142,9 @@ namespace Tests.Reportus
 			Assert.Contains(lines, l => l.Contains("125.50"));
 			Assert.Contains(lines, l => l.Contains("40.00"));
 			Assert.Contains(lines, l => l.Contains("165.50"));
+			// the ticked invoice total: in each group's total and in the grand total
+			Assert.Contains("$14.00 | CA-1 Total | $125.50", lines);
+			Assert.Contains("$17.00 | $165.50", lines);
 			main.Dispose();
 		}
 	}

@@ -51,24 +51,64 @@ namespace Tests.Reportus
 			}
 		}
 
-		[Fact]
-		public void WrongPasswordFallsBackToTheLoginForm()
+		/// <summary>
+		/// Runs the program as the user starts it, in an application domain of its own whose
+		/// configuration is the program's own Reportus.exe.config, and answers its login window
+		/// with admin/admin on each server in turn. Gives the message boxes seen, the connection
+		/// string and the groups that the explorer opened with.
+		/// </summary>
+		public class LoginRunner : MarshalByRefObject
 		{
-			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.OK))
+			public string[][] Run(string[] args, string[] servers)
 			{
-				RunMain("admin", "wrong", sql.Server, "UniversalCPR");
-				FormLogin login = UiThread.WaitFor<FormLogin>();
-				Assert.Contains("Invalid user name or password!", boxes.Seen);
-				UiThread.On(login, () =>
+				using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.OK))
 				{
-					login.cbServer.Text = sql.Server + " (UniversalCPR)";
-					login.tbUser.Text = "admin";
-					login.tbPassword.Text = "admin";
-					login.btnOK.PerformClick();
-				});
-				MainForm main = UiThread.WaitFor<MainForm>();
-				Assert.Contains("General", Groups(main.repTree));
-				UiThread.On(main, main.Close);
+					try
+					{
+						RunMain(args);
+						foreach (string server in servers)
+						{
+							FormLogin login = UiThread.WaitFor<FormLogin>();
+							UiThread.On(login, () =>
+							{
+								login.cbServer.Text = server + " (UniversalCPR)";
+								login.tbUser.Text = "admin";
+								login.tbPassword.Text = "admin";
+								login.btnOK.PerformClick();
+							});
+						}
+						MainForm main = UiThread.WaitFor<MainForm>();
+						lock (boxes.Seen)
+							return new[] { boxes.Seen.ToArray(), new[] { Settings.ConnectionString }, Groups(main.repTree) };
+					}
+					finally
+					{
+						UiThread.CloseAll();
+					}
+				}
+			}
+		}
+
+		[Fact]
+		public void WrongPasswordFallsBackToTheLoginFormWhichTakesTheServerChosenThere()
+		{
+			AppDomainSetup setup = new AppDomainSetup();
+			setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+			setup.ConfigurationFile = Path.Combine(setup.ApplicationBase, "Reportus.exe.config");
+			AppDomain domain = AppDomain.CreateDomain("Reportus", null, setup);
+			try
+			{
+				LoginRunner runner = (LoginRunner)domain.CreateInstanceAndUnwrap(typeof(LoginRunner).Assembly.FullName, typeof(LoginRunner).FullName);
+				// a server with nothing there first, then the right one
+				string[][] seen = runner.Run(new[] { "admin", "wrong", sql.Server, "UniversalCPR" }, new[] { "127.0.0.1," + StandIn.FreePort(), sql.Server });
+				Assert.Equal("Invalid user name or password!", seen[0][0]);
+				Assert.Equal(2, seen[0].Length);   // the second is the Connection Error of the first server
+				Assert.Contains("Server=" + sql.Server + ";", seen[1][0]);
+				Assert.Contains("General", seen[2]);
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
 			}
 		}
 

@@ -88,6 +88,54 @@ namespace Tests.Reportus
 			main.Dispose();
 		}
 
+		private string Description(string table, int id)
+		{
+			string column = table == "RM_Report" ? "ReportDescription" : "CategoryDescription";
+			return Convert.ToString(sql.Scalar("SELECT " + column + " FROM " + table + " WHERE " + (table == "RM_Report" ? "ReportID" : "CategoryID") + " = @p0", id));
+		}
+
+		[Fact]
+		public void DescriptionsStayWithTheirOwnRows()
+		{
+			int sales = Category("Sales");
+			sql.Scalar("UPDATE RM_Category SET CategoryDescription = 'Sales reports' WHERE CategoryID = @p0", sales);
+			int weekly = Report(sales, "Weekly", null);
+			Category("Regional");
+			MainForm main = new MainForm();
+			using (FormOrganize f = new FormOrganize(main.repTree.Nodes, main.imageList1, FormOrganize.ViewMode.Default, "", false))
+			{
+				f.Show();
+				Application.DoEvents();
+				TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
+				TreeNode regional = Find(tv, "Regional");
+				// the report dragged onto another group keeps its description
+				typeof(FormOrganize).GetField("sourceNode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(f, Find(tv, "Weekly"));
+				Point drop = tv.PointToScreen(new Point(regional.Bounds.X + 2, regional.Bounds.Y + 2));
+				UiThread.Call(f, "tvReports_DragDrop", tv, new DragEventArgs(new DataObject(DataFormats.Text, "x"), 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move));
+				Assert.Equal("old", Description("RM_Report", weekly));
+
+				// a group made while the report is selected does not take the report's description
+				tv.SelectedNode = regional.Nodes[0];
+				UiThread.Call(f, "btnNewGrp_Click", null, EventArgs.Empty);
+				UiThread.Call(f, "tvReports_AfterLabelEdit", tv, new NodeLabelEditEventArgs(tv.SelectedNode, "Quarterly"));
+				Assert.Equal("", Convert.ToString(sql.Scalar("SELECT CategoryDescription FROM RM_Category WHERE CategoryName = 'Quarterly'")));
+			}
+			// a report imported into a group leaves the group's description as it was
+			using (FormOrganize f = new FormOrganize(main.repTree.Nodes, main.imageList1, FormOrganize.ViewMode.Import, "Imported weekly", false))
+			{
+				f.Show();
+				Application.DoEvents();
+				TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
+				tv.SelectedNode = Find(tv, "Sales");
+				UiThread.Field<TextBox>(f, "tbDescr").Text = "From the other office";
+				UiThread.Call(f, "tbDescr_Leave", null, EventArgs.Empty);
+				UiThread.Field<Button>(f, "btnSave").PerformClick();
+			}
+			Assert.Equal("Sales reports", Description("RM_Category", sales));
+			Assert.Equal("From the other office", Convert.ToString(sql.Scalar("SELECT ReportDescription FROM RM_Report WHERE ReportName = 'Imported weekly'")));
+			main.Dispose();
+		}
+
 		/// <summary>A report as the builder leaves it: its connection, the business source and a header.</summary>
 		private static string Content()
 		{

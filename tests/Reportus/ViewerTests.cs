@@ -150,6 +150,35 @@ namespace Tests.Reportus
 		}
 
 		[Fact]
+		public void ColumnRemovedInCustomizeLeavesTheReport()
+		{
+			StimulReport rep = Build(new QueryBuilder());
+			rep.Report.Dictionary.DataSources["dsMain"].Parameters[0].ParameterValue = DBNull.Value;
+			using (CustomizeForm f = new CustomizeForm(rep))
+			{
+				// Add/Remove Columns: the user unticks the case and presses OK
+				Thread answer = new Thread(() =>
+				{
+					FormSelectFields s = UiThread.WaitFor<FormSelectFields>();
+					UiThread.On(s, () =>
+					{
+						s.lbFields.SetItemChecked(s.lbFields.FindStringExact("Client_Case.CaseID"), false);
+						UiThread.Field<Button>(s, "btnOK").PerformClick();
+					});
+				}) { IsBackground = true };
+				answer.Start();
+				UiThread.Call(f, "btnAddColums_Click", null, EventArgs.Empty);
+				answer.Join();
+				UiThread.Call(f, "btnOK_Click", null, EventArgs.Empty);
+			}
+			rep.Report.Render();
+			string[] lines = rep.Report.RenderedText().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			// the client's column alone: no header or empty cell of the case is left
+			Assert.Contains("last_name", lines);
+			Assert.Contains("Vance", lines);
+		}
+
+		[Fact]
 		public void Version10ReportIsUpgradedOnceWhenOpened()
 		{
 			StimulReport rep = Build(new QueryBuilder());

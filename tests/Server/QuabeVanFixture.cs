@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -56,13 +57,17 @@ namespace Tests.Server
 			// the tests run the adjuster-response pass themselves, when they choose
 			((Timer)typeof(UOService).GetField("mAdResTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Service)).Dispose();
 			typeof(UOService).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Service, new object[] { new string[0] });
+			// its server thread opens the ports just after OnStart returns
+			for (int i = 0; i < 100 && !System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == Port + 1); i++)
+				Thread.Sleep(100);
 		}
 
 		public global::CyreVio.GalneVo Connect(string name)
 		{
 			global::CyreVio.GalneVo client = new global::CyreVio.GalneVo();
-			if (client.Connect("localhost", Port, name, "(local)\\SQLEXPRESS", "UniversalCPR") != 0)
-				throw new InvalidOperationException("connect failed");
+			int result = client.Connect("localhost", Port, name, "(local)\\SQLEXPRESS", "UniversalCPR");
+			if (result != 0)
+				throw new InvalidOperationException("connect failed: " + result);
 			return client;
 		}
 
