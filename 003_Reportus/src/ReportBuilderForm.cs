@@ -414,6 +414,7 @@ namespace Reportus
             this.dgTotals.Size = new System.Drawing.Size(647, 365);
             this.dgTotals.TabIndex = 6;
             this.dgTotals.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgTotals_CellContentClick);
+            this.dgTotals.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler(this.dgTotals_CellPainting);
             // 
             // Field
             // 
@@ -1609,6 +1610,19 @@ namespace Reportus
                 bool ticked = !Equals(cell.Value, cell.TrueValue);
                 dgTotals.CancelEdit();
                 cell.Value = ticked ? cell.TrueValue : cell.FalseValue;
+            }
+        }
+
+        // Mono draws a check box cell ticked only for a Boolean value: the tick is drawn from "Yes" here.
+        private void dgTotals_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        {
+            DataGridViewCheckBoxColumn column = e.RowIndex < 0 || e.ColumnIndex < 0 ? null : dgTotals.Columns[e.ColumnIndex] as DataGridViewCheckBoxColumn;
+            if (column != null && column.TrueValue != null)
+            {
+                e.PaintBackground(e.ClipBounds, true);
+                CheckBoxRenderer.DrawCheckBox(e.Graphics, new Point(e.CellBounds.X + (e.CellBounds.Width - 13) / 2, e.CellBounds.Y + (e.CellBounds.Height - 13) / 2),
+                    Equals(e.Value, column.TrueValue) ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal : System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
+                e.Handled = true;
             }
         }
 
