@@ -88,12 +88,6 @@ namespace Tests.Reportus
 			main.Dispose();
 		}
 
-		private string Description(string table, int id)
-		{
-			string column = table == "RM_Report" ? "ReportDescription" : "CategoryDescription";
-			return Convert.ToString(sql.Scalar("SELECT " + column + " FROM " + table + " WHERE " + (table == "RM_Report" ? "ReportID" : "CategoryID") + " = @p0", id));
-		}
-
 		[Fact]
 		public void DescriptionsStayWithTheirOwnRows()
 		{
@@ -112,7 +106,7 @@ namespace Tests.Reportus
 				typeof(FormOrganize).GetField("sourceNode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(f, Find(tv, "Weekly"));
 				Point drop = tv.PointToScreen(new Point(regional.Bounds.X + 2, regional.Bounds.Y + 2));
 				UiThread.Call(f, "tvReports_DragDrop", tv, new DragEventArgs(new DataObject(DataFormats.Text, "x"), 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move));
-				Assert.Equal("old", Description("RM_Report", weekly));
+				Assert.Equal("old", sql.Scalar("SELECT ReportDescription FROM RM_Report WHERE ReportID = @p0", weekly));
 
 				// a group made while the report is selected does not take the report's description
 				tv.SelectedNode = regional.Nodes[0];
@@ -131,7 +125,7 @@ namespace Tests.Reportus
 				UiThread.Call(f, "tbDescr_Leave", null, EventArgs.Empty);
 				UiThread.Field<Button>(f, "btnSave").PerformClick();
 			}
-			Assert.Equal("Sales reports", Description("RM_Category", sales));
+			Assert.Equal("Sales reports", sql.Scalar("SELECT CategoryDescription FROM RM_Category WHERE CategoryID = @p0", sales));
 			Assert.Equal("From the other office", Convert.ToString(sql.Scalar("SELECT ReportDescription FROM RM_Report WHERE ReportName = 'Imported weekly'")));
 			main.Dispose();
 		}

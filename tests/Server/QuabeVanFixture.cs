@@ -50,9 +50,7 @@ namespace Tests.Server
 			makeRows();
 			hcai = StandIn.Start("HCAI", "18090 \"" + StateFile + "\"", 18090);
 			do Port = StandIn.FreePort(); while (!Free(Port + 1));
-			File.WriteAllText(ConfigFile, "<root><settings MapReloadInterval=\"3600000\" AdjusterResponseInterval=\"3600000\" "
-				+ "mPendingInterval=\"3600000\" Port1=\"" + Port + "\" Port2=\"" + (Port + 1) + "\" Sept2010=\"09/01/2010\" "
-				+ "debug=\"False\" AdjResDuplicateMaxCounter=\"10000\" /></root>");
+			WriteConfig(ConfigFile, Port);
 			Service = new UOService();
 			// the tests run the adjuster-response pass themselves, when they choose
 			((Timer)typeof(UOService).GetField("mAdResTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Service)).Dispose();
@@ -60,6 +58,14 @@ namespace Tests.Server
 			// its server thread opens the ports just after OnStart returns
 			for (int i = 0; i < 100 && !System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == Port + 1); i++)
 				Thread.Sleep(100);
+		}
+
+		/// <summary>The service's config file: its two ports from port on, timers that wait an hour.</summary>
+		public static void WriteConfig(string file, int port)
+		{
+			File.WriteAllText(file, "<root><settings MapReloadInterval=\"3600000\" AdjusterResponseInterval=\"3600000\" "
+				+ "mPendingInterval=\"3600000\" Port1=\"" + port + "\" Port2=\"" + (port + 1) + "\" Sept2010=\"09/01/2010\" "
+				+ "debug=\"False\" AdjResDuplicateMaxCounter=\"10000\" /></root>");
 		}
 
 		public global::CyreVio.GalneVo Connect(string name)

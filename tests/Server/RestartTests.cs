@@ -12,11 +12,9 @@ namespace Tests.Server
 	[Collection("SqlServer")]
 	public class RestartTests
 	{
-		private readonly SqlServerFixture sql;
-
+		/// <param name="sql">the SQL Server stand-in that the service finds</param>
 		public RestartTests(SqlServerFixture sql)
 		{
-			this.sql = sql;
 		}
 
 		[Fact]
@@ -25,9 +23,7 @@ namespace Tests.Server
 			string dir = Path.Combine(Path.GetTempPath(), "quabevan-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			int port = StandIn.FreePort();
-			File.WriteAllText(Path.Combine(dir, QuabeVanFixture.ConfigFile), "<root><settings MapReloadInterval=\"3600000\" AdjusterResponseInterval=\"3600000\" "
-				+ "mPendingInterval=\"3600000\" Port1=\"" + port + "\" Port2=\"" + (port + 1) + "\" Sept2010=\"09/01/2010\" "
-				+ "debug=\"False\" AdjResDuplicateMaxCounter=\"10000\" /></root>");
+			QuabeVanFixture.WriteConfig(Path.Combine(dir, QuabeVanFixture.ConfigFile), port);
 			ProcessStartInfo psi = new ProcessStartInfo("mono-service", "--no-daemon -l:\"" + Path.Combine(dir, "service.lock") + "\" -d:\"" + dir + "\" \""
 				+ Path.Combine(StandIn.Root, "005_QuabeVan", "bin", "Debug", "net48", "QuabeVan.exe") + "\"");
 			psi.UseShellExecute = false;
