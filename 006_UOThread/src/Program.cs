@@ -67,12 +67,12 @@ namespace UOThread
                     }
                 }
 
-                string connection = @"Server=" + serverName + ";Database=" + databaseName + ";User ID=DB_USER;Password=DB_PASSWORD";
+                string connection = @"Server=" + serverName + ";Database=" + databaseName + ";User ID=" + ConfigurationSettings.AppSettings.Get("DbUser") + ";Password=" + ConfigurationSettings.AppSettings.Get("DbPassword");
                 if (ConfigurationSettings.AppSettings.Get("ConnectionString") != null)
                 {
                     connection = ConfigurationSettings.AppSettings.Get("ConnectionString");
                     Regex regex = new Regex(@"Server\s*=\s*(.+);\s*Data", RegexOptions.IgnoreCase);
-                    if (regex.IsMatch(connection))
+                    if (serverName != string.Empty && regex.IsMatch(connection))
                     {
                         connection = regex.Replace(connection, "Server=" + serverName + ";Data");
                     }

@@ -48,11 +48,11 @@ namespace Tests.UOThread
 		/// service client changes the domain's configuration system under Mono); returns the
 		/// splash's text (null when none), closing it.
 		/// </summary>
-		private static string RunMain(string arg)
+		private static string RunMain(string arg, string config = "UOThread.exe.config")
 		{
 			AppDomainSetup setup = new AppDomainSetup();
 			setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
-			setup.ConfigurationFile = System.IO.Path.Combine(setup.ApplicationBase, "UOThread.exe.config");
+			setup.ConfigurationFile = System.IO.Path.Combine(setup.ApplicationBase, config);
 			AppDomain domain = AppDomain.CreateDomain("UOThread", null, setup);
 			try
 			{
@@ -126,6 +126,18 @@ namespace Tests.UOThread
 			Assert.Contains("counting hosts", log);
 			Assert.Contains("hosts:1" + Environment.NewLine, log);
 			Assert.Contains("host: FrontDesk", log);
+		}
+
+		[Fact]
+		public void WithoutAServerTheConfiguredConnectionIsUsed()
+		{
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			File.WriteAllText(Path.Combine(dir, "UOThread.configured.config"), File.ReadAllText(Path.Combine(dir, "UOThread.exe.config"))
+				.Replace("<appSettings>", "<appSettings><add key=\"ConnectionString\" value=\"Server=" + sql.Server + ";Database=UniversalCPR;User ID=sa;Password=sa\" />"));
+
+			RunMain("", "UOThread.configured.config");
+
+			Assert.Contains("Connection succesfull", Log());
 		}
 
 		[Fact]
