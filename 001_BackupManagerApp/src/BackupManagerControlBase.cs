@@ -101,8 +101,7 @@ namespace BackupManagerApp
 			string returnValue = "";
 			
 			// CreateSubKey opens the key if it already exists, so the first save creates it.
-			RegistryKey root = Registry.CurrentUser.CreateSubKey("Software\\Pelterel");
-			
+			using (RegistryKey root = Registry.CurrentUser.CreateSubKey("Software\\Pelterel"))
 			using (RegistryKey subKey = root.CreateSubKey("BackupManagerPlus"))
 			{
 				subKey.SetValue(key, value);

@@ -403,7 +403,8 @@ namespace BackupManagerApp
                             tbPath.Text);
 
                         db.Status = completed ? "Succesful" : "Failed";
-                        System.Windows.Forms.MessageBox.Show("Restore of the database completed successfully!");
+                        if (completed)
+                            System.Windows.Forms.MessageBox.Show("Restore of the database completed successfully!");
                     }
                     catch (Exception ex)
                     {

@@ -131,9 +131,11 @@ namespace BackupService
                 EventLog.CreateEventSource(sSource, "Application");
             }
             // Log an informational event.
-            EventLog log = new EventLog();
-            log.Source = sSource;
-            log.WriteEntry(strEvent, etype);
+            using (EventLog log = new EventLog())
+            {
+                log.Source = sSource;
+                log.WriteEntry(strEvent, etype);
+            }
         }
     }
 }
