@@ -68,7 +68,7 @@ namespace QuabeVan
        	/// </summary>
        	public void ParseXmlDocument(XmlDocument doc)
 	    {
-		    for(XmlElement el = doc.DocumentElement.FirstChild as XmlElement;el != null;el = el.NextSibling as XmlElement)
+		    for(XmlElement el = doc.DocumentElement.SelectSingleNode("*") as XmlElement;el != null;el = el.SelectSingleNode("following-sibling::*") as XmlElement)
 		    {
     			if (el.Name == "batchitem")
 			    {

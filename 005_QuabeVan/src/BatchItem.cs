@@ -120,9 +120,8 @@ namespace QuabeVan
             item.SetAttribute("OldStatus",OldStatus.ToString());
             item.SetAttribute("NewStatus",NewStatus.ToString());
             item.SetAttribute("HCAINumber",HCAINumber);
-            // ATotal is written with the culture of the running thread, so a decimal comma can
-            // appear where a decimal point is expected.
-            item.SetAttribute("ATotal",ATotal.ToString());
+            // ATotal is written with a decimal point whatever the running thread's culture.
+            item.SetAttribute("ATotal",ATotal.ToString(System.Globalization.CultureInfo.InvariantCulture));
             item.SetAttribute("StatusDate",StatusDate);
             item.SetAttribute("StatusTime",StatusTime);
             el.AppendChild(item);
@@ -140,10 +139,8 @@ namespace QuabeVan
         	OldStatus = System.Convert.ToInt32(el.GetAttribute("OldStatus"));
 	        NewStatus = System.Convert.ToInt32(el.GetAttribute("NewStatus"));
     		HCAINumber = el.GetAttribute("HCAINumber");
-	        // Parsed with the current culture, so the reader must use the same culture as the
-	        // writer: "12.5" written under a point culture does not read back as 12.5 under a
-	        // comma culture.
-	        ATotal = System.Convert.ToSingle(el.GetAttribute("ATotal"));
+	        // Read with a decimal point, as it is written.
+	        ATotal = System.Convert.ToSingle(el.GetAttribute("ATotal"), System.Globalization.CultureInfo.InvariantCulture);
     		StatusDate = el.GetAttribute("StatusDate");
 	        StatusTime = el.GetAttribute("StatusTime");    	
     	}

@@ -6,6 +6,7 @@ using System.Text;
 using System.Xml;
 using System.Threading;
 using System.Data.SqlClient;
+using System.Configuration;
 using System.ComponentModel;
 using System.IO;
 using CyreVio;
@@ -328,6 +329,16 @@ namespace QuabeVan
 				}
 				ret = ERROR_UNKNOWN_COMMAND;
 			}
+			else if(msg.Command == Commands.DISCONNECT)
+			{
+				//tell the client, then both loops end
+				string txt = Commands.SEP[0] + msg.Command + Commands.SEP[0];
+				if(SendString2(mConnectionOut, txt, id) != txt.Length)
+				{
+					ret = -1;
+				}
+				mThreadStopped = true;
+			}
 			else if(msg.Command == Commands.HCAI_BATCH_FINISHED)
 			{
 				//the batch has finished, so need to send hcai table
@@ -372,8 +383,9 @@ namespace QuabeVan
 				mConnection.Open();
 				mCommand = mConnection.CreateCommand();
 			}
-			catch
+			catch(Exception e)
 			{
+				Debuger.WriteToFile(mClientName + ":" + mClientNumber + ": DB connection failed: " + e.Message, mParent.isDebug);
 			}
 			return(mCommand);
 		}
@@ -386,9 +398,9 @@ namespace QuabeVan
 				mCommand.CommandText = StrSql;
 				myReader = mCommand.ExecuteReader();
 			}
-			catch
+			catch(Exception e)
 			{
-
+				Debuger.WriteToFile(mClientName + ":" + mClientNumber + ": Query failed: " + e.Message, mParent.isDebug);
 			}
 			return(myReader);
 		}
@@ -460,6 +472,7 @@ namespace QuabeVan
                             }
                             myReader.Close();
                             myReader = null;
+                            myCommand.Connection.Close();
                             SendString2(mConnectionOut, Commands.RECV_OK, 0);
                             Debuger.WriteToFile("Client " + mClientNumber + " Started",
                                 mParent.isDebug);
@@ -669,8 +682,12 @@ namespace QuabeVan
 					mServerName = mServerName.ToUpper();
 					mDBName		= strings[3].ToUpper();
 					mClientName = strings[4];
-					mDBConnectionString = "Database="+ mDBName + ";User Id=DB_USER; password=DB_PASSWORD;Server="
-						+ mServerName;
+					SqlConnectionStringBuilder csb = new SqlConnectionStringBuilder();
+					csb.InitialCatalog = mDBName;
+					csb.UserID = ConfigurationManager.AppSettings["DbUser"];
+					csb.Password = ConfigurationManager.AppSettings["DbPassword"];
+					csb.DataSource = mServerName;
+					mDBConnectionString = csb.ConnectionString;
 					ret = 0;
 				}
 				else if(Command == Commands.DISCONNECT)
@@ -720,46 +737,52 @@ namespace QuabeVan
 
 					if(map != null)
 					{
-						//now we need to remove items from batch that are no longer in the main list
-						//map this list
-						BatchItem item;
-						HCAITableLineItem lineItem;
-						for(int x = 0; x < bt.Count; x++)
+						try
 						{
-							item = bt.GetItem(x);
-							item.NewStatus = 3;
-							//find the line item in the Table
-							lineItem = map.FindLineItem(item.OCFID, item.OCFType);
-							if(lineItem != null
-								&& lineItem.OCFStatus != 3
-								&& lineItem.OCFStatus != 6) //done can't be in there
+							//now we need to remove items from batch that are no longer in the main list
+							//map this list
+							BatchItem item;
+							HCAITableLineItem lineItem;
+							for(int x = 0; x < bt.Count; x++)
 							{
-								map.UpdateDocumentStatus(item.OCFID, item.OCFType, HCAIStatus.Submitted);
-								item.SkipItem = false;
+								item = bt.GetItem(x);
+								item.NewStatus = 3;
+								//find the line item in the Table
+								lineItem = map.FindLineItem(item.OCFID, item.OCFType);
+								if(lineItem != null
+									&& lineItem.OCFStatus != 3
+									&& lineItem.OCFStatus != 6) //done can't be in there
+								{
+									map.UpdateDocumentStatus(item.OCFID, item.OCFType, HCAIStatus.Submitted);
+									item.SkipItem = false;
+								}
+								else
+								{
+									item.SkipItem = true;
+								}
 							}
-							else
-							{
-								item.SkipItem = true;
-							}
-						}
 						
 						
-						UOMessage m = new UOMessage(Commands.SENDING_HCAI_TABLE_LEFT_SIDE);
-						SendMessageToAll(m);
-						DBUpdate(bt);
-						for(int x = 0; x < bt.Count; x++)
-						{
-							item = bt.GetItem(x);
-							if(! item.SkipItem)
+							UOMessage m = new UOMessage(Commands.SENDING_HCAI_TABLE_LEFT_SIDE);
+							SendMessageToAll(m);
+							DBUpdate(bt);
+							for(int x = 0; x < bt.Count; x++)
 							{
-						        UOMessage ums = new UOMessage(Commands.HCAI_CHANGE_STATUS_AND_SUBMIT);
-						        ums.Params = new object[2];
-						        ums.Params[0] = item.OCFID;
-						        ums.Params[1] = item.OCFType;
-						        AddCommand(ums);
+								item = bt.GetItem(x);
+								if(! item.SkipItem)
+								{
+							        UOMessage ums = new UOMessage(Commands.HCAI_CHANGE_STATUS_AND_SUBMIT);
+							        ums.Params = new object[2];
+							        ums.Params[0] = item.OCFID;
+							        ums.Params[1] = item.OCFType;
+							        AddCommand(ums);
+								}
 							}
 						}
-						mParent.ReleaseMap(map);
+						finally
+						{
+							mParent.ReleaseMap(map);
+						}
 						ret = 0;
 						//put the code processing at the end of the queue of commands.
 						UOMessage umsg = new UOMessage(Commands.HCAI_BATCH_FINISHED);
@@ -911,45 +934,51 @@ namespace QuabeVan
                     HCAITableInfo map = mParent.GetMap(mServerName, mDBName);
                     if(map != null)
                     {
-                        //now we need to remove items from batch that are no longer in the main list
-                        //map this list
-                        BatchItem item;
-                        HCAITableLineItem lineItem;
-                        for(int x = 0; x < bt.Count; x++)
+                        try
                         {
-                            item = bt.GetItem(x);
-                            lineItem = map.FindLineItem(item.OCFID, item.OCFType);
-                            if(lineItem != null && lineItem.OCFStatus == 6) //skip everything not in status 6(done)
+                            //now we need to remove items from batch that are no longer in the main list
+                            //map this list
+                            BatchItem item;
+                            HCAITableLineItem lineItem;
+                            for(int x = 0; x < bt.Count; x++)
                             {
-                                item.NewStatus = 7;
-                                map.UpdateDocumentStatus(item.OCFID, item.OCFType, HCAIStatus.WithdrawRequested);
-                                item.SkipItem = false;
+                                item = bt.GetItem(x);
+                                lineItem = map.FindLineItem(item.OCFID, item.OCFType);
+                                if(lineItem != null && lineItem.OCFStatus == 6) //skip everything not in status 6(done)
+                                {
+                                    item.NewStatus = 7;
+                                    map.UpdateDocumentStatus(item.OCFID, item.OCFType, HCAIStatus.WithdrawRequested);
+                                    item.SkipItem = false;
+                                }
+                                else
+                                {
+                                    item.SkipItem = true;
+                                }
                             }
-                            else
-                            {
-                                item.SkipItem = true;
-                            }
-                        }
 
 
-                        UOMessage m = new UOMessage(Commands.SENDING_HCAI_TABLE_LEFT_SIDE);
-                        SendMessageToAll(m);
-                        DBUpdate(bt);
-                        for(int x = 0; x < bt.Count; x++)
-                        {
-                            item = bt.GetItem(x);
-                            if(! item.SkipItem)
+                            UOMessage m = new UOMessage(Commands.SENDING_HCAI_TABLE_LEFT_SIDE);
+                            SendMessageToAll(m);
+                            DBUpdate(bt);
+                            for(int x = 0; x < bt.Count; x++)
                             {
-                                UOMessage ums = new UOMessage(Commands.HCAI_WITHDRAW_DOCUMENT);
-                                ums.Params = new object[3];
-                                ums.Params[0] = item.OCFID;
-                                ums.Params[1] = item.OCFType;
-                                ums.Params[2] = item.HCAINumber;
-                                AddCommand(ums);
+                                item = bt.GetItem(x);
+                                if(! item.SkipItem)
+                                {
+                                    UOMessage ums = new UOMessage(Commands.HCAI_WITHDRAW_DOCUMENT);
+                                    ums.Params = new object[3];
+                                    ums.Params[0] = item.OCFID;
+                                    ums.Params[1] = item.OCFType;
+                                    ums.Params[2] = item.HCAINumber;
+                                    AddCommand(ums);
+                                }
                             }
+                            ret = 0;
                         }
-                        ret = 0;
-                        mParent.ReleaseMap(map);
+                        finally
+                        {
+                            mParent.ReleaseMap(map);
+                        }
                     }
                     //put the code processing at the end of the queue of commands.
                     UOMessage umsg = new UOMessage(Commands.HCAI_BATCH_FINISHED);
@@ -969,6 +998,7 @@ namespace QuabeVan
 						}
 					}
 					mParent.ReleaseClients();
+					ret = 0;
 				}
 				else
 				{
@@ -1002,6 +1032,8 @@ namespace QuabeVan
 						item.OCFType, item.HCAINumber);
 				}
 			}
+			if(myCommand != null)
+				myCommand.Connection.Close();
 		}
 
 		private int SubmitToHCAI(string OCFID, string OCFType)
@@ -1044,7 +1076,7 @@ namespace QuabeVan
 				}
 				HCAITableInfo map = mParent.GetMap(mServerName, mDBName);
 
-				if(map != null)
+				if(map != null && BackBack != null)
 				{
 					ret = map.UpdateDocumentStatus(OCFID, OCFType, BackBack.New_HCAI_Status);
 				}
@@ -1120,7 +1152,7 @@ namespace QuabeVan
 					+ mClientName + ":" + mClientNumber +
 					"id=" + id, mParent.isDebug);
 				int stt = SendString2(conn, Commands.ERROR, id);
-				if(stt != msg.Length)
+				if(stt != Commands.ERROR.Length)
 				{
 					ret = -1;
 				}

@@ -55,7 +55,7 @@ namespace QuabeVan
         }
 
         /// <summary>
-        /// using hardcoded email account
+        /// using the email account's password from the setting "SmtpPassword"
         /// if error occurs, return string of message
         /// </summary>
         public static string SendEmail(string subject, string body)
@@ -63,16 +63,18 @@ namespace QuabeVan
 
             try
             {
-                System.Net.Mail.SmtpClient Client = new
-                    System.Net.Mail.SmtpClient(System.Configuration.ConfigurationManager.AppSettings["SmtpHost"] ?? "smtp.gmail.com", 587);
+                using (System.Net.Mail.SmtpClient Client = new
+                    System.Net.Mail.SmtpClient(System.Configuration.ConfigurationManager.AppSettings["SmtpHost"] ?? "smtp.gmail.com", 587))
+                {
                 // Port 587 needs this set, or the server rejects the login.
                 Client.EnableSsl = true;
                 System.Net.NetworkCredential Credentials = new
-                    System.Net.NetworkCredential("debug-reports@mail.example", "<SMTP_PASSWORD>");
+                    System.Net.NetworkCredential("debug-reports@mail.example", System.Configuration.ConfigurationManager.AppSettings["SmtpPassword"]);
                 Client.Credentials = Credentials;
                 // The report goes from the account to itself.
                 Client.Send("debug-reports@mail.example",
                     "debug-reports@mail.example", subject, body);
+                }
             }
             catch (Exception ex)
             {

@@ -26,7 +26,7 @@ namespace QuabeVan
         }
         /// <summary>
         /// A size of zero or less leaves the array null and Count at 0, so no facility can be
-        /// stored afterwards.
+        /// stored until Count is set.
         /// </summary>
         public FacilityList(int size)
         {
@@ -38,8 +38,7 @@ namespace QuabeVan
         }
 
         /// <summary>
-        /// The setter changes Count without resizing the array, so a value larger than the array
-        /// makes GetFacility and CreateXMLDocument go past its end.
+        /// The setter resizes the array to Count, keeping the facilities already set.
         /// </summary>
         public int Count 
         {
@@ -50,6 +49,7 @@ namespace QuabeVan
             set
             {
                 mCount = value;
+                Array.Resize(ref mFacilities, Math.Max(value, 0));
             }
         }
         public Facility GetFacility(int num)
@@ -136,11 +136,12 @@ namespace QuabeVan
             
             doc.DocumentElement.AppendChild(el);       
              int i;
-            // Every slot must already be filled; an empty slot makes f null and the call throws.
+            // An empty slot writes no facility element.
             for (i=0;i<Count;i++)
             {
                 Facility f = GetFacility(i);
-                f.AddItemToXMLElement(doc.DocumentElement);
+                if (f != null)
+                    f.AddItemToXMLElement(doc.DocumentElement);
             }
             return doc;
         }
@@ -153,8 +154,8 @@ namespace QuabeVan
         {
             int response = 0;
             int ctr = 0;
-            XmlElement el = doc.DocumentElement.FirstChild as XmlElement;
-            if (el.Name == "basicmessage")
+            XmlElement el = doc.DocumentElement.SelectSingleNode("*") as XmlElement;
+            if (el != null && el.Name == "basicmessage")
             {
         	    mMessageType = System.Convert.ToInt32(el.GetAttribute("MessageType"));
         	    mMessageDate = el.GetAttribute("MessageDate");
@@ -169,9 +170,9 @@ namespace QuabeVan
             {
                 response = -1;
             }
-            // When the header is missing, parsing still goes on from the second child into an
-            // unallocated array, and SetFacility then throws once Count is above zero.
-            el = el.NextSibling as XmlElement;
+            // When the header is missing, parsing still goes on from the next element, and the
+            // facilities are dropped, as Count is 0.
+            el = el == null ? null : el.SelectSingleNode("following-sibling::*") as XmlElement;
             while(el!=null)
             {        
                 if(el.Name=="facility")
@@ -185,7 +186,7 @@ namespace QuabeVan
                 {
                     response = -2;
                 }
-                el = el.NextSibling as XmlElement;
+                el = el.SelectSingleNode("following-sibling::*") as XmlElement;
             }
             
             return response;

@@ -56,7 +56,12 @@ namespace QuabeVan
 
 		public SqlCommand GetSqlDBConnection()
 		{
-			SqlConnection conn = new SqlConnection("Database=" + mDB + ";User Id=uouser; password=PLACEHOLDER_PASSWORD;Server=" + mServer);
+			SqlConnectionStringBuilder csb = new SqlConnectionStringBuilder();
+			csb.InitialCatalog = mDB;
+			csb.UserID = "uouser";
+			csb.Password = "PLACEHOLDER_PASSWORD";
+			csb.DataSource = mServer;
+			SqlConnection conn = new SqlConnection(csb.ConnectionString);
 			conn.Open();
 			return conn.CreateCommand();
 		}

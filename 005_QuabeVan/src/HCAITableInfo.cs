@@ -334,12 +334,12 @@ namespace QuabeVan
 
 			string tDate;
 			if(statusdate == null || statusdate == "")
-				tDate = updated.ToString(HCAITableInfo.DateFormat);
+				tDate = updated.ToString(HCAITableInfo.DateFormat, System.Globalization.CultureInfo.GetCultureInfo("en-US"));
 			else tDate = statusdate;
 
 			string tTime;
 			if(statustime == null || statustime == "")
-				tTime = updated.ToString(HCAITableInfo.TimeFormat);
+				tTime = updated.ToString(HCAITableInfo.TimeFormat, System.Globalization.CultureInfo.GetCultureInfo("en-US"));
 			else tTime = statustime;
 
 			int status = -1;

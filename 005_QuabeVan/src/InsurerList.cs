@@ -26,7 +26,7 @@ namespace QuabeVan
         }
         /// <summary>
         /// A size of zero or less leaves the array null, so every later SetInsurer is ignored
-        /// because Count stays 0.
+        /// until Count is set.
         /// </summary>
         public InsurerList(int size)
         {
@@ -38,8 +38,7 @@ namespace QuabeVan
         }
 
         /// <summary>
-        /// Setting Count does not resize the array, and a larger value makes the write loop read
-        /// past the end of the array.
+        /// Setting Count resizes the array, keeping the insurers already set.
         /// </summary>
         public int Count 
         {
@@ -50,6 +49,7 @@ namespace QuabeVan
             set
             {
                 mCount = value;
+                Array.Resize(ref mInsurers, Math.Max(value, 0));
             }
         }
         public Insurer GetInsurer(int num)
@@ -134,11 +134,12 @@ namespace QuabeVan
             
             doc.DocumentElement.AppendChild(el);       
             int i;
-            // Each slot must be filled first; an empty slot gives ni as null and the call throws.
+            // An empty slot writes no insurer element.
             for (i=0;i<Count;i++)
             {
                 Insurer ni = GetInsurer(i);
-                ni.AddItemToXMLElement(doc.DocumentElement);
+                if (ni != null)
+                    ni.AddItemToXMLElement(doc.DocumentElement);
             }
             return doc;
         }
@@ -151,8 +152,8 @@ namespace QuabeVan
         {
             int response = 0;
             int ctr = 0;
-            XmlElement el = doc.DocumentElement.FirstChild as XmlElement;
-            if (el.Name == "basicmessage")
+            XmlElement el = doc.DocumentElement.SelectSingleNode("*") as XmlElement;
+            if (el != null && el.Name == "basicmessage")
             {
         	    this.MessageType = System.Convert.ToInt32(el.GetAttribute("MessageType"));
         	    MessageDate = el.GetAttribute("MessageDate");
@@ -167,9 +168,8 @@ namespace QuabeVan
             {
                 response = -1;
             }
-            // Parsing goes on even without a header; with no array allocated, SetInsurer then
-            // throws once Count is above zero.
-            el = el.NextSibling as XmlElement;
+            // Parsing goes on even without a header; the insurers are then dropped, as Count is 0.
+            el = el == null ? null : el.SelectSingleNode("following-sibling::*") as XmlElement;
             while(el!=null)
             {        
                 if(el.Name=="insurer")
@@ -183,7 +183,7 @@ namespace QuabeVan
                 {
                     response = -2;
                 }
-                el = el.NextSibling as XmlElement;
+                el = el.SelectSingleNode("following-sibling::*") as XmlElement;
             }
             
             return response;

@@ -49,6 +49,7 @@ namespace QuabeVan
         int mAdjusterResponseInterval;
         int mPendingInterval;
         int mCheckPendingMinute;
+        DateTime mLastPendingCheck;
         DateTime mSept2010;
         int mAdjusterResponseDuplicateMaxCounter;
         public bool isDebug { get; set; }
@@ -109,7 +110,10 @@ namespace QuabeVan
           HCAIModule hcai = null;
           try
           {
-              foreach (HCAITableInfo hcaiMap in mHCAIMaps)
+              ArrayList maps;
+              lock (mHCAIMaps)
+                  maps = (ArrayList)mHCAIMaps.Clone();
+              foreach (HCAITableInfo hcaiMap in maps)
               {
                   hcai = CreateHCAIModule(hcaiMap);
                   if (hcai != null)
@@ -213,6 +217,11 @@ namespace QuabeVan
           {
               Debuger.WriteToFile("Exception while creating hcai: " + e.Message, isDebug);
           }
+          finally
+          {
+              if (myDB != null)
+                  myDB.Connection.Close();
+          }
 
           return hcai;
       }
@@ -225,17 +234,26 @@ namespace QuabeVan
           foreach (HCAITableInfo map in mHCAIMaps)
           {
               map.mLocalMutex.WaitOne();
+              myDB = null;
               try
               {
                   connStr = "Database=" + map.DBName + ";User Id=uouser; password=PLACEHOLDER_PASSWORD;Server=" + map.ServerName;
                   myDB = GetSqlDBConnection(connStr);
-                  map.ClearAll();
+                  if (myDB != null)
+                  {
+                      map.ClearAll();
 
-                  LoadStatusMap(myDB, map);
+                      LoadStatusMap(myDB, map);
+                  }
               }
               catch
               {
                   mEventLog.WriteEntry("Exception occurred during rebuilding of the MAP", System.Diagnostics.EventLogEntryType.Error);
+              }
+              finally
+              {
+                  if (myDB != null)
+                      myDB.Connection.Close();
               }
               map.mLocalMutex.ReleaseMutex();
           }
@@ -268,9 +286,10 @@ namespace QuabeVan
 
           //run it only once a day in the morning
           DateTime currTime = DateTime.Now;          
-          if(currTime.Hour == 0 && currTime.Minute == mCheckPendingMinute)
+          if(currTime.Hour == 0 && currTime.Minute == mCheckPendingMinute && mLastPendingCheck != currTime.Date)
           {
               mFirstRun = false;
+              mLastPendingCheck = currTime.Date;
               Debuger.WriteToFile("Starting check pending.", isDebug);
 
               foreach (HCAITableInfo hcaiMap in mHCAIMaps)
@@ -279,9 +298,10 @@ namespace QuabeVan
                   Debuger.WriteToFile("Check pending: HCAI module created.", isDebug);
                   if (hcai != null)
                   {
+                      SqlCommand myDB = null;
                       try
                       {
-                          SqlCommand myDB = hcai.GetSqlDBConnection();                       
+                          myDB = hcai.GetSqlDBConnection();                       
 
                           // query just for 'SENT','PENDING','NOT SENT - HCAI DOWN','NOT SENT - ADJ DOWN'
 
@@ -381,6 +401,11 @@ namespace QuabeVan
 
                           Debuger.WriteToFile("Check Pending Exception: " + eTop.Message, isDebug);
                           Debuger.WriteToFile("Check pending.", isDebug);
+                      }
+                      finally
+                      {
+                          if (myDB != null)
+                              myDB.Connection.Close();
                       }
                   }
               }
@@ -807,7 +832,8 @@ namespace QuabeVan
                       map.ServerName = db.ServerName.ToUpper();
                       map.DBName = db.DbName.ToUpper();
                       map.ServerVersion = Convert.ToInt32(db.Version);
-                      mHCAIMaps.Add(map);
+                      lock (mHCAIMaps)
+                          mHCAIMaps.Add(map);
                   }
                   Debuger.WriteToFile("Number of maps:" + mHCAIMaps.Count, isDebug);
               }
@@ -902,9 +928,9 @@ namespace QuabeVan
                   }
 
               }
-              catch
+              catch (Exception ecp)
               {
-
+                  Console.WriteLine("GetDbList exception:" + ecp.Message);
               }
           }
           return dbs;
@@ -1269,6 +1295,10 @@ H.OCFStatus <> 1
                           client.Start();
 
                           Debuger.WriteToFile("All is good starting the client.", isDebug);
+                      }
+                      else
+                      {
+                          mSocket1.Close();
                       }
                   }
 

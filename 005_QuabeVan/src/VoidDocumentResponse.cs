@@ -68,8 +68,7 @@ namespace QuabeVan
         }
 
         /// <summary>
-        /// Only the header is written; HCAI_DocumentNumber, PMS_Document_Key and Result do not
-        /// appear in the XML, so they do not survive a round trip.
+        /// The header, with HCAI_DocumentNumber, PMS_Document_Key and Result as its attributes.
         /// </summary>
         public virtual XmlDocument CreateXMLDocument()
         {
@@ -81,14 +80,16 @@ namespace QuabeVan
             el.SetAttribute("MessageDate",MessageDate);
             el.SetAttribute("MessageTime",MessageTime);
             el.SetAttribute("MessageOCFType",MessageOCFType);
+            el.SetAttribute("HCAI_DocumentNumber",HCAI_DocumentNumber);
+            el.SetAttribute("PMS_Document_Key",PMS_Document_Key);
+            el.SetAttribute("Result",Result);
             
             doc.DocumentElement.AppendChild(el);                
             return doc;
         }
 
         /// <summary>
-        /// Returns 0 when the first child is basicmessage and -1 otherwise; the document fields
-        /// below are never set from XML.
+        /// Returns 0 when the first child is basicmessage and -1 otherwise.
         /// </summary>
         public virtual int ReadXMLDocument(XmlDocument doc)
         {
@@ -101,6 +102,9 @@ namespace QuabeVan
         	    mMessageDate = el.GetAttribute("MessageDate");
         	    mMessageTime = el.GetAttribute("MessageTime");
         	    mMessageOCFType = el.GetAttribute("MessageOCFType");
+        	    mHCAI_DocumentNumber = el.GetAttribute("HCAI_DocumentNumber");
+        	    mPMS_Document_Key = el.GetAttribute("PMS_Document_Key");
+        	    mResult = el.GetAttribute("Result");
             }
             else
             {
@@ -123,8 +127,7 @@ namespace QuabeVan
 	    }
 
         /// <summary>
-        /// Starts out null; after ReadXMLDocument it is still null, since this field is not read
-        /// from the document.
+        /// Starts out null; ReadXMLDocument sets it from the document.
         /// </summary>
         private string mPMS_Document_Key = null;
         public string PMS_Document_Key 

@@ -67,18 +67,12 @@ namespace QuabeVan
 
 			doc.DocumentElement.AppendChild(bel);
 
-			// Reading Error_ErrorList dequeues, so this loop consumes the list; a second call
-			// writes no items.
-			string s = Error_ErrorList;
-
-			// Commands.SEP[0] marks an empty queue, so an item equal to it stops the loop early
-			// and the rest stay queued.
-			while (s != Commands.SEP[0])
+			// The list is read without dequeuing, so a second call writes the same items.
+			foreach (string s in mError_ErrorList)
 			{
 				bel = doc.CreateElement("errorlistitem");
 				bel.InnerText = s;
 				doc.DocumentElement.AppendChild(bel);
-				s = Error_ErrorList;
 			}
 
 			return doc;

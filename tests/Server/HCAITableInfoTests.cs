@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using CyreVio;
 using Xunit;
 using Map = QuabeVan.HCAITableInfo;
@@ -44,6 +46,20 @@ namespace Tests.Server
 			map.UpdateDocumentStatus(1, "OCF18", HCAIStatus.SuccessfullyDelivered, 1f, "03/01/2026", "", null);
 			Assert.Equal("02/01/2026", moved.StatusDate);
 			Assert.Equal(-1, map.UpdateDocumentStatus(2, "OCF18", HCAIStatus.Approved));
+
+			// a change without date and time takes now's, written as the map reads it in any culture
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				map.UpdateDocumentStatus(1, "OCF18", HCAIStatus.Approved, -1f, "", "", null);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
+			Assert.Matches("^[0-9]{2}/[0-9]{2}/[0-9]{4}$", moved.StatusDate);
+			Assert.Matches("^[0-9]{2}:[0-9]{2} (AM|PM)$", moved.StatusTime);
 		}
 	}
 }

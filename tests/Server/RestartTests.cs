@@ -18,7 +18,7 @@ namespace Tests.Server
 		}
 
 		[Fact]
-		public void RestartServerEndsTheServiceAndOtherClientsLoseTheirConnection()
+		public void RestartServerEndsTheServiceAndTellsTheOtherClients()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "quabevan-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
@@ -43,16 +43,16 @@ namespace Tests.Server
 							Assert.Equal(0, billing.Connect("localhost", port, "Billing", "(local)\\SQLEXPRESS", "UniversalCPR"));
 						}
 					}
-					ManualResetEvent lost = new ManualResetEvent(false);
-					billing.ConnectionLostEvent += delegate { lost.Set(); };
+					ManualResetEvent told = new ManualResetEvent(false);
+					billing.NetEvent += delegate(string s) { if (s == Commands.DISCONNECT) told.Set(); };
 
 					frontDesk.RestartServer();
 
 					Assert.True(service.WaitForExit(30000), "the service did not end");
 					Assert.Equal(1, service.ExitCode);
 					Assert.Contains(Directory.GetFiles(Path.Combine(dir, "events"), "*", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("QuabeVan Stopped"));
-					billing.TestConnection("anyone there?");
-					Assert.True(lost.WaitOne(30000));
+					// the service's stop says DISCONNECT to each client before it ends
+					Assert.True(told.WaitOne(30000));
 				}
 				finally
 				{

@@ -220,7 +220,7 @@ namespace Tests.Server
 			Assert.Equal((int)HCAIStatus.Pending, item.NewStatus);
 		}
 
-		private static void Send(Socket s, string text)
+		internal static void Send(Socket s, string text)
 		{
 			byte[] body = Encoding.ASCII.GetBytes(text);
 			s.Send(BitConverter.GetBytes(0));
@@ -228,7 +228,7 @@ namespace Tests.Server
 			s.Send(body);
 		}
 
-		private static string Receive(Socket s)
+		internal static string Receive(Socket s)
 		{
 			byte[] head = new byte[8];
 			int got = 0;
@@ -240,7 +240,7 @@ namespace Tests.Server
 		}
 
 		[Fact]
-		public void UnknownCommandIsAnsweredAsSuch()
+		public void CommandsAreAnsweredByTheirOutcome()
 		{
 			using (Socket inbound = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
 			using (Socket outbound = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
@@ -255,6 +255,8 @@ namespace Tests.Server
 
 				Send(outbound, sep + "NO_SUCH_COMMAND" + sep);
 				Assert.Equal(Commands.ERROR_UNKNOWN_COMMAND, Receive(outbound));
+				Send(outbound, sep + Commands.HCAI_CHANGE_CREDENTIALS + sep + "FAC-0001" + sep + "hcaiuser" + sep + "hcaipass" + sep);
+				Assert.Equal(Commands.RECV_OK, Receive(outbound));
 				Send(outbound, sep + Commands.DISCONNECT + sep);
 				Assert.Equal(Commands.RECV_OK, Receive(outbound));
 			}
