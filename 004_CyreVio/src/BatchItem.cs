@@ -87,8 +87,8 @@ namespace CyreVio
 			newEl.SetAttribute("OldStatus", OldStatus.ToString());
 			newEl.SetAttribute("NewStatus", NewStatus.ToString());
 			newEl.SetAttribute("HCAINumber", HCAINumber);
-			// ToString uses the current culture for the decimal separator.
-			newEl.SetAttribute("ATotal", ATotal.ToString());
+			// Written with a decimal point whatever the current culture.
+			newEl.SetAttribute("ATotal", ATotal.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			newEl.SetAttribute("StatusDate", StatusDate);
 			newEl.SetAttribute("StatusTime", StatusTime);
 
@@ -106,9 +106,8 @@ namespace CyreVio
 			OldStatus = MyConvert.ConvertStrToInt(el.GetAttribute("OldStatus"));
 			NewStatus = MyConvert.ConvertStrToInt(el.GetAttribute("NewStatus"));
 			HCAINumber = el.GetAttribute("HCAINumber");
-			// Unlike the other numeric fields, this does not go through MyConvert, so an empty or
-			// non-numeric value throws instead of giving 0.
-			ATotal = Convert.ToSingle(el.GetAttribute("ATotal"));
+			// Read with a decimal point, as it is written; an empty value gives 0.
+			ATotal = el.GetAttribute("ATotal") == "" ? 0 : Convert.ToSingle(el.GetAttribute("ATotal"), System.Globalization.CultureInfo.InvariantCulture);
 			StatusDate = el.GetAttribute("StatusDate");
 			StatusTime = el.GetAttribute("StatusTime");
 		}

@@ -27,7 +27,7 @@ namespace CyreVio
       }
 
       /// <summary>
-      /// With a size of zero or less, Count stays 0 and no array is allocated.
+      /// With a size of zero or less, Count stays 0 and no array is allocated until Count is set.
       /// </summary>
       public FacilityList(int size)
       {
@@ -47,6 +47,7 @@ namespace CyreVio
          set
          {
             mCount = value;
+            Array.Resize(ref mFacilities, Math.Max(value, 0));
          }
       }
 

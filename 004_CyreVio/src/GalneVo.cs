@@ -126,6 +126,8 @@ namespace CyreVio
 
 			try
 			{
+				// Sockets left from a failed attempt are closed before new ones replace them.
+				this.CloseConnections();
 				this.mServerConIn = new Socket(AddressFamily.InterNetwork, 
 				SocketType.Stream, ProtocolType.Tcp);
 
@@ -182,8 +184,7 @@ namespace CyreVio
 							}
 							Thread.Sleep(200);
 						}
-						// Stops at the first address whose IN connect succeeds, even if the OUT
-						// connect never succeeded.
+						// Stops at the first address whose IN connect succeeds.
 						break;
 					}
 					catch(Exception e)
@@ -192,6 +193,12 @@ namespace CyreVio
 					}
 				}
 
+
+				// An IN connection without its OUT one fails as a connection failure (-2).
+				if(this.mServerConIn.Connected && !this.mServerConOut.Connected)
+				{
+					throw new SocketException((int)SocketError.NotConnected);
+				}
 
 				//If the server was able to connect us then wait to recieve connection success
 				//otherwise the server has closed the connection.
@@ -248,8 +255,8 @@ namespace CyreVio
 			return result;
 		}
 		/// <summary>
-		/// Queues DISCONNECT, gives the worker up to one second to send it, then aborts the thread
-		/// and closes both sockets.
+		/// With the worker running, queues DISCONNECT and gives it up to one second to send it,
+		/// then aborts the thread; closes both sockets.
 		/// </summary>
 		public void Disconnect()
 		{
@@ -257,11 +264,10 @@ namespace CyreVio
 			d.XmlExpected = false;
 			d.ParamCount = 0;
 
-			this.AddCommand(d);
-
 			//wait up to 1 seconds.
 			if(this.mThread != null && this.mThread.IsAlive)
 			{
+				this.AddCommand(d);
 				this.mThread.Join(1000);
 				this.mThreadStopped = true;
 				this.mThread.Abort();
@@ -568,8 +574,8 @@ namespace CyreVio
 				if(this.mServerConIn.Connected)
 				{
 					this.mServerConIn.Shutdown(SocketShutdown.Both);
-					this.mServerConIn.Close();
 				}
+				this.mServerConIn.Close();
 				this.mServerConIn = null;
 			}
 			if(this.mServerConOut != null)
@@ -577,8 +583,8 @@ namespace CyreVio
 				if(this.mServerConOut.Connected)
 				{
 					this.mServerConOut.Shutdown(SocketShutdown.Both);
-					this.mServerConOut.Close();
 				}
+				this.mServerConOut.Close();
 				this.mServerConOut = null;
 			}
 			this.mCloseMut.ReleaseMutex();
@@ -630,12 +636,22 @@ namespace CyreVio
 
 				   
 						result = this.SendUOMessage(curCmd, id);
+						// DISCONNECT ends the session, so its end is no lost connection.
+						if(curCmd.Command == Commands.DISCONNECT)
+						{
+							this.mThreadStopped = true;
+						}
 						if(result == 0)
 						{
 							// Every sent command is followed by one acknowledgement read on the
 							// same socket. This keeps the OUT connection in strict
 							// request/response order.
 							ocResult = this.ReceiveString2(mServerConOut, ref remoteID);
+							// Acknowledged: the command is not sent again after a reconnect.
+							if(ocResult != null)
+							{
+								curCmd = null;
+							}
 
 
 							Debuger.WriteToFile("OUT Port Recieved ack: "+
@@ -660,6 +676,11 @@ namespace CyreVio
 			}
 			Debuger.WriteToFile("Connection Closed: Main Loop exited.");
 
+			// A connection lost with no failed send is retried as well, unless it was stopped.
+			if(!this.mThreadStopped && this.mTryReconnect == 0)
+			{
+				this.mTryReconnect = 1;
+			}
 
 			//Attempt to try to reconnect and re-issue socket commands.
 			while(mTryReconnect > 0 && mTryReconnect <5)
@@ -800,6 +821,7 @@ namespace CyreVio
 					AddResponse(statusChange);
 
 					FireEvent(cmd);
+					result = 0;
 				}
 					//the below command gets sent by the UO button when the user clicks a case or an invoice, to synchroniz with other users.
 				else if(cmd == Commands.APPT_STRING)
@@ -812,6 +834,7 @@ namespace CyreVio
 					AddResponse(appBook);
 
 					FireEvent(cmd); //pass the command to ax control
+					result = 0;
 				}
 
 

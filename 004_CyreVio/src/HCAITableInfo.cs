@@ -298,13 +298,17 @@ namespace CyreVio
 		#region ClearAll
 
 		/// <summary>
-		/// Only the status lists are emptied. The group lists keep their items.
+		/// Empties the status lists and the group lists.
 		/// </summary>
 		public void ClearAll()
 		{
 			for (int i = 0; i < (int)HCAIStatus.NumberOfStatuses; i++)
 			{
 				ClearStatusRow(i);
+			}
+			for (int i = 0; i < (int)HCAIGroup.NumberOfGroups; i++)
+			{
+				mGroupMap[i].Clear();
 			}
 		}
 		
@@ -326,7 +330,7 @@ namespace CyreVio
 		#region UpdateDocumentStatus
 
 		/// <summary>
-		/// Only the status field changes. The item stays in the lists where it was first inserted.
+		/// The item moves from the lists of its old status and group to those of the new one.
 		/// Returns false when no item matches.
 		/// </summary>
 		public bool UpdateDocumentStatus(string ocfID, string ocfType, HCAIStatus newStatus)
@@ -336,7 +340,10 @@ namespace CyreVio
 			
 			if (li != null)
 			{
+				mHcaiMap[li.OCFStatus].Remove(li);
+				mGroupMap[GetStatusGroup((HCAIStatus)li.OCFStatus)].Remove(li);
 				li.OCFStatus = (int)newStatus;
+				AddLineItemToMap(li);
 				returnVal = true;
 			}
 

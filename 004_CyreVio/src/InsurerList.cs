@@ -28,7 +28,7 @@ namespace CyreVio
       }
 
       /// <summary>
-      /// With a size of zero or less, Count stays 0 and no array is allocated.
+      /// With a size of zero or less, Count stays 0 and no array is allocated until Count is set.
       /// </summary>
       public InsurerList(int size)
       {
@@ -48,6 +48,7 @@ namespace CyreVio
          set
          {
             mCount = value;
+            Array.Resize(ref mInsurers, Math.Max(value, 0));
          }
       }
 

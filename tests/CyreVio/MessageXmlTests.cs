@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using System.Xml;
 using CyreVio;
 using Xunit;
@@ -38,6 +40,49 @@ namespace Tests.CyreVio
 			Assert.Equal(2, read.GetItem(1).OldStatus);
 		}
 
+		[Fact]
+		public void BatchTotalsPassBetweenClientAndServerWhateverTheirCultures()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				Batch b = new Batch();
+				b.AddItem(new BatchItem { OCFID = "12", OCFType = "OCF18", ATotal = 10.5f });
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				XmlDocument client = Reparse(b.CreateXmlDocument());
+				QuabeVan.Batch server = new QuabeVan.Batch();
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+				server.ParseXmlDocument(client);
+				Assert.Equal(10.5f, server.GetItem(0).ATotal);
+
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				server.GetItem(0).ATotal = 20.25f;
+				XmlDocument answer = Reparse(server.CreateXmlDocument());
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+				Batch read = new Batch();
+				read.ParseXmlDocument(answer);
+				Assert.Equal(20.25f, read.GetItem(0).ATotal);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
+		public void VoidResponseRoundTripsItsOutcome()
+		{
+			QuabeVan.VoidDocumentResponse r = new QuabeVan.VoidDocumentResponse { MessageType = 17, HCAI_DocumentNumber = "H77", PMS_Document_Key = "501", Result = "Voided" };
+
+			QuabeVan.VoidDocumentResponse read = new QuabeVan.VoidDocumentResponse();
+			Assert.Equal(0, read.ReadXMLDocument(Reparse(r.CreateXMLDocument())));
+
+			Assert.Equal(17, read.MessageType);
+			Assert.Equal("H77", read.HCAI_DocumentNumber);
+			Assert.Equal("501", read.PMS_Document_Key);
+			Assert.Equal("Voided", read.Result);
+		}
+
 		static HCAITableLineItem Line(string type, string id, HCAIStatus status, string date, string time)
 		{
 			return new HCAITableLineItem { OCFType = type, OCFID = id, OCFStatus = (int)status, StatusDate = date, StatusTime = time, last_name = "Doe", Total = 125.25f };
@@ -69,6 +114,12 @@ namespace Tests.CyreVio
 			Assert.Equal(0, group.RequestedGroup);
 			Assert.Equal(2, group.GetNumberOfRowsInGroup(0));
 			Assert.Equal(0, group.GetNumberOfRowsInGroup(6));
+
+			// cleared, the groups are empty too and a reload files each item once
+			tbl.ClearAll();
+			Assert.Equal(0, tbl.GetNumberOfRowsInGroup(0));
+			tbl.AddLineItemToMap(Line("OCF18", "10", HCAIStatus.Created, "01/02/2026", "09:00 AM"));
+			Assert.Equal(1, tbl.GetNumberOfRowsInGroup(0));
 		}
 
 		[Fact]
@@ -96,6 +147,12 @@ namespace Tests.CyreVio
 			Assert.Equal("South", first.Branches.Branch_Name);
 			Assert.Null(first.Branches);
 			Assert.Equal("I2", read.GetInsurer(1).Insurer_ID);
+
+			// a list whose Count is set after it is made holds as many
+			FacilityList facilities = new FacilityList();
+			facilities.Count = 1;
+			facilities.SetFacility(new Facility(), 0);
+			Assert.NotNull(facilities.GetFacility(0));
 		}
 	}
 }
