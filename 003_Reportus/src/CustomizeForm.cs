@@ -338,6 +338,7 @@ namespace Reportus
 			}
 			FormSelectFields form = new FormSelectFields(qb);
 			DialogResult Res = form.ShowDialog();
+			form.Dispose();
 			if (Res == DialogResult.OK)
 			{
 				dsMeta.ColumnDetailsDataTable ct = mrep.ColumnDetails;

@@ -407,11 +407,14 @@ namespace Reportus
 			// the text payload only makes DragEnter accept it.
 			if (sourceNode.Parent != null)
 				this.DoDragDrop(e.Item.ToString(), DragDropEffects.Move | DragDropEffects.Copy);
+			else
+				sourceNode = null;
 		}
 
 		private void tvReports_DragEnter(object sender, DragEventArgs e)
 		{
-			if (e.Data.GetDataPresent(DataFormats.Text))
+			// Text dragged from elsewhere, with no report of this tree being dragged, is refused.
+			if (sourceNode != null && e.Data.GetDataPresent(DataFormats.Text))
 			{
 				e.Effect = DragDropEffects.Move;
 			}
@@ -426,7 +429,7 @@ namespace Reportus
 		{
 			System.Drawing.Point position = tvReports.PointToClient(new System.Drawing.Point(e.X, e.Y));
 			TreeNode targetNode = this.tvReports.GetNodeAt(position);
-			if (targetNode != null)
+			if (targetNode != null && sourceNode != null)
 			{
                 // Drops count only on a group (root node). Drops on a report do nothing. The new
                 // node takes the source's Tag and description, so it keeps its report ID and the
@@ -445,6 +448,7 @@ namespace Reportus
                     updateReport(Convert.ToInt32(inSrcTag[0]), Convert.ToInt32(inTarTag[0]),
                         node.Text, node.ToolTipText, "");
                     tvReports.Invalidate();
+                    sourceNode = null;
                 }
 			}
 		}
@@ -495,7 +499,8 @@ namespace Reportus
 					// 32 hex digits from a GUID without dashes plus ".mrt", a 36-character name
 					// stored with the new record.
 					FileName = System.Guid.NewGuid().ToString().Replace("-", "") + ".mrt";
-					String [] inTag = (String [])tvReports.SelectedNode.Tag;
+					// A report node selected stands for its group.
+					String [] inTag = (String [])(tvReports.SelectedNode.Parent ?? tvReports.SelectedNode).Tag;
 					updateReport(0, Convert.ToInt32(inTag[0]), tbRepName.Text, tbDescr.Text, FileName);
 					cancelClose = false;
 					Close();
@@ -582,7 +587,7 @@ namespace Reportus
 					{
 						MemoryStream ms = new MemoryStream();
 						dt.WriteXml(ms, XmlWriteMode.WriteSchema);
-						ret = System.Text.Encoding.ASCII.GetString(ms.ToArray());
+						ret = System.Text.Encoding.UTF8.GetString(ms.ToArray());
 					}
 				}
 				catch (Exception e)
@@ -708,6 +713,7 @@ namespace Reportus
 				String [] inTag2 = (String [])tvReports.SelectedNode.Tag;
 				updateReport(Convert.ToInt32(inTag2[0]), Convert.ToInt32(inTag[0]),
 					tvReports.SelectedNode.Text, tbDescr.Text, "");
+				tvReports.SelectedNode.ToolTipText = tbDescr.Text;
 			}
 		}
 

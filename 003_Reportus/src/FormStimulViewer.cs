@@ -86,9 +86,8 @@ namespace Reportus
 
         public FormStimulViewer(string reportFile, int reportID, bool isPredefined, string title)
         {
-            // A report that comes with a file name starts out marked as changed, so the first save
-            // or close acts on it.
-            this.wasChanged = (reportFile != "");
+            // A stored report starts out unchanged, so closing it as it is asks nothing.
+            this.wasChanged = false;
             this.reportFile = reportFile;
             this.isPredefined = isPredefined;
 
@@ -227,9 +226,8 @@ namespace Reportus
                         catch (Exception e)
                         {
                             System.Windows.Forms.MessageBox.Show(e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            // This break leaves the whole foreach, not just this control, so the
-                            // remaining components are not built and the dialog still opens.
-                            break;
+                            // Without its list the parameters are incomplete: nothing is shown.
+                            return DialogResult.Cancel;
                         }
                     }
 
@@ -275,6 +273,8 @@ namespace Reportus
                 
                 foreach (Match m in mc)
                 {
+                    // Each test starts from the string sentinel, so none takes the previous one's.
+                    newVal = "'9999999999'";
                     string param = m.Groups[3].Value;
                     int paramType = this.report.Report.DataSources["dsMain"].Parameters[param].Type;
                     switch (paramType)
@@ -430,6 +430,11 @@ namespace Reportus
             if (dr == DialogResult.OK)
             {
                 this.wasChanged = true;
+                // parForm is hidden again, as a save in between may have made it visible.
+                if (this.report.Report.Pages.Items.Length > 1 && this.report.Report.Pages.Items[1].Name == "parForm")
+                {
+                    ((StiForm)this.report.Report.Pages.Items[1]).Visible = false;
+                }
                 this.stiPreview.Report.Compile();
                 this.stiPreview.Report.Render();
                 this.stiPreview.Refresh();
@@ -442,9 +447,9 @@ namespace Reportus
         }
 
         /// <summary>
-        /// Returns false only when the user picks Cancel; Yes and No both return true. A report
-        /// with ReportID 0 or less has no stored place yet, so the organizer dialog picks one. If
-        /// that dialog is dismissed, nothing is saved and wasChanged stays set.
+        /// Returns false when the user picks Cancel; Yes and No return true. A report with
+        /// ReportID 0 or less has no stored place yet, so the organizer dialog picks one. If that
+        /// dialog is dismissed, nothing is saved, wasChanged stays set and false is returned.
         /// </summary>
         private bool saveReport(bool askForSave)
         {
@@ -489,6 +494,10 @@ namespace Reportus
 
                             ((MainForm)this.MdiParent).BuildReportExplorer();
 
+                        }
+                        else
+                        {
+                            return false;
                         }
                     }
 

@@ -403,10 +403,11 @@ namespace Reportus
 		public void AddSort(string field, string direction)
 		{
 			string[] s = {field, direction};
-			// Contains compares array references, so a freshly built pair never matches and
-			// duplicate sorts are still added.
-			if(!OrderBy.Contains(s))
-				OrderBy.Add(s);
+			// A pair already there, by its field and direction, is not added again.
+			foreach(string[] o in OrderBy)
+				if(o[0] == field && o[1] == direction)
+					return;
+			OrderBy.Add(s);
 		}
 
 		public string GetFieldList()
@@ -481,7 +482,7 @@ namespace Reportus
 
 							case "BIT":
 								if (p.Operator == ">=" || p.Operator == ">")
-									defParam = "1";
+									defParam = "0";
 								else
 									defParam = "1";
 								break;

@@ -105,11 +105,13 @@ namespace Reportus
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-            Bitmap b = new Bitmap(75, 75);
-            Graphics mg = Graphics.FromImage(b);
-            Pen p = new Pen(Color.Black);
-            mg.FillRectangle(Brushes.White, 0, 0, b.Width, b.Height);
-            mg.DrawLine(p, 0, 0, 50, 50);
+            using (Bitmap b = new Bitmap(75, 75))
+            using (Graphics mg = Graphics.FromImage(b))
+            using (Pen p = new Pen(Color.Black))
+            {
+                mg.FillRectangle(Brushes.White, 0, 0, b.Width, b.Height);
+                mg.DrawLine(p, 0, 0, 50, 50);
+            }
 		}
         
         /// <summary>
@@ -1270,6 +1272,7 @@ namespace Reportus
             if (!Settings.MetaData.Tables.Contains(objName)) return;
                 FormSelectFields form = new FormSelectFields(objName, qb, rows[0]["Title"].ToString());
                 DialogResult result = form.ShowDialog();
+                form.Dispose();
                 // Cancelling unchecks the node, which raises AfterCheck and runs UnSelectFields
                 // for this object.
                 if (result != DialogResult.OK)
@@ -1292,7 +1295,8 @@ namespace Reportus
                 for (int i = fieldcount; i>0; i--)
                 {
                     QueryBuilder.Field field = (QueryBuilder.Field)qb.Fields[i - 1];
-                    if (!((ArrayList)form.SelectedFields[objName]).Contains(field))
+                    // Fields of the other objects are not this dialog's to remove.
+                    if (field.ObjName == objName && !((ArrayList)form.SelectedFields[objName]).Contains(field))
                     {
                         qb.RemoveFiled(objName,field.Name, field.Type);
                         datasetChanged = true;
@@ -1308,7 +1312,7 @@ namespace Reportus
                     }
                     else
                     {
-                        ((ArrayList)form.SelectedFields[objName]).Remove(field.Name);
+                        ((ArrayList)form.SelectedFields[objName]).Remove(field);
                     }
                 }
 
@@ -1597,6 +1601,8 @@ namespace Reportus
                     }
                 }
             }
+            // The same list again: the grid rebinds only after it is let go.
+            dgTotals.DataSource = null;
             dgTotals.DataSource = altotals;
 		}
 
@@ -1662,8 +1668,10 @@ namespace Reportus
 
             Graphics g = e.Graphics;
 
-            g.DrawString("HEADER", new Font("Arial", 7, FontStyle.Bold),
-                        new SolidBrush(style.BackColor),
+            using (Font font = new Font("Arial", 7, FontStyle.Bold))
+            using (SolidBrush brush = new SolidBrush(style.BackColor))
+                g.DrawString("HEADER", font,
+                        brush,
                         new PointF(50.0F, 10.0F));
             int w = 15;
             int h = 7;
@@ -1694,11 +1702,14 @@ namespace Reportus
 
                     Rectangle r = new Rectangle(X, Y, w, h);
                     g.FillRectangle(bcolor, r);
+                    bcolor.Dispose();
                     // The outline is one pixel larger than the fill, so it reaches the next cell's
                     // start (X+16) and neighbouring outlines share a line across the gap.
                     r = new Rectangle(X, Y, w + 1, h + 1);
-                    g.DrawRectangle(new Pen(style.LinesColor), r);
-                    g.DrawLine(new Pen(Brushes.Black), X + w * 0.25f, Y + h * 0.5f, X + w * 0.75f, Y + h * 0.5f);
+                    using (Pen pen = new Pen(style.LinesColor))
+                        g.DrawRectangle(pen, r);
+                    using (Pen pen = new Pen(Brushes.Black))
+                        g.DrawLine(pen, X + w * 0.25f, Y + h * 0.5f, X + w * 0.75f, Y + h * 0.5f);
                 }
 
             }

@@ -271,7 +271,7 @@ namespace Reportus
                     MatchCollection srvName = regex.Matches(text); 
                     if (srvName.Count == 1)
                     {
-                        return srvName[0].Groups[1].ToString();
+                        return srvName[0].Groups[1].ToString().Trim();
                     }
                 }
                 catch (Exception)
@@ -296,6 +296,9 @@ namespace Reportus
                         {
                             string line = sr.ReadLine();
                             string[] components = line.Split('\t');
+                            // A blank or short line names no server.
+                            if (components.Length < 5)
+                                continue;
                             if (components[0].ToUpper() == "TRUE")
                             {
                                 retList.Insert(0, components[1] + " (" + components[4] + ")");

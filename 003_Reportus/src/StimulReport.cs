@@ -571,7 +571,7 @@ namespace Reportus
             {
                 // Keeps the caption of the parameter with the longest prompt, using "From" for
                 // Between. Its measured width sizes the label column.
-                if (qPm.Prompt.Length > width)
+                if ((qPm.Prompt + " " + (qPm.Operator != "Between" ? qPm.Operator : "From")).Length > width)
                 {
                     if (qPm.Operator != "Between")
                     {
@@ -1032,8 +1032,8 @@ namespace Reportus
                 {
                     size += st.Width;
                     last = count;
-                    count++;
                 }
+                count++;
             }
             // When the enabled columns come within half a unit of the page width, only the last
             // enabled column absorbs the difference. Otherwise every column is scaled by its
@@ -1249,17 +1249,9 @@ namespace Reportus
             if (pf != null)
             {
                 StiText time = (StiText)pf.Components["tbDate"];
-                if (time != null && time.Enabled)
-                {
-                    // These flags are only ever set to true here, never cleared, so any earlier
-                    // true value survives.
-                    ShowDateTime = true;
-                }
+                ShowDateTime = time != null && time.Enabled;
                 time = (StiText)pf.Components["tbPageNum"];
-                if (time != null && time.Enabled)
-                {
-                    ShowPageNumber = true;
-                }
+                ShowPageNumber = time != null && time.Enabled;
                 
             }
             Width = rpt.Pages[0].Width;

@@ -81,6 +81,36 @@ namespace Tests.Reportus
 		}
 
 		[Fact]
+		public void CheckingAnotherObjectKeepsTheFirstsParametersAndTotalsFollowTheFields()
+		{
+			MainForm main = new MainForm();
+			main.Show();
+			ReportBuilderForm b = main.OpenReportBuilder();
+			Application.DoEvents();
+			bool picked = false;
+			AnswerFieldDialogs(new Dictionary<string, string[]>
+			{
+				{ "Client", new[] { "last_name" } }, { "Client_Case", new[] { "CaseID" } }, { "InvoceGeneralInfo", new[] { "MVATotal" } },
+			}, () => picked);
+			Check(b, "Clients");
+			UiThread.Call(b, "tabTotals_Enter", null, EventArgs.Empty);
+			DataGridView totals = UiThread.Field<DataGridView>(b, "dgTotals");
+			Assert.Equal(0, totals.Rows.Count);
+			UiThread.Call(b, "tabWiz_Enter", null, EventArgs.Empty);
+			Pick(b, "cbFieldPar", "last_name");
+			UiThread.Call(b, "btnAddParam_Click", null, EventArgs.Empty);
+
+			Check(b, "Cases");
+			Check(b, "Invoices");
+			picked = true;
+
+			Assert.Single(UiThread.Field<ListBox>(b, "lbParams").Items);
+			UiThread.Call(b, "tabTotals_Enter", null, EventArgs.Empty);
+			Assert.Equal(new[] { "MVATotal" }, totals.Rows.Cast<DataGridViewRow>().Select(r => ((QueryBuilder.Field)r.DataBoundItem).DataField));
+			main.Dispose();
+		}
+
+		[Fact]
 		public void WizardBuildsAGroupedTotalledReportForAParameter()
 		{
 			sql.Scalar("INSERT Client VALUES (7101, 'Doe', 'Jane'); INSERT Client VALUES (7102, 'Roe', 'Rick');"

@@ -56,6 +56,14 @@ namespace Tests.Reportus
 				TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
 				TreeNode group = Find(tv, "Billing"), report = Find(tv, "Monthly");
 
+				// text dragged in from another program and dropped on a group does nothing
+				Point onGroup = tv.PointToScreen(new Point(group.Bounds.X + 2, group.Bounds.Y + 2));
+				DragEventArgs text = new DragEventArgs(new DataObject(DataFormats.Text, "x"), 0, onGroup.X, onGroup.Y, DragDropEffects.Move | DragDropEffects.Copy, DragDropEffects.None);
+				UiThread.Call(f, "tvReports_DragEnter", tv, text);
+				Assert.Equal(DragDropEffects.None, text.Effect);
+				UiThread.Call(f, "tvReports_DragDrop", tv, text);
+				Assert.Same(group, report.Parent);
+
 				UiThread.Call(f, "tvReports_AfterLabelEdit", tv, new NodeLabelEditEventArgs(report, "Monthly Totals"));
 				UiThread.Call(f, "tvReports_AfterLabelEdit", tv, new NodeLabelEditEventArgs(group, "Accounts"));
 				Assert.Equal("Monthly Totals", sql.Scalar("SELECT ReportName FROM RM_Report WHERE ReportID = @p0", monthly));
@@ -76,6 +84,9 @@ namespace Tests.Reportus
 				tv.SelectedNode = moved;
 				UiThread.Field<TextBox>(f, "tbDescr").Text = "Totals by month";
 				UiThread.Call(f, "tbDescr_Leave", null, EventArgs.Empty);
+				Assert.Equal("Totals by month", sql.Scalar("SELECT ReportDescription FROM RM_Report WHERE ReportID = @p0", monthly));
+				// a later rename keeps the new description
+				UiThread.Call(f, "tvReports_AfterLabelEdit", tv, new NodeLabelEditEventArgs(moved, "Monthly Sums"));
 				Assert.Equal("Totals by month", sql.Scalar("SELECT ReportDescription FROM RM_Report WHERE ReportID = @p0", monthly));
 
 				UiThread.Call(f, "btnDelete_Click", null, EventArgs.Empty);
@@ -127,6 +138,16 @@ namespace Tests.Reportus
 			}
 			Assert.Equal("Sales reports", sql.Scalar("SELECT CategoryDescription FROM RM_Category WHERE CategoryID = @p0", sales));
 			Assert.Equal("From the other office", Convert.ToString(sql.Scalar("SELECT ReportDescription FROM RM_Report WHERE ReportName = 'Imported weekly'")));
+			// a new report saved with a report selected goes into that report's group
+			using (FormOrganize f = new FormOrganize(main.repTree.Nodes, main.imageList1, FormOrganize.ViewMode.NewReport, "Sales summary", false))
+			{
+				f.Show();
+				Application.DoEvents();
+				TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
+				tv.SelectedNode = Find(tv, "Weekly");
+				UiThread.Field<Button>(f, "btnSave").PerformClick();
+			}
+			Assert.Equal(sales, Convert.ToInt32(sql.Scalar("SELECT CategoryID FROM RM_Report WHERE ReportName = 'Sales summary'")));
 			main.Dispose();
 		}
 
@@ -140,7 +161,7 @@ namespace Tests.Reportus
 			business.Columns.Add(new StiDataColumn("LogoImage", typeof(int[])));
 			r.Dictionary.DataSources.Add(business);
 			Stimulsoft.Report.Components.StiHeaderBand band = new Stimulsoft.Report.Components.StiHeaderBand { Name = "HeaderBand", Height = 0.3 };
-			band.Components.Add(new Stimulsoft.Report.Components.StiText { Name = "tbHeader", Text = "Visits\r\nby \"month\"" });
+			band.Components.Add(new Stimulsoft.Report.Components.StiText { Name = "tbHeader", Text = "Visits\r\nby \"month\", café" });
 			r.Pages[0].Components.Add(band);
 			return r.SavePackedReportToString();
 		}

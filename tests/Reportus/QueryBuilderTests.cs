@@ -111,7 +111,10 @@ namespace Tests.Reportus
 			QueryBuilder.Field total = qb.AddField("InvoceGeneralInfo", "MVATotal", "float");
 			total.AddGrandTotal = "Yes";
 			qb.AddSort("last_name", "DESC");
+			// the same sort again is not a second ORDER BY column, which SQL Server refuses
+			qb.AddSort("last_name", "DESC");
 			string text = qb.GetSelectQuery();
+			Assert.EndsWith(" ORDER BY [last_name] DESC", text);
 			Assert.Contains("SUM(InvoceGeneralInfo.[MVATotal]) as [MVATotal]", text);
 			Assert.Contains("GROUP BY Client.[last_name]", text);
 

@@ -112,6 +112,32 @@ namespace Tests.Reportus
 		}
 
 		[Fact]
+		public void NewReportClosedWithoutAPlaceStaysOpen()
+		{
+			MainForm main = new MainForm();
+			main.Show();
+			Thread prompt = Dialogs.Prompt(null);
+			FormStimulViewer viewer = new FormStimulViewer(Build(new QueryBuilder()), "Unplaced report");
+			prompt.Join();
+			viewer.MdiParent = main;
+			viewer.Show();
+			// Yes to saving, then the organizer is closed without a group chosen
+			Thread organize = new Thread(() =>
+			{
+				FormOrganize f = UiThread.WaitFor<FormOrganize>();
+				UiThread.On(f, () => f.DialogResult = DialogResult.Cancel);
+			}) { IsBackground = true };
+			organize.Start();
+			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.Yes))
+				viewer.Close();
+			organize.Join();
+
+			Assert.False(viewer.IsDisposed);
+			Assert.Equal(0, Convert.ToInt32(sql.Scalar("SELECT COUNT(*) FROM RM_Report WHERE ReportName = 'Unplaced report'")));
+			main.Dispose();
+		}
+
+		[Fact]
 		public void CustomizeChangesTheRenderedColumnsAndTheSavedReportKeepsThem()
 		{
 			StimulReport rep = Build(new QueryBuilder());
