@@ -189,6 +189,38 @@ namespace Tests.Server
 		}
 
 		[Fact]
+		public void SubmitOfAFormHCAIDoesNotTakeLeavesTheMapToTheOthers()
+		{
+			GalneVo a = svc.Connect("FrontDesk");
+			GalneVo b = null;
+			try
+			{
+				int sides = 0;
+				a.TableMapLeftSideEvent += delegate { Interlocked.Increment(ref sides); };
+				HCAITableInfo add = new HCAITableInfo();
+				add.AddLineItemToMap(new HCAITableLineItem { OCFType = "FORM1", OCFID = "9101", OCFStatus = (int)HCAIStatus.HCAICompliant, StatusDate = "01/02/2026", StatusTime = "10:00 AM", last_name = "Roe" });
+				a.BatchAddDocumentToHCAIMap(add);
+				WaitFor(() => sides >= 1);
+				// the batch's new left side, then its submit, then the left side at its end
+				sides = 0;
+				a.BatchSubmit(Batch("9101", "FORM1"));
+				WaitFor(() => sides >= 2);
+
+				b = svc.Connect("Billing");
+				ManualResetEvent left = new ManualResetEvent(false);
+				b.TableMapLeftSideEvent += delegate { left.Set(); };
+				b.RequestTableMapLeftSideFromServer();
+				Assert.True(left.WaitOne(15000));
+			}
+			finally
+			{
+				a.Disconnect();
+				if (b != null)
+					b.Disconnect();
+			}
+		}
+
+		[Fact]
 		public void AdjusterResponsePassTakesAndAcksQueuedResponses()
 		{
 			HCAIModule hcai = new HCAIModule(svc.MapServer, "UNIVERSALCPR", "hcaiuser", "hcaipass", "FAC-0001", new DateTime(2010, 9, 1));
