@@ -228,6 +228,35 @@ namespace Tests.Reportus
 		}
 
 		[Fact]
+		public void Version10UpgradeGivesAStringTestItsOwnSentinel()
+		{
+			QueryBuilder qb = new QueryBuilder();
+			qb.Parameters.Add(new QueryBuilder.Parameter { Name = "client_id", ObjectName = "Client", Type = "float", Operator = ">", Prompt = "Client number", AllowNull = true });
+			StimulReport rep = Build(qb);
+			StiSqlSource main = (StiSqlSource)rep.Report.Dictionary.DataSources["dsMain"];
+			// a number test before the string test, both as version 1.0 wrote them
+			main.SqlCommand = main.SqlCommand.Replace("ISNULL(Client.[client_id], '-10000')", "Client.[client_id]").Replace("ISNULL(Client.[last_name], '999999999')", "Client.[last_name]");
+			rep.Version = "1.0";
+			int id = Store(rep, "Old clients", false);
+
+			MainForm form = new MainForm();
+			form.Show();
+			Thread prompt = new Thread(() =>
+			{
+				FormParams p = UiThread.WaitFor<FormParams>();
+				UiThread.On(p, () => p.DialogResult = DialogResult.Cancel);
+			}) { IsBackground = true };
+			prompt.Start();
+			form.OpenReport(form.repTree.Nodes.Find("Old clients", true).Single());
+			prompt.Join();
+
+			string stored = (string)sql.Scalar("SELECT Content FROM RM_Report WHERE ReportID = @p0", id);
+			Assert.Contains("ISNULL(Client.[client_id], -1000) &gt; CASE WHEN @Param1", stored);
+			Assert.Contains("ISNULL(Client.[last_name], '9999999999') = CASE WHEN @Param2", stored);
+			form.Dispose();
+		}
+
+		[Fact]
 		public void LayoutEditorOnAPredefinedReportOpensACopy()
 		{
 			Store(Build(new QueryBuilder()), "Standard cases", true);
