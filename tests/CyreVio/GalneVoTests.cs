@@ -43,6 +43,8 @@ namespace Tests.CyreVio
 						if (second != null)
 							Out = second.AcceptSocket();
 						In.ReceiveTimeout = 5000;
+						if (Out != null)
+							Out.ReceiveTimeout = 5000;
 						ServiceTests.Send(In, Commands.CON_SUCCESS);
 						ServiceTests.Receive(In);
 						ServiceTests.Send(In, Commands.RECV_OK);
@@ -74,6 +76,8 @@ namespace Tests.CyreVio
 			GalneVo client = new GalneVo();
 			ManualResetEvent lost = new ManualResetEvent(false);
 			client.ConnectionLostEvent += delegate { lost.Set(); };
+			// a Disconnect while not connected leaves nothing to be sent later
+			client.Disconnect();
 			using (Server server = new Server(true))
 			{
 				Thread handshake = server.Handshake();
@@ -84,6 +88,9 @@ namespace Tests.CyreVio
 				Assert.Equal(Commands.RECV_OK, ServiceTests.Receive(server.In));
 				ServiceTests.Send(server.In, sep + Commands.HCAI_DOCUMENT_STATUS_CHANGED + sep + "501" + sep + "OCF18" + sep + "2" + sep + "3" + sep);
 				Assert.Equal(Commands.RECV_OK, ServiceTests.Receive(server.In));
+
+				client.TestConnection("hello");
+				Assert.Equal(sep + Commands.TEST_CON + sep + "hello" + sep, ServiceTests.Receive(server.Out));
 			}
 			client.TestConnection("anyone there?");
 			Assert.True(lost.WaitOne(30000));

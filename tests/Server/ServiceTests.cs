@@ -264,11 +264,20 @@ namespace Tests.Server
 		{
 			byte[] head = new byte[8];
 			int got = 0;
-			while (got < 8) got += s.Receive(head, got, 8 - got, SocketFlags.None);
+			while (got < 8) got += Read(s, head, got, 8 - got);
 			byte[] body = new byte[BitConverter.ToInt32(head, 4)];
 			got = 0;
-			while (got < body.Length) got += s.Receive(body, got, body.Length - got, SocketFlags.None);
+			while (got < body.Length) got += Read(s, body, got, body.Length - got);
 			return Encoding.ASCII.GetString(body);
+		}
+
+		/// <summary>Some of the bytes asked for; a connection closed by the other end throws.</summary>
+		private static int Read(Socket s, byte[] buffer, int offset, int size)
+		{
+			int n = s.Receive(buffer, offset, size, SocketFlags.None);
+			if (n == 0)
+				throw new SocketException((int)SocketError.ConnectionReset);
+			return n;
 		}
 
 		[Fact]
