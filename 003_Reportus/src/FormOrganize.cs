@@ -404,11 +404,11 @@ namespace Reportus
 		{
 			sourceNode = (TreeNode)e.Item;
 			// Only reports (child nodes) start a drag. The node itself travels in sourceNode, and
-			// the text payload only makes DragEnter accept it.
+			// the text payload only makes DragEnter accept it. DoDragDrop returns when the drag
+			// ends, dropped or cancelled, and the node is let go then.
 			if (sourceNode.Parent != null)
 				this.DoDragDrop(e.Item.ToString(), DragDropEffects.Move | DragDropEffects.Copy);
-			else
-				sourceNode = null;
+			sourceNode = null;
 		}
 
 		private void tvReports_DragEnter(object sender, DragEventArgs e)

@@ -569,8 +569,8 @@ namespace Reportus
             string list = "";
             foreach (QueryBuilder.Parameter qPm in qb.Parameters)
             {
-                // Keeps the caption of the parameter with the longest prompt, using "From" for
-                // Between. Its measured width sizes the label column.
+                // Keeps the longest caption, prompt and operator, using "From" for Between. Its
+                // measured width sizes the label column.
                 if ((qPm.Prompt + " " + (qPm.Operator != "Between" ? qPm.Operator : "From")).Length > width)
                 {
                     if (qPm.Operator != "Between")

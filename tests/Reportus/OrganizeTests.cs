@@ -56,8 +56,16 @@ namespace Tests.Reportus
 				TreeView tv = UiThread.Field<TreeView>(f, "tvReports");
 				TreeNode group = Find(tv, "Billing"), report = Find(tv, "Monthly");
 
-				// text dragged in from another program and dropped on a group does nothing
+				// a report drag cancelled over a group, then text dragged in from another program
+				// and dropped on the group, does nothing
 				Point onGroup = tv.PointToScreen(new Point(group.Bounds.X + 2, group.Bounds.Y + 2));
+				bool dragging = true;
+				Thread move = new Thread(() => { for (int i = 0; dragging && i < 50; i++) { Thread.Sleep(200); Cursor.Position = new Point(onGroup.X + i % 2, onGroup.Y); } });
+				f.QueryContinueDrag += (s, e) => e.Action = DragAction.Cancel;
+				move.Start();
+				UiThread.Call(f, "tvReports_ItemDrag", tv, new ItemDragEventArgs(MouseButtons.Left, report));
+				dragging = false;
+				move.Join();
 				DragEventArgs text = new DragEventArgs(new DataObject(DataFormats.Text, "x"), 0, onGroup.X, onGroup.Y, DragDropEffects.Move | DragDropEffects.Copy, DragDropEffects.None);
 				UiThread.Call(f, "tvReports_DragEnter", tv, text);
 				Assert.Equal(DragDropEffects.None, text.Effect);
