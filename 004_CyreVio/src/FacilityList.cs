@@ -13,7 +13,7 @@ namespace CyreVio
    public class FacilityList : FacilityListInterface, IDataType
    {
       /// <summary>
-      /// Count is the capacity of mFacilities, and its setter does not resize the array.
+      /// Count is the capacity of mFacilities, and its setter resizes the array to match.
       /// </summary>
       private Facility  []mFacilities;
       private int mCount;

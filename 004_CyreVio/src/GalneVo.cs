@@ -647,8 +647,9 @@ namespace CyreVio
 							// same socket. This keeps the OUT connection in strict
 							// request/response order.
 							ocResult = this.ReceiveString2(mServerConOut, ref remoteID);
-							// Acknowledged: the command is not sent again after a reconnect.
-							if(ocResult != null)
+							// Acknowledged: the command is not sent again after a reconnect. A timeout ("")
+							// or a failed read (null) is no acknowledgement, so then it still is.
+							if(!String.IsNullOrEmpty(ocResult))
 							{
 								curCmd = null;
 							}

@@ -13,8 +13,8 @@ namespace CyreVio
    public class InsurerList : InsurerListInterface, IDataType
    {
       /// <summary>
-      /// Count is the capacity of mInsurers. Its setter does not resize the array, so setting Count
-      /// above the array length makes GetInsurer and SetInsurer throw.
+      /// Count is the capacity of mInsurers, and its setter resizes the array to match, so every
+      /// index below Count can be read and written.
       /// </summary>
       private Insurer  []mInsurers;
       private int mCount;
