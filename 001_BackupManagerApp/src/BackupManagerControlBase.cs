@@ -96,18 +96,14 @@ namespace BackupManagerApp
 			return value;
 		}
 		
-		private static string SaveValueToRegistry(string key, string value)
+		private static void SaveValueToRegistry(string key, string value)
 		{
-			string returnValue = "";
-			
 			// CreateSubKey opens the key if it already exists, so the first save creates it.
 			using (RegistryKey root = Registry.CurrentUser.CreateSubKey("Software\\Pelterel"))
 			using (RegistryKey subKey = root.CreateSubKey("BackupManagerPlus"))
 			{
 				subKey.SetValue(key, value);
 			}
-			
-			return returnValue;
 		}
 	}
 }

@@ -151,7 +151,7 @@ namespace BackupManagerApp
             this.cbServers.Name = "cbServers";
             this.cbServers.Size = new Size(296, 21);
             this.cbServers.TabIndex = 15;
-            this.cbServers.DropDown += new System.EventHandler(this.cbServerName_DropDown);
+            this.cbServers.DropDown += new System.EventHandler(this.cbServers_DropDown);
             // 
             // label1
             // 
@@ -368,9 +368,7 @@ namespace BackupManagerApp
                 {
                     BackupManagerLib.BackupManager.DbInfo db = (BackupManagerLib.BackupManager.DbInfo)cbDatabases.SelectedItem;
                     this.currentDb = db;
-                    BackupManagerLib.BackupManager mgr = null;
-                    
-                    mgr = new BackupManagerLib.BackupManagerSMO();
+                    BackupManagerLib.BackupManager mgr = new BackupManagerLib.BackupManagerSMO();
 
                     mgr.PercentComplete +=
                       new BackupManagerLib.BackupManager.PercentCompleteHandler(MgrPercentComplete);
@@ -480,7 +478,7 @@ namespace BackupManagerApp
 
         #endregion
 
-        private void cbServerName_DropDown(object sender, EventArgs e)
+        private void cbServers_DropDown(object sender, EventArgs e)
         {
             //cache server list
             if (cbServers.DataSource == null) buildServerList();
