@@ -2,8 +2,6 @@ using System;
 using BackupManagerLib;
 using System.Threading;
 using System.Diagnostics;
-using System.ServiceProcess;
-using System.Configuration.Install;
 
 namespace BackupService
 {
@@ -37,8 +35,7 @@ namespace BackupService
                         {
                             if (SchRow.IsEnabled)
                             {
-                                BackupManager BackupMgr = null;
-                                BackupMgr = new BackupManagerSMO();
+                                BackupManager BackupMgr = new BackupManagerSMO();
 
                                 string Today = DateTime.Today.DayOfWeek.ToString();
 
@@ -108,7 +105,7 @@ namespace BackupService
                 {
                     isRunning = false;
                 }
-                System.Threading.Thread.Sleep(50000);
+                Thread.Sleep(50000);
             }
         }
 

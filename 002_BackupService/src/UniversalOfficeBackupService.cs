@@ -31,7 +31,7 @@ namespace BackupService
         private void InitializeComponent()
         {
             // 
-            // UOBackupService
+            // UniversalOfficeBackupService
             // 
             this.ServiceName = "Universal Office Backup Service";
 
