@@ -56,12 +56,12 @@ namespace QuabeVan
 		// EventHandler NewMessageEvent; This is used for firing new 
 		//  message events.
 		//---------------------------------------------------------------
-		public event NetEventDelegate NewMassageEvent;
+		public event NetEventDelegate NewMessageEvent;
 		public void FireNewMessageEvent(string s)
 		{
-            if (NewMassageEvent != null)
+            if (NewMessageEvent != null)
             {
-                Delegate[] delegates = NewMassageEvent.GetInvocationList();
+                Delegate[] delegates = NewMessageEvent.GetInvocationList();
                 foreach (Delegate del in delegates)
                 {
                     ISynchronizeInvoke target = del.Target as ISynchronizeInvoke;
@@ -318,13 +318,12 @@ namespace QuabeVan
 				string OCFID = (string)msg.Params[0];
 				string OCFType = (string)msg.Params[1];
 				string SPSCase = (string)msg.Params[2];
-				OCFMapReturnType BackBack;
-				BackBack = mHcai.VoidDocumentRequest(OCFID, OCFType, SPSCase);
+				OCFMapReturnType hcaiResult = mHcai.VoidDocumentRequest(OCFID, OCFType, SPSCase);
 				HCAITableInfo map = mParent.GetMap(mServerName, mDBName);
 				if(map != null)
 				{
-					map.UpdateDocumentStatus(BackBack.OCFID, BackBack.OCFType, 
-						BackBack.New_HCAI_Status);
+					map.UpdateDocumentStatus(hcaiResult.OCFID, hcaiResult.OCFType, 
+						hcaiResult.New_HCAI_Status);
 					mParent.ReleaseMap(map);
 				}
 				ret = ERROR_UNKNOWN_COMMAND;
@@ -1039,7 +1038,7 @@ namespace QuabeVan
 		private int SubmitToHCAI(string OCFID, string OCFType)
 		{
 			int ret = -1;
-			OCFMapReturnType BackBack = null;
+			OCFMapReturnType hcaiResult = null;
 			try
 			{
 				Convert.ToInt64(OCFID);
@@ -1055,30 +1054,30 @@ namespace QuabeVan
 				{
 					if(OCFType.Substring(0, 6) == "OCF21B")
 					{
-						BackBack = mHcai.submitOCF21B(OCFID);
+						hcaiResult = mHcai.submitOCF21B(OCFID);
 					}
 					else
 					{
-						BackBack = mHcai.submitOCF21C(OCFID);
+						hcaiResult = mHcai.submitOCF21C(OCFID);
 					}
 				}
 				else if(OCFType.Substring(0, 5) == "OCF18")
 				{
-					BackBack = mHcai.submitOCF18(OCFID);
+					hcaiResult = mHcai.submitOCF18(OCFID);
 				}
 				else if(OCFType.Substring(0, 5) == "OCF22")
 				{
-					BackBack = mHcai.submitOCF22(OCFID);
+					hcaiResult = mHcai.submitOCF22(OCFID);
 				}
 				else if(OCFType.Substring(0, 5) == "OCF23")
 				{
-					BackBack = mHcai.submitOCF23(OCFID);
+					hcaiResult = mHcai.submitOCF23(OCFID);
 				}
 				HCAITableInfo map = mParent.GetMap(mServerName, mDBName);
 
-				if(map != null && BackBack != null)
+				if(map != null && hcaiResult != null)
 				{
-					ret = map.UpdateDocumentStatus(OCFID, OCFType, BackBack.New_HCAI_Status);
+					ret = map.UpdateDocumentStatus(OCFID, OCFType, hcaiResult.New_HCAI_Status);
 				}
 				mParent.ReleaseMap(map);	
 			}

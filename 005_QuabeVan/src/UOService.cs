@@ -130,7 +130,7 @@ namespace QuabeVan
                               HCAITableInfo map = GetMap(hcaiMap.ServerName, hcaiMap.DBName);
                               map.UpdateDocumentStatus(docStatus);
                               ReleaseMap(map);
-                              hcai.sendAdjusterResponseAck((string)docStatus.HCAI_Document_Number);
+                              hcai.sendAdjusterResponseAck(docStatus.HCAI_Document_Number);
                           }
                           if (removeCount == 0)
                           {
@@ -1285,7 +1285,7 @@ H.OCFStatus <> 1
                       {
                           //accept connection
                           ClientConnection client = new ClientConnection(mClientNumber, mSocket2, mSocket1, this, mSept2010);
-                          client.NewMassageEvent += new NetEventDelegate(OnNewMessageEvent);
+                          client.NewMessageEvent += new NetEventDelegate(OnNewMessageEvent);
                           mClientNumber++;
 
                           mClientsMut.WaitOne();
