@@ -43,7 +43,7 @@ namespace CyreVio
 
 			// A value of 0 means socket receives never time out. The polling in ReceiveString2
 			// supplies its own timeouts.
-			mRecieveTimeout = 0; //disable Timeout
+			mReceiveTimeout = 0; //disable Timeout
 
 			
 		}
@@ -136,8 +136,8 @@ namespace CyreVio
 				this.mServerConIn.Blocking = true;
 				this.mServerConOut.Blocking = true;
 
-				this.mServerConIn.ReceiveTimeout = mRecieveTimeout;
-				this.mServerConOut.ReceiveTimeout = mRecieveTimeout;
+				this.mServerConIn.ReceiveTimeout = mReceiveTimeout;
+				this.mServerConOut.ReceiveTimeout = mReceiveTimeout;
 
 				// The "local" and "(local)" host names are mapped to localhost before DNS lookup.
 				if(host == "local" || host == "(local)")
@@ -842,7 +842,7 @@ namespace CyreVio
 
 				else if(cmd == Commands.SENDING_HCAI_TABLE_LEFT_SIDE)
 				{
-					result = this.RecieveHcaiTableMapLeftSide(ocArgs);
+					result = this.ReceiveHcaiTableMapLeftSide(ocArgs);
 				}
 			}
 			catch(Exception e)
@@ -854,7 +854,7 @@ namespace CyreVio
 			return result;
 		}
 
-		private int RecieveHcaiTableMapLeftSide(string[] args)
+		private int ReceiveHcaiTableMapLeftSide(string[] args)
 		{
 			int result = 0;
 			string cmd = args[1];
@@ -1201,7 +1201,7 @@ namespace CyreVio
 						string[] args = recv.Split(Commands.SEP, StringSplitOptions.None);
 						if(args[1] == Commands.SENDING_HCAI_TABLE_LEFT_SIDE)
 						{
-							res = this.RecieveHcaiTableMapLeftSide(args);
+							res = this.ReceiveHcaiTableMapLeftSide(args);
 						}						
 					}
 				}
@@ -1424,7 +1424,7 @@ namespace CyreVio
 		private byte[] bufIn = new byte[32767]; //used to read incoming data.
 		private byte[] bufOut;
 
-		private int mRecieveTimeout;
+		private int mReceiveTimeout;
 		private Random mRand = new Random(DateTime.Now.Millisecond);
 
 		private Mutex mSendMut = new Mutex();
