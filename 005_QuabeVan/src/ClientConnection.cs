@@ -41,7 +41,7 @@ namespace QuabeVan
 		// Create the receiving buffer
 		private byte[] bufIn = new byte[32767];
 		private byte[] bufOut;
-		private int mRecieveTimeout;
+		private int mReceiveTimeout;
 
 		DateTime mSept2010cl;
 
@@ -81,7 +81,7 @@ namespace QuabeVan
 		{
 			mSept2010cl = sept;
 			//threads
-			mRecieveTimeout = 0;
+			mReceiveTimeout = 0;
 			mThread = new Thread(new ThreadStart(this.RunClient));
 			mOutgoingThread = new Thread(new ThreadStart(this.RunClientOutgoing));
 			//connections
@@ -89,8 +89,8 @@ namespace QuabeVan
 			mConnectionOut = connOut;
 			mClientNumber = number;
 			
-			mConnectionIn.ReceiveTimeout = mRecieveTimeout;
-			mConnectionOut.ReceiveTimeout = mRecieveTimeout;
+			mConnectionIn.ReceiveTimeout = mReceiveTimeout;
+			mConnectionOut.ReceiveTimeout = mReceiveTimeout;
 			mPortIn = ((IPEndPoint)connIn.RemoteEndPoint).Port;
 			//commands
 			mSendCommands = new Queue();
