@@ -35,7 +35,7 @@ namespace Reportus
 		private System.Windows.Forms.ComboBox cbGroupBy;
 		private System.Windows.Forms.TextBox tbHeader;
 		private System.Windows.Forms.Label label3;
-		private System.Windows.Forms.Button btnAddColums;
+		private System.Windows.Forms.Button btnAddColumns;
 		private System.Windows.Forms.RadioButton cbNothing;
 		private System.Windows.Forms.GroupBox groupBox5;
 		private System.Windows.Forms.RadioButton cbBusinessLogo;
@@ -328,7 +328,7 @@ namespace Reportus
 			}
 		}
 
-		private void btnAddColums_Click(object sender, System.EventArgs e)
+		private void btnAddColumns_Click(object sender, System.EventArgs e)
 		{
 			// The query is parsed only once and then reused, so later openings keep earlier
 			// choices. A non-null qb also makes OK call CreateDataSet.
@@ -345,14 +345,14 @@ namespace Reportus
 				foreach (DataRow dr in qb.Objects)
 				{
 					string objName = dr["ObjectName"].ToString();
-					// This walks backwards because RemoveFiled can shrink qb.Fields while the loop
+					// This walks backwards because RemoveField can shrink qb.Fields while the loop
 					// runs.
 					for (int i=qb.Fields.Count;i>0;i--)
 					{
 						QueryBuilder.Field f = (QueryBuilder.Field) qb.Fields[i-1];
 						if (f.ObjName == objName && !((ArrayList)form.SelectedFields[objName]).Contains(f))
 						{
-							qb.RemoveFiled(objName,f.Name,f.Type);
+							qb.RemoveField(objName,f.Name,f.Type);
 							if (ct.Select("Field='"+f.DataField+"'").Length == 1)
 							{
 								ct.Select("Field='"+f.DataField+"'")[0].Delete();
@@ -421,7 +421,7 @@ namespace Reportus
 			this.label5 = new System.Windows.Forms.Label();
 			this.label4 = new System.Windows.Forms.Label();
 			this.cbSort1 = new System.Windows.Forms.ComboBox();
-			this.btnAddColums = new System.Windows.Forms.Button();
+			this.btnAddColumns = new System.Windows.Forms.Button();
 			this.dgvColumns = new System.Windows.Forms.DataGridView();
 			this.Field = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.IsPrint = new System.Windows.Forms.DataGridViewCheckBoxColumn();
@@ -483,7 +483,7 @@ namespace Reportus
 			this.tabColumns.BackColor = System.Drawing.SystemColors.Control;
 			this.tabColumns.Controls.Add(this.groupBox3);
 			this.tabColumns.Controls.Add(this.groupBox2);
-			this.tabColumns.Controls.Add(this.btnAddColums);
+			this.tabColumns.Controls.Add(this.btnAddColumns);
 			this.tabColumns.Controls.Add(this.dgvColumns);
 			this.tabColumns.Location = new System.Drawing.Point(4, 22);
 			this.tabColumns.Name = "tabColumns";
@@ -634,15 +634,15 @@ namespace Reportus
 			this.cbSort1.Size = new System.Drawing.Size(236, 21);
 			this.cbSort1.TabIndex = 0;
 			// 
-			// btnAddColums
+			// btnAddColumns
 			// 
-			this.btnAddColums.Location = new System.Drawing.Point(6, 426);
-			this.btnAddColums.Name = "btnAddColums";
-			this.btnAddColums.Size = new System.Drawing.Size(137, 23);
-			this.btnAddColums.TabIndex = 3;
-			this.btnAddColums.Text = "Add/Remove Columns...";
-			this.btnAddColums.UseVisualStyleBackColor = true;
-			this.btnAddColums.Click += new System.EventHandler(this.btnAddColums_Click);
+			this.btnAddColumns.Location = new System.Drawing.Point(6, 426);
+			this.btnAddColumns.Name = "btnAddColumns";
+			this.btnAddColumns.Size = new System.Drawing.Size(137, 23);
+			this.btnAddColumns.TabIndex = 3;
+			this.btnAddColumns.Text = "Add/Remove Columns...";
+			this.btnAddColumns.UseVisualStyleBackColor = true;
+			this.btnAddColumns.Click += new System.EventHandler(this.btnAddColumns_Click);
 			// 
 			// dgvColumns
 			// 

@@ -369,7 +369,7 @@ namespace Reportus
 			return newField;
 		}
 
-		public void RemoveFiled(string obj, string field, string type)
+		public void RemoveField(string obj, string field, string type)
 		{
 			// Walks backwards so removing an item does not shift the ones still to be checked.
 			for(int i = this.fields.Count; i > 0; i--)

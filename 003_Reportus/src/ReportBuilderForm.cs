@@ -244,7 +244,7 @@ namespace Reportus
             this.btnPrev.Text = "< Back";
             this.btnPrev.UseVisualStyleBackColor = true;
             this.btnPrev.Visible = false;
-            this.btnPrev.Click += new System.EventHandler(this.button1_Click);
+            this.btnPrev.Click += new System.EventHandler(this.btnPrev_Click);
             // 
             // btnNext
             // 
@@ -310,9 +310,9 @@ namespace Reportus
             this.tvObjects.Size = new System.Drawing.Size(646, 301);
             this.tvObjects.TabIndex = 4;
             this.tvObjects.NodeMouseDoubleClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.tvObjects_NodeMouseDoubleClick);
-            this.tvObjects.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.treeView1_AfterCheck);
+            this.tvObjects.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.tvObjects_AfterCheck);
             this.tvObjects.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.tvObjects_BeforeExpand);
-            this.tvObjects.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView1_AfterSelect);
+            this.tvObjects.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.tvObjects_AfterSelect);
             // 
             // label2
             // 
@@ -881,7 +881,7 @@ namespace Reportus
             this.lbParams.Name = "lbParams";
             this.lbParams.Size = new System.Drawing.Size(148, 303);
             this.lbParams.TabIndex = 0;
-            this.lbParams.SelectedIndexChanged += new System.EventHandler(this.listBox1_SelectedIndexChanged);
+            this.lbParams.SelectedIndexChanged += new System.EventHandler(this.lbParams_SelectedIndexChanged);
             // 
             // tabStyle
             // 
@@ -1019,7 +1019,7 @@ namespace Reportus
             this.button1.TabIndex = 5;
             this.button1.UseVisualStyleBackColor = false;
             this.button1.Paint += new System.Windows.Forms.PaintEventHandler(this.button1_Paint);
-            this.button1.Click += new System.EventHandler(this.button1_Click_1);
+            this.button1.Click += new System.EventHandler(this.button1_Click);
             this.button1.Leave += new System.EventHandler(this.button1_Leave);
             // 
             // label7
@@ -1119,7 +1119,7 @@ namespace Reportus
 		/// Back button: steps one tab left, hides Back on the first tab and restores the Next
 		/// caption once off the last tab.
 		/// </summary>
-		private void button1_Click(object sender, System.EventArgs e)
+		private void btnPrev_Click(object sender, System.EventArgs e)
 		{
 			if (tabWiz.SelectedIndex>0)
 			{
@@ -1136,7 +1136,7 @@ namespace Reportus
         //+++++++++++++++++++++++++++++
 
         // After selection fields from the treeview, we will add all them to fields collection
-        private void treeView1_AfterCheck(object sender, System.Windows.Forms.TreeViewEventArgs e)
+        private void tvObjects_AfterCheck(object sender, System.Windows.Forms.TreeViewEventArgs e)
         {
             // Setting Checked in code raises this event too, so unchecking a node after a
             // cancelled field dialog ends up in UnSelectFields.
@@ -1202,7 +1202,7 @@ namespace Reportus
                 QueryBuilder.Field field = (QueryBuilder.Field)qb.Fields[i - 1];
                 if (field.ObjName == objName)
                 {
-                    qb.RemoveFiled(objName,field.Name, field.Type);
+                    qb.RemoveField(objName,field.Name, field.Type);
                     // Parameters live both in lbParams and in qb.Parameters, so both must lose the
                     // entries for this field.
                     for (int i1 = lbParams.Items.Count; i1 > 0; i1--)
@@ -1298,7 +1298,7 @@ namespace Reportus
                     // Fields of the other objects are not this dialog's to remove.
                     if (field.ObjName == objName && !((ArrayList)form.SelectedFields[objName]).Contains(field))
                     {
-                        qb.RemoveFiled(objName,field.Name, field.Type);
+                        qb.RemoveField(objName,field.Name, field.Type);
                         datasetChanged = true;
                         for (int i1 = lbParams.Items.Count; i1 > 0; i1--)
                         {
@@ -1361,7 +1361,7 @@ namespace Reportus
                 }
         }
 
-		private void treeView1_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
+		private void tvObjects_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
 		{
 
 		}
@@ -1649,7 +1649,7 @@ namespace Reportus
             }
         }
 
-        private void button1_Click_1(object sender, EventArgs e)
+        private void button1_Click(object sender, EventArgs e)
         {
             // The orange border marks the chosen style; selStyle 1 maps to style1 in BuildReport.
             button1.FlatAppearance.BorderColor = Color.Orange;
@@ -1750,7 +1750,7 @@ namespace Reportus
         /// Loading the editors raises their change handlers, which write the same values back into
         /// this parameter.
         /// </summary>
-        private void listBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void lbParams_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (lbParams.SelectedItem != null)
             {
@@ -1916,7 +1916,7 @@ namespace Reportus
         {
             if (selStyle == 1)
             {
-                button1_Click_1(sender,e);
+                button1_Click(sender,e);
                 button1.Focus();
             }
             else

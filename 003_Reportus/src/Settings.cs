@@ -12,7 +12,7 @@ namespace Reportus
 {
 	public static class Settings
 	{
-		private static string repParh;
+		private static string repPath;
 		private static DataSet metaData = null;
 		
 		private static int av = 0;
@@ -56,8 +56,8 @@ namespace Reportus
 		
 		public static string ReportPath
 		{
-			get{ return repParh; }
-			set{ repParh = value; }
+			get{ return repPath; }
+			set{ repPath = value; }
 		}
 
 		//---- database environment variables

@@ -146,7 +146,7 @@ namespace Tests.Reportus
 			Pick(b, "cbGroup1", "CaseID");
 			Pick(b, "cbFieldPar", "last_name");
 			UiThread.Call(b, "btnAddParam_Click", null, EventArgs.Empty);
-			UiThread.Call(b, "button1_Click_1", null, EventArgs.Empty);
+			UiThread.Call(b, "button1_Click", null, EventArgs.Empty);
 			tabs.SelectedIndex = tabs.TabCount - 1;
 
 			using (DialogAnswerer boxes = new DialogAnswerer(t => DialogResult.OK))

@@ -193,7 +193,7 @@ namespace Tests.Reportus
 					});
 				}) { IsBackground = true };
 				answer.Start();
-				UiThread.Call(f, "btnAddColums_Click", null, EventArgs.Empty);
+				UiThread.Call(f, "btnAddColumns_Click", null, EventArgs.Empty);
 				answer.Join();
 				UiThread.Call(f, "btnOK_Click", null, EventArgs.Empty);
 			}
