@@ -301,7 +301,6 @@ namespace CyreVio
 		public int SendApptMsgToServer(string str)
 		{
 
-			int result = 0;
 			UOMessage d = new UOMessage(Commands.APPT_STRING_SEND_ALL_BUT_ME);
 			d.XmlExpected = false;
 			d.ParamCount = 1;
@@ -309,7 +308,7 @@ namespace CyreVio
 			d.Params[0] = str;
 			this.AddCommand(d);
 
-			return result;
+			return 0;
 
 		}
 
@@ -864,7 +863,7 @@ namespace CyreVio
 
 			// Expects seven group counts at args[2] through args[8]. A missing or unparsable count
 			// is stored as -1 rather than aborting the whole message.
-			for(int i = 0; i < 7; i++)
+			for(int i = 0; i < (int)HCAIGroup.NumberOfGroups; i++)
 			{
 				int count;
 				try

@@ -114,11 +114,11 @@ namespace CyreVio
       /// Seven counters, one per group index 0 to 6. GetGroupCount returns -1 and SetGroupCount
       /// does nothing for any index outside that range.
       /// </summary>
-      private int[] mCount = new int[7];
+      private int[] mCount = new int[(int)HCAIGroup.NumberOfGroups];
 
       public int GetGroupCount(int group)
       {
-         if (group < 0 || group >= 7)
+         if (group < 0 || group >= (int)HCAIGroup.NumberOfGroups)
             return -1;
 
          return this.mCount[group];
@@ -126,7 +126,7 @@ namespace CyreVio
 
       public void SetGroupCount(int group, int value)
       {
-         if (group < 0 || group >= 7)
+         if (group < 0 || group >= (int)HCAIGroup.NumberOfGroups)
             return;
 
          this.mCount[group] = value;

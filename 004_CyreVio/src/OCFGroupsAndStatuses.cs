@@ -13,7 +13,7 @@ namespace CyreVio
 	};
 	public enum HCAIGroup {
 		/// <summary>
-		/// NumberOfGroups is likewise a sentinel; six groups precede it, so it equals 6.
+		/// NumberOfGroups is likewise a sentinel; seven groups precede it, so it equals 7.
 		/// </summary>
 		None, DocumentsForReview, ReadyToSubmit, SubmissionsInProgress, SuccessfullyDelivered, Pending, AdjusterResponse, NumberOfGroups
 	};
