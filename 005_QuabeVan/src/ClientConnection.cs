@@ -943,9 +943,9 @@ namespace QuabeVan
                             {
                                 item = bt.GetItem(x);
                                 lineItem = map.FindLineItem(item.OCFID, item.OCFType);
-                                if(lineItem != null && lineItem.OCFStatus == 6) //skip everything not in status 6(done)
+                                if(lineItem != null && lineItem.OCFStatus == (int)HCAIStatus.SuccessfullyDelivered) //skip everything not successfully delivered
                                 {
-                                    item.NewStatus = 7;
+                                    item.NewStatus = (int)HCAIStatus.WithdrawRequested;
                                     map.UpdateDocumentStatus(item.OCFID, item.OCFType, HCAIStatus.WithdrawRequested);
                                     item.SkipItem = false;
                                 }
@@ -1129,7 +1129,7 @@ namespace QuabeVan
 			HCAITableInfo map = mParent.GetMap(mServerName, mDBName);
 			if(map != null)
 			{
-				for(int x = 0; x < 7; x++)
+				for(int x = 0; x < (int)HCAIGroup.NumberOfGroups; x++)
 				{
 					int rows = map.GetNumberOfRowsInGroup(x);
 					msg = msg + Commands.SEP[0] + rows.ToString();

@@ -62,7 +62,7 @@ namespace QuabeVan
 		public int GetTotalCount()
 		{
 			int total = 0;
-			for(int i = 0; i < 16; i++)
+			for(int i = 0; i < (int)HCAIStatus.NumberOfStatuses; i++)
 			{
 				total += mHcaiMap[i].Count;
 			}
@@ -77,13 +77,13 @@ namespace QuabeVan
 
 		private void Init()
 		{
-			mHcaiMap = new ArrayList[16];
+			mHcaiMap = new ArrayList[(int)HCAIStatus.NumberOfStatuses];
 
-			for(int i = 0; i < 16; i++)
+			for(int i = 0; i < (int)HCAIStatus.NumberOfStatuses; i++)
 				mHcaiMap[i] = new ArrayList();
 
-			mGroupMap = new ArrayList[7];
-			for(int i = 0; i < 7; i++)
+			mGroupMap = new ArrayList[(int)HCAIGroup.NumberOfGroups];
+			for(int i = 0; i < (int)HCAIGroup.NumberOfGroups; i++)
 				mGroupMap[i] = new ArrayList();
 		}
 
@@ -93,7 +93,7 @@ namespace QuabeVan
 		/// </summary>
 		public static int GetStatusGroup(HCAIStatus status)
 		{
-			if(((int)status) < 0 || ((int)status) >= 16)
+			if(status < 0 || status >= HCAIStatus.NumberOfStatuses)
 				return -1;
 
 			int tGroup;
@@ -151,7 +151,7 @@ namespace QuabeVan
 			{
 				success = false;
 			}
-			else if(li.OCFStatus >= 0 && li.OCFStatus < 16)
+			else if(li.OCFStatus >= 0 && li.OCFStatus < (int)HCAIStatus.NumberOfStatuses)
 			{
 				//status tab
 				int index = mHcaiMap[li.OCFStatus].BinarySearch(li, mInvoiceCompare);
@@ -283,12 +283,12 @@ namespace QuabeVan
 
 		public void ClearAll()
 		{
-			for(int i = 0; i < 16; i++)
+			for(int i = 0; i < (int)HCAIStatus.NumberOfStatuses; i++)
 			{
 				mHcaiMap[i].Clear();
 			}
 
-			for(int i = 0; i < 7; i++)
+			for(int i = 0; i < (int)HCAIGroup.NumberOfGroups; i++)
 			{
 				mGroupMap[i].Clear();
 			}
@@ -305,7 +305,7 @@ namespace QuabeVan
 
 			mGroupMap[group].Clear();
 
-			for(int i = 0; i < 16; i++)
+			for(int i = 0; i < (int)HCAIStatus.NumberOfStatuses; i++)
 			{
 				if(group == GetStatusGroup((HCAIStatus)i))
 				{
@@ -437,7 +437,7 @@ namespace QuabeVan
 
 		public XmlDocument CreateXMLDocumentForGroup(int group)
 		{
-			if(group < 0 || group >= 7)
+			if(group < 0 || group >= (int)HCAIGroup.NumberOfGroups)
 				return null;
 
 			XmlDocument doc = new XmlDocument();
@@ -467,7 +467,7 @@ namespace QuabeVan
 			el.SetAttribute("DBName", DBName);
 			el.SetAttribute("ServerVersion", ServerVersion.ToString());
 
-			for(int i = 0; i < 16; i++)
+			for(int i = 0; i < (int)HCAIStatus.NumberOfStatuses; i++)
 			{
 				foreach(Object o in mHcaiMap[i])
 				{

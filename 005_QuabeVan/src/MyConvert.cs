@@ -114,8 +114,7 @@ namespace QuabeVan
 			try
 			{
 				DateTime dt = DateTime.Parse(tDate, CultureInfo.InvariantCulture);
-				string output = dt.ToString("yyyyMMdd");
-				return output;
+				return dt.ToString("yyyyMMdd");
 			}
 			catch
 			{

@@ -173,10 +173,10 @@ namespace QuabeVan
 
       private void SendMessageToAllClients(string dbname, UOMessage msg)
       {
-          ArrayList mClients = GetClients();
-          foreach (Object mClient in mClients)
+          ArrayList clients = GetClients();
+          foreach (Object client in clients)
           {
-              ClientConnection cc = (ClientConnection)mClient;
+              ClientConnection cc = (ClientConnection)client;
               if (cc.DBName == dbname)
               {
                   cc.AddCommand(msg);
@@ -196,8 +196,7 @@ namespace QuabeVan
           {
               if (myDB != null)
               {
-                  SqlDataReader reader = null;
-                  reader = ExecQuery(myDB, "SELECT * FROM Business_Center");
+                  SqlDataReader reader = ExecQuery(myDB, "SELECT * FROM Business_Center");
                   if (reader.Read())
                   {
                       string login = MyConvert.MyReaderFldToString(reader, "HCAILogin");
@@ -358,12 +357,11 @@ namespace QuabeVan
                                       string subject = "Exception occurred during checking for pending documents.\r\nInner Loop.\r\nException Message:\r\n\r\n" + badQueryExp.Message;
 
                                       subject = subject + "Start Date: " + startDate.ToLongDateString() + ";    EndDate: " + endDate.ToLongDateString();
-                                      string mySmtpMail;
                                       //Send email alert
-                                      mySmtpMail = Debuger.SendEmail(strCurUser, subject);
-                                      if (mySmtpMail != null)
+                                      string sendError = Debuger.SendEmail(strCurUser, subject);
+                                      if (sendError != null)
                                       {
-                                          mEventLog.WriteEntry("Send email failed: " + mySmtpMail + "\r\n\r\n while trying to send the message:\r\nSubject: " + strCurUser + "\r\nBody:\r\n" + subject);
+                                          mEventLog.WriteEntry("Send email failed: " + sendError + "\r\n\r\n while trying to send the message:\r\nSubject: " + strCurUser + "\r\nBody:\r\n" + subject);
                                       }
 
 
@@ -390,13 +388,12 @@ namespace QuabeVan
                           string subject = "Exception occurred during checking for pending documents.\r\nOuter Loop.\r\nException Message:\r\n\r\n" + eTop.Message;
 
                           subject = subject + "Start Date: " + startDate.ToLongDateString() + ";    EndDate: " + endDate.ToLongDateString();
-                          string mySmtpMail; 
                           //Send email alert
-                          mySmtpMail = Debuger.SendEmail(strCurUser, subject);
+                          string sendError = Debuger.SendEmail(strCurUser, subject);
 
-                          if (mySmtpMail != null)
+                          if (sendError != null)
                           {
-                              mEventLog.WriteEntry("Send email failed: " + mySmtpMail + "\r\n\r\n while trying to send the message:\r\nSubject: " + strCurUser + "\r\nBody:\r\n" + subject);
+                              mEventLog.WriteEntry("Send email failed: " + sendError + "\r\n\r\n while trying to send the message:\r\nSubject: " + strCurUser + "\r\nBody:\r\n" + subject);
                           }
 
                           Debuger.WriteToFile("Check Pending Exception: " + eTop.Message, isDebug);
@@ -1237,8 +1234,8 @@ H.OCFStatus <> 1
 
       public void RunServer()
       {
-          Socket mSocket1;
-          Socket mSocket2 = null;
+          Socket socket1;
+          Socket socket2 = null;
           try
           {
               mListener = new TcpListener(IPAddress.Any, mPort1);
@@ -1257,7 +1254,7 @@ H.OCFStatus <> 1
                   {
                       Debuger.WriteToFile("Connection 1 accepted.", isDebug);
                       bool accepted = false;
-                      mSocket1 = mListener.AcceptSocket();
+                      socket1 = mListener.AcceptSocket();
 
                       for (int i = 0; i < 20; i++)
                       {
@@ -1265,14 +1262,14 @@ H.OCFStatus <> 1
                           if (tmpListener.Pending())
                           {
                               Debuger.WriteToFile("Connection 2 accepted.", isDebug);
-                              mSocket2 = tmpListener.AcceptSocket();
-                              IPEndPoint firstPort = (IPEndPoint)mSocket1.RemoteEndPoint;
-                              IPEndPoint secondPort = (IPEndPoint)mSocket2.RemoteEndPoint;
+                              socket2 = tmpListener.AcceptSocket();
+                              IPEndPoint firstPort = (IPEndPoint)socket1.RemoteEndPoint;
+                              IPEndPoint secondPort = (IPEndPoint)socket2.RemoteEndPoint;
                               if (!firstPort.Address.Equals(secondPort.Address))
                               {
                                   Debuger.WriteToFile("Illigal connection (wrong ip). Connection refused.", isDebug);
-                                  mSocket1.Close();
-                                  mSocket2.Close();
+                                  socket1.Close();
+                                  socket2.Close();
                               }
                               accepted = true;
                               break;
@@ -1281,10 +1278,10 @@ H.OCFStatus <> 1
                       }
 
                       Debuger.WriteToFile("Final checks...", isDebug);
-                      if (accepted && mSocket1.Connected && mSocket2.Connected)
+                      if (accepted && socket1.Connected && socket2.Connected)
                       {
                           //accept connection
-                          ClientConnection client = new ClientConnection(mClientNumber, mSocket2, mSocket1, this, mSept2010);
+                          ClientConnection client = new ClientConnection(mClientNumber, socket2, socket1, this, mSept2010);
                           client.NewMessageEvent += new NetEventDelegate(OnNewMessageEvent);
                           mClientNumber++;
 
@@ -1298,7 +1295,7 @@ H.OCFStatus <> 1
                       }
                       else
                       {
-                          mSocket1.Close();
+                          socket1.Close();
                       }
                   }
 
