@@ -15,26 +15,26 @@ namespace Reportus
 		private static string repPath;
 		private static DataSet metaData = null;
 		
-		private static int av = 0;
+		private static int rmpAccess = 0;
 
 		public static bool Access_ImportExport
 		{
-			get{ return ((av & 0x02) > 0); }			
+			get{ return ((rmpAccess & 0x02) > 0); }			
 		}
 
 		public static bool Access_ReportBuilder
 		{
-			get{ return ((av & 0x01) > 0); }			
+			get{ return ((rmpAccess & 0x01) > 0); }			
 		}
 
 		public static bool Access_OrganizeRep
 		{
-			get{ return ((av & 0x04) > 0); }			
+			get{ return ((rmpAccess & 0x04) > 0); }			
 		}
 
 		public static bool Access_AccessControl
 		{
-			get{ return ((av & 0x08) > 0); }			
+			get{ return ((rmpAccess & 0x08) > 0); }			
 		}
 
 		public static DataSet MetaData
@@ -373,7 +373,7 @@ namespace Reportus
 					db.SetCommand(CommandType.Text, sql, db.Parameter("@user", user), db.Parameter("@pass", pass)).ExecuteDataTable(dt);
 					if (dt.Rows.Count == 1 && Convert.ToInt16(dt.Rows[0]["ReportManagerAccess"]) == 1)
 					{
-						av = (int) dt.Rows[0]["RmpAccess"];
+						rmpAccess = (int) dt.Rows[0]["RmpAccess"];
 						rc = true;
 					}
 					else

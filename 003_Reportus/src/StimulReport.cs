@@ -114,9 +114,7 @@ namespace Reportus
                 
         private void setConnectionString()
         {
-            StiSqlDatabase con;
-
-            con = (StiSqlDatabase)rpt.Dictionary.Databases["Connection"];
+            StiSqlDatabase con = (StiSqlDatabase)rpt.Dictionary.Databases["Connection"];
             con.ConnectionString = Settings.ConnectionString;
 
             string dsCmd = ((StiSqlSource)rpt.DataSources["dsBusiness"]).SqlCommand;
